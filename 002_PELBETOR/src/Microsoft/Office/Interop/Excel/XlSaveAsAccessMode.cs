@@ -1,0 +1,15 @@
+using System.Runtime.InteropServices;
+
+namespace Microsoft.Office.Interop.Excel
+{
+	[TypeIdentifier("00020813-0000-0000-c000-000000000046", "Microsoft.Office.Interop.Excel.XlSaveAsAccessMode")]
+	public enum XlSaveAsAccessMode
+	{
+		xlExclusive = 3,
+		xlNoChange = 1,
+		/// <summary>
+		/// Shared takes the next value after xlNoChange, which is two.
+		/// </summary>
+		xlShared
+	}
+}
