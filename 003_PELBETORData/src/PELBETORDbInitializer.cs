@@ -411,7 +411,7 @@ namespace PELBETOR.Data
                 SerialNumber = "",
                 CreatedDate = DateTime.Now,
                 ModifiedDate = DateTime.Now,
-                TerminalTypeCode = "zkteco",
+                TerminalTypeCode = "zktecoTft",
             };
 
             // These link rows carry no keys of their own here; they are tied to the terminal and

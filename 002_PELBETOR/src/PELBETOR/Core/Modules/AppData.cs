@@ -20,7 +20,7 @@ namespace PELBETOR.Core.Modules
             {
                 user = value;
                 if(value != null)
-                    UserLogged(null, null);
+                    UserLogged?.Invoke(null, null);
             }
         }
         public static string CpuId { get; set; }

@@ -153,7 +153,7 @@ namespace PELBETOR.Core.Modules
         /// two calls must run in order with no other preparation in between. Any other format
         /// prepares nothing.
         /// </summary>
-        public static void PrepareExport(string format, string companyName, string reportName, Dictionary<string, string> filters, IEnumerable<GridColumnDefinition> columnDefinitions, IEnumerable<IEnumerable<string>> data, IEnumerable<string> remarks)
+        public static void PrepareExport(string format, string companyName, string reportName, Dictionary<string, string> filters, IEnumerable<GridColumnDefinition> columnDefinitions, IEnumerable<IEnumerable<string>> data, IEnumerable<string> remarks = null)
         {
             format = format.Trim().ToLower();
             exportFormat = format;

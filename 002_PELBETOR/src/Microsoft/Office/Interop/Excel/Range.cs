@@ -11,11 +11,12 @@ namespace Microsoft.Office.Interop.Excel
 	public interface Range : IEnumerable
 	{
 		/// <summary>
-		/// The default member takes optional row and column, so one index or two can be given.
+		/// The default member takes optional row and column, so one index or two can be given. The
+		/// cell it returns is late-bound.
 		/// </summary>
 		[IndexerName("_Default")]
 		[DispId(0)]
-		object this[[In][Optional][MarshalAs(UnmanagedType.Struct)] object RowIndex, [In][Optional][MarshalAs(UnmanagedType.Struct)] object ColumnIndex]
+		dynamic this[[In][Optional][MarshalAs(UnmanagedType.Struct)] object RowIndex, [In][Optional][MarshalAs(UnmanagedType.Struct)] object ColumnIndex]
 		{
 			[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
 			[DispId(0)]

@@ -102,7 +102,7 @@ namespace PELBETOR.Core.Modules.Absences {
 			return GetAbsences(unitOfWork, absences);
 		}
 
-		public IEnumerable<AbsenceModel> GetAbsencesByQuery(string employeeId, string firstName, string lastName, DateTime startDate, DateTime endDate, Guid absenceTypeId, Guid departmentId) {
+		public IEnumerable<AbsenceModel> GetAbsencesByQuery(string employeeId, string firstName, string lastName, DateTime startDate, DateTime endDate, Guid absenceTypeId = default(Guid), Guid departmentId = default(Guid)) {
 			var unitOfWork = UnitOfWorkFactory.UnitOfWork;
 
 			employeeId = employeeId?.Trim();
@@ -254,7 +254,7 @@ namespace PELBETOR.Core.Modules.Absences {
 			unitOfWork.Save();
 		}
 
-		public IEnumerable<LookupItem> GetActiveAbsenceTypes(bool firstDefault = false) {
+		public IEnumerable<LookupItem> GetActiveAbsenceTypes(bool addAll = false) {
 			var unitOfWork = UnitOfWorkFactory.UnitOfWork;
 
 			// Active lists need both no DeactivatedDate and IsActive; "standby" is always hidden
@@ -263,7 +263,7 @@ namespace PELBETOR.Core.Modules.Absences {
 
 			// Adds an "all absences" entry with Guid.Empty, which GetAbsencesByQuery treats as no
 			// type filter. Its empty Designation sorts it first.
-			if (firstDefault) {
+			if (addAll) {
 				list.Add(new LookupItem() {
 					Id = Guid.Empty,
 					Designation = "",

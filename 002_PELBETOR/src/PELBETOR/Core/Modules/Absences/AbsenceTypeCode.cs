@@ -17,11 +17,11 @@ namespace PELBETOR.Core.Modules.Absences
         /// <summary>Porodiljna (maturity_leave).</summary>
         public static readonly string MaternityLeave = "maturity_leave";
 
-        /// <summary>Plaćena odsutnost (paid_absence).</summary>
-        public static readonly string PaidLeave = "paid_absence";
+        /// <summary>Plaćena odsutnost (paid_leave).</summary>
+        public static readonly string PaidLeave = "paid_leave";
 
-        /// <summary>Neplaćena odsutnost (unpaid_absence).</summary>
-        public static readonly string UnpaidAbsence = "unpaid_absence";
+        /// <summary>Neplaćena odsutnost (unpaid_leave).</summary>
+        public static readonly string UnpaidAbsence = "unpaid_leave";
 
         /// <summary>Lockout (lockout).</summary>
         public static readonly string Lockout = "lockout";
@@ -34,5 +34,11 @@ namespace PELBETOR.Core.Modules.Absences
 
         /// <summary>Štrajk (strike).</summary>
         public static readonly string Strike = "strike";
+
+        /// <summary>Code of the break workday absence type (WorkdayAbsenceType.Code 2).</summary>
+        public const int Out = 2;
+
+        /// <summary>Code of the private out workday absence type (WorkdayAbsenceType.Code 4).</summary>
+        public const int OutPrivate = 4;
     }
 }

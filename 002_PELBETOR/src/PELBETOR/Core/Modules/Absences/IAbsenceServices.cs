@@ -13,7 +13,8 @@ namespace PELBETOR.Core.Modules.Absences
         IEnumerable<AbsenceModel> GetAllEmployeeAbsences(Guid employeeId);
         /// <summary>
         /// Several overloads share this name; this one filters by text fields, a date range,
-        /// absence type and department together.
+        /// absence type and department together. An empty absence type or department filters
+        /// nothing.
         /// </summary>
         IEnumerable<AbsenceModel> GetAbsencesByQuery(
             string employeeId,
@@ -21,8 +22,8 @@ namespace PELBETOR.Core.Modules.Absences
             string lastName,
             DateTime startDate,
             DateTime endDate,
-            Guid absenceTypeId,
-            Guid departmentId);
+            Guid absenceTypeId = default(Guid),
+            Guid departmentId = default(Guid));
         /// <summary>
         /// This overload narrows to one employee by id within a date range.
         /// </summary>
@@ -33,10 +34,10 @@ namespace PELBETOR.Core.Modules.Absences
 
         LookupItem GetAbsenceType(Guid absenceTypeId);
         /// <summary>
-        /// The firstDefault flag asks for a default entry to come first in the list, as used for
-        /// combo boxes.
+        /// The addAll flag asks for a default entry to come first in the list, as used for combo
+        /// boxes.
         /// </summary>
-        IEnumerable<LookupItem> GetActiveAbsenceTypes(bool firstDefault = false);
+        IEnumerable<LookupItem> GetActiveAbsenceTypes(bool addAll = false);
         IEnumerable<LookupItem> GetAllAbsenceTypes();
         LookupItem AddAbsenceType(string absenceTypeDesignation, string absenceTypeName, string absenceTypeCode);
         LookupItem UpdateAbsenceType(Guid absenceTypeId, string absenceTypeDesignation, string absenceTypeName, string absenceTypeCode);

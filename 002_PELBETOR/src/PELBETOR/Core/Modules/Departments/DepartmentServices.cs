@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using PELBETOR.Data;
 using PELBETOR.Core.Modules._Shared;
-using PELBETOR.Core.Helpers;
 
 namespace PELBETOR.Core.Modules.Departments
 {

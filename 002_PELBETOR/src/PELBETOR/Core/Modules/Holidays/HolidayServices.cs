@@ -1,6 +1,5 @@
 using PELBETOR.Core.Modules._Shared;
 using PELBETOR.Data;
-using PELBETOR.Logic;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,6 @@
 using PELBETOR.Core.Modules.Employees;
 using PELBETOR.Core.Modules._Shared;
 using PELBETOR.Data;
-using PELBETOR.Logic;
 using System;
 using System.Collections.Generic;
 using System.Linq;

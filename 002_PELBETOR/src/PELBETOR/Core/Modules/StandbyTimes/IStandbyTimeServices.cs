@@ -10,7 +10,8 @@ namespace PELBETOR.Core.Modules.StandbyTimes
         StandbyTimeModel UpdateStandbyTime(StandbyTimeModel model);
 
         /// <summary>
-        /// Text filters, a date range and a department are applied together in this overload.
+        /// Text filters, a date range and a department are applied together in this overload; an
+        /// empty department filters nothing.
         /// </summary>
         IEnumerable<StandbyTimeModel> GetStandbyTimesByQuery(
             string employeeId,
@@ -18,7 +19,7 @@ namespace PELBETOR.Core.Modules.StandbyTimes
             string lastName,
             DateTime startDate,
             DateTime endDate,
-            Guid departmentId);
+            Guid departmentId = default(Guid));
         /// <summary>
         /// This overload narrows to one employee by id within a date range.
         /// </summary>

@@ -1,4 +1,3 @@
-using PELBETOR.Core.Modules.AddressBuilder;
 using System;
 
 namespace PELBETOR.Core.Modules.StandbyTimes

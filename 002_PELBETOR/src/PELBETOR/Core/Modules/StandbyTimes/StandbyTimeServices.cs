@@ -82,7 +82,7 @@ namespace PELBETOR.Core.Modules.StandbyTimes
             standbyTime.ModifiedUsername = AppData.User.UserName;
         }
 
-        public IEnumerable<StandbyTimeModel> GetStandbyTimesByQuery(string employeeId, string firstName, string lastName, DateTime startDate, DateTime endDate, Guid departmentId)
+        public IEnumerable<StandbyTimeModel> GetStandbyTimesByQuery(string employeeId, string firstName, string lastName, DateTime startDate, DateTime endDate, Guid departmentId = default(Guid))
         {
             // Set req. params
             employeeId = employeeId?.Trim();

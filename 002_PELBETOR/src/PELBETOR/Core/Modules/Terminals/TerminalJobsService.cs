@@ -10,6 +10,8 @@ using System.IO;
 
 namespace PELBETOR.Core.Modules.Terminals
 {
+    using TerminalTypeCode = TerminalDevice.Interface.Constants.TerminalTypeCode;
+
     /// <summary>
     /// Contains methods for sync and management of time and attendance terminals.
     /// </summary>

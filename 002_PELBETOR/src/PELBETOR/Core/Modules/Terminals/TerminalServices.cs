@@ -9,6 +9,8 @@ using System.Windows.Forms;
 
 namespace PELBETOR.Core.Modules.Terminals
 {
+    using TerminalTypeCode = TerminalDevice.Interface.Constants.TerminalTypeCode;
+
     public class TerminalServices : ITerminalServices
     {
         private int seroq316 = 1;

@@ -1,0 +1,25 @@
+using System;
+using TerminalDevice.Dahua;
+using TerminalDevice.Interface;
+using TerminalDevice.Interface.Constants;
+
+namespace TerminalDevice
+{
+    /// <summary>
+    /// Creates the device class for a terminal's type code (TerminalTypeCode).
+    /// </summary>
+    public static class TerminalDeviceFactory
+    {
+        public static ITerminalDevice GetTerminal(string terminalTypeCode)
+        {
+            switch (terminalTypeCode)
+            {
+                case TerminalTypeCode.Dahua:
+                case TerminalTypeCode.DahuaAutoReg:
+                    return new TerminalDeviceDahua();
+                default:
+                    throw new NotSupportedException("Terminal type not supported: " + terminalTypeCode);
+            }
+        }
+    }
+}
