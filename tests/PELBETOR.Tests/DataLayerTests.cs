@@ -1,0 +1,78 @@
+using System;
+using System.Linq;
+using PELBETOR.Core.Modules;
+using PELBETOR.Data;
+using Xunit;
+
+namespace PELBETOR.Tests
+{
+    public class DataLayerTests : DatabaseTest
+    {
+        [Fact]
+        public void NewDatabaseIsSeeded()
+        {
+            var uow = UnitOfWork;
+            Assert.Equal(16, uow.GenericRepository<AppParam>().Count());
+            Assert.Equal(11, uow.GenericRepository<AbsenceType>().Count());
+            Assert.Equal("Normalni rad", Assert.Single(uow.GenericRepository<WorkCode>().Get()).Name);
+            Assert.Equal("Odjel 1", Assert.Single(uow.GenericRepository<Department>().Get()).Name);
+            var terminal = Assert.Single(uow.GenericRepository<Terminal>().Get());
+            Assert.Equal(new[] { 2, 3, 4 }, terminal.TerminalWorkdayAbsenceType.Select(q => q.FuncKey).OrderBy(q => q));
+            Assert.Equal("Privatni izlaz", terminal.TerminalWorkdayAbsenceType.Single(q => q.FuncKey == 4).WorkdayAbsenceType.Name);
+        }
+
+        [Fact]
+        public void AppParametersRoundTrip()
+        {
+            Assert.Equal(1320, AppParameter.GetDecimalValue(AppParameterCode.NightShiftStartTotalMinutes));
+            Assert.True(AppParameter.GetBitValue(AppParameterCode.DeleteLogsAfterDownload));
+            Assert.Equal("Poslodavac", AppParameter.GetStringValue(AppParameterCode.CompanyName));
+            Assert.Null(AppParameter.GetAppParameter(AppParameterCode.TimeDesignation));
+
+            AppParameter.SetAppParameter(new AppParameterModel { Code = AppParameterCode.CompanyName, StringValue = "Firma d.o.o." });
+            AppParameter.SetAppParameter(new AppParameterModel { Code = AppParameterCode.TimeDesignation, BitValue = true, DecimalValue = 2.5m, StringValue = "24h" });
+
+            Assert.Equal("Firma d.o.o.", AppParameter.GetStringValue(AppParameterCode.CompanyName));
+            Assert.True(AppParameter.GetBitValue(AppParameterCode.TimeDesignation));
+            Assert.Equal(2.5m, AppParameter.GetDecimalValue(AppParameterCode.TimeDesignation));
+            Assert.Equal(0, AppParameter.GetDecimalValue("no_such_parameter"));
+        }
+
+        [Fact]
+        public void RepositoryChangesReachTheDatabase()
+        {
+            var id = Guid.NewGuid();
+            var uow = UnitOfWork;
+            uow.GenericRepository<Holiday>().Insert(new Holiday { Holiday_PK = id, Name = "Nova godina", DATE = new DateTime(2024, 1, 1), CreatedDate = DateTime.Now, ModifiedDate = DateTime.Now });
+            Assert.True(uow.Save());
+
+            var holiday = UnitOfWork.GenericRepository<Holiday>().Get(q => q.DATE == new DateTime(2024, 1, 1)).Single();
+            holiday.Name = "Nova 2024.";
+            uow = UnitOfWork;
+            uow.GenericRepository<Holiday>().Update(holiday);
+            Assert.True(uow.Save());
+            Assert.Equal("Nova 2024.", UnitOfWork.GenericRepository<Holiday>().FindById(id).Name);
+
+            uow = UnitOfWork;
+            uow.GenericRepository<Holiday>().Delete(uow.GenericRepository<Holiday>().FindById(id));
+            Assert.True(uow.Save());
+            Assert.Null(UnitOfWork.GenericRepository<Holiday>().FindById(id));
+        }
+
+        [Fact]
+        public void SaveReportsFailure()
+        {
+            var uow = UnitOfWork;
+            // An employee needs a department that exists.
+            uow.GenericRepository<Employee>().Insert(new Employee { Employee_PK = Guid.NewGuid(), Department_FK = Guid.NewGuid(), FirstName = "A", LastName = "B", CreatedDate = DateTime.Now, ModifiedDate = DateTime.Now });
+            Assert.False(uow.Save());
+        }
+
+        [Fact]
+        public void BackupNeedsAValidPath()
+        {
+            Assert.Equal(0, Backuper.Backup("no folder/backup.bak"));
+            Assert.Equal(0, Backuper.Restore(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "missing.bak")));
+        }
+    }
+}
