@@ -29,7 +29,7 @@ namespace PELBETOR.Core.Modules.Absences {
 			unitOfWork.GenericRepository<Absence>().Insert(absence);
 			unitOfWork.Save();
 
-			SolvatorLogger.LogAction(LogActionCode.AbsenceUpdate, GetAbsenceLogMessage(absence));
+			SolvatorLogger.LogAction(LogActionCode.AbsenceAdd, GetAbsenceLogMessage(absence));
 
 			return GetAbsenceModel(absence, unitOfWork);
 		}
