@@ -70,12 +70,12 @@ namespace PELBETOR.WPF.Controls.Terminals
         }
 
         /// <summary>
-        /// Clears deleted before deleting so that ProgressThread, on seeing deleting false, reads
-        /// the outcome already in place.
+        /// Sets deleted before clearing deleting so that ProgressThread, on seeing deleting false,
+        /// reads the outcome already in place.
         /// </summary>
         private void DeleteThread()
         {
-            deleted = false;
+            deleted = new TerminalJobsService().DeleteAdmins(terminalId);
             deleting = false;
         }
 

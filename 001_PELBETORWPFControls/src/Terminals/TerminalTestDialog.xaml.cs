@@ -73,9 +73,34 @@ namespace PELBETOR.WPF.Controls.Terminals
                 Description = message
             });
         }
+        /// <summary>
+        /// Runs the device test on a worker thread; the grid shows its messages when it ends, and
+        /// the card number is kept for the next test.
+        /// </summary>
         private void btnAccept_Click(object sender, RoutedEventArgs e)
         {
-            return;
+            if (testing)
+                return;
+
+            testing = true;
+            messages = new List<TerminalTestModel>();
+            dtGrid.ItemsSource = null;
+            cardNumber = txtCardNumber.Text.Trim();
+            Settings.Default.TestCardNumber = cardNumber;
+            Settings.Default.Save();
+
+            System.Threading.Thread progressThread = new System.Threading.Thread(ProgressThread);
+            progressThread.IsBackground = true;
+            progressThread.Start();
+
+            System.Threading.Thread testThread = new System.Threading.Thread(() =>
+            {
+                new TerminalJobsService().TestTerminal(terminal.Id, cardNumber, AddMessage);
+                testing = false;
+                dtGrid.Dispatcher.Invoke(() => dtGrid.ItemsSource = messages);
+            });
+            testThread.IsBackground = true;
+            testThread.Start();
         }
     }
 }

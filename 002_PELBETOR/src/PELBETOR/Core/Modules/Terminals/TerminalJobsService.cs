@@ -106,6 +106,61 @@ namespace PELBETOR.Core.Modules.Terminals
             return errorList;
         }
 
+        public bool DeleteAdmins(Guid terminalId)
+        {
+            Terminal terminal = UnitOfWorkFactory.UnitOfWork.GenericRepository<Terminal>().FindById(terminalId);
+            if (terminal == null)
+                return false;
+            ITerminalDevice device = TerminalDeviceFactory.GetTerminal(terminal.TerminalTypeCode);
+            if (!Connect(device, terminal))
+                return false;
+
+            DeleteDeviceUsers(device, GetTerminalDeviceUsers(device).Where(q => q.IsAdmin).Select(q => q.UserID).ToList());
+            Disconnect(device);
+            return !device.Exceptions.Any();
+        }
+
+        public void TestTerminal(Guid terminalId, string cardNumber, Action<bool, string> addMessage)
+        {
+            Terminal terminal = UnitOfWorkFactory.UnitOfWork.GenericRepository<Terminal>().FindById(terminalId);
+            if (terminal == null)
+            {
+                addMessage(false, TerminalSyncErrorCode.TerminalNotFound);
+                return;
+            }
+            ITerminalDevice device = TerminalDeviceFactory.GetTerminal(terminal.TerminalTypeCode);
+            if (!Connect(device, terminal))
+            {
+                addMessage(false, "Povezivanje sa terminalom " + terminal.Name + " (" + terminal.IpAddress + ") nije uspjelo: " + string.Join(", ", device.Exceptions?.Select(q => q.ErrorCode) ?? new string[0]));
+                return;
+            }
+            addMessage(true, "Povezivanje sa terminalom " + terminal.Name + " (" + terminal.IpAddress + ")");
+
+            // A step succeeds when it records no new device exception.
+            int errorCount = 0;
+            Action<bool, string> step = (success, message) =>
+            {
+                addMessage(success && device.Exceptions.Count == errorCount, message);
+                errorCount = device.Exceptions.Count;
+            };
+
+            TerminalDeviceInfo deviceInfo = device.GetInfo();
+            step(deviceInfo != null, $"Terminal: {deviceInfo?.Vendor} {deviceInfo?.Model}, S/N: {deviceInfo?.SerialNumber}, firmware: {deviceInfo?.FirmwareVersion}, MAC: {deviceInfo?.Mac}");
+            DateTime deviceTime = device.GetTime();
+            step(deviceTime != default(DateTime), "Vrijeme na terminalu: " + deviceTime.ToString("dd.MM.yyyy. HH:mm:ss"));
+            List<TerminalDeviceUser> users = GetTerminalDeviceUsers(device).ToList();
+            step(true, "Broj korisnika na terminalu: " + users.Count);
+            if (!string.IsNullOrWhiteSpace(cardNumber))
+            {
+                TerminalDeviceUser user = users.FirstOrDefault(q => IsEqualTerminalCardNumbers(q.CardNumber, cardNumber));
+                step(user != null, user != null ? $"Kartica {cardNumber} pripada korisniku {user.UserID} {user.Name}" : $"Kartica {cardNumber} nije pronađena na terminalu");
+            }
+            LogTerminalData(LOGS_PATH, terminal, device);
+            step(true, "Podaci terminala zapisani u folder " + LOGS_PATH);
+            Disconnect(device);
+            step(true, "Veza sa terminalom zatvorena");
+        }
+
         /// <summary>
         /// When no device is passed, a new one is created, connected and disconnected here; a
         /// passed device is expected to be already connected and is left open.
@@ -362,6 +417,7 @@ namespace PELBETOR.Core.Modules.Terminals
                     TerminalLog dbLog = GetTerminalDbLog(terminal, deviceLog);
                     unitOfWork.GenericRepository<TerminalLog>().Insert(dbLog);
                 }
+                terminal.LastLogDownloadDate = dtNow;
             }
             catch (TerminalException)
             {

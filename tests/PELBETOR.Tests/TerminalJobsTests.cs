@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using NetSDKCS;
+using PELBETOR.Core.Modules;
+using PELBETOR.Core.Modules.Terminals;
+using PELBETOR.Data;
+using Xunit;
+using TerminalTypeCode = TerminalDevice.Interface.Constants.TerminalTypeCode;
+
+namespace PELBETOR.Tests
+{
+    public class TerminalJobsTests : DatabaseTest
+    {
+        private readonly TerminalServices terminalServices = new TerminalServices("", "");
+
+        /// <summary>
+        /// Turns the seeded terminal into a Dahua terminal at the address, with all employees
+        /// assigned.
+        /// </summary>
+        private TerminalModel DahuaTerminal(string address)
+        {
+            var terminal = terminalServices.GetAllTerminals().Single();
+            terminal.TerminalTypeCode = TerminalTypeCode.Dahua;
+            terminal.IpAddress = address;
+            terminal.Port = 37777;
+            terminal.Username = "admin";
+            terminal.Password = "secret";
+            terminalServices.UpdateTerminal(terminal);
+            terminalServices.AssignTerminal(terminal.Id, Guid.Empty, true);
+            return terminal;
+        }
+
+        private static NET_RECORDSET_ACCESS_CTL_CARDREC Record(string userId, DateTime time, int state)
+        {
+            return new NET_RECORDSET_ACCESS_CTL_CARDREC { szUserID = userId, stuTime = NETClient.ToNetTime(time), emAttendanceState = state, emMethod = 1 };
+        }
+
+        [Fact]
+        public void SyncPushesEmployeesAndDownloadsRecordsOnce()
+        {
+            AddEmployee("1001", "Ana", "1234567890");
+            AddEmployee("1002", "Đorđe");
+            var device = NETClient.AddDevice(new DahuaDevice { Address = "127.0.0.1", Username = "admin", Password = "secret", SerialNumber = "DH-7", ClockOffset = TimeSpan.FromHours(-2) });
+            var day = DateTime.Today.AddDays(-1);
+            device.Records.AddRange(new[] { Record("1001", day.AddHours(8), 0), Record("1001", day.AddHours(12), 3), Record("1002", day.AddHours(9), 0) });
+            AppParameter.SetAppParameter(new AppParameterModel { Code = AppParameterCode.DeleteLogsAfterDownload, BitValue = false, StringValue = "" });
+            var terminal = DahuaTerminal("127.0.0.1");
+            var jobs = new TerminalJobsService();
+
+            Assert.Empty(jobs.SyncTerminal(terminal.Id));
+            Assert.Empty(jobs.SyncTerminal(terminal.Id));
+
+            Assert.Equal(new[] { "1001", "1002" }, device.Users.Select(q => q.szUserID).OrderBy(q => q));
+            Assert.Contains(device.Users, q => q.szUserName == "DORDE");
+            Assert.InRange(device.ClockOffset.TotalSeconds, -5, 5);
+            Assert.Equal("PRIJ/ODJ", device.KeyLabels[0]);
+            var logs = UnitOfWork.GenericRepository<TerminalLog>().Get().OrderBy(q => q.LogDateTime).ToList();
+            Assert.Equal(new[] { "1001", "1002", "1001" }, logs.Select(q => q.EmployeeId));
+            Assert.Equal(4, logs.Last().KeyCode);
+            var synced = terminalServices.GetTerminal(terminal.Id);
+            Assert.True(synced.IsSynced);
+            Assert.Equal("DH-7", synced.SerialNumber);
+            Assert.NotEqual(default(DateTime), synced.LastDownloadDate);
+        }
+
+        [Fact]
+        public void SyncClearsDownloadedRecordsWhenAskedTo()
+        {
+            var device = NETClient.AddDevice(new DahuaDevice { Address = "127.0.0.1", Username = "admin", Password = "secret" });
+            device.Records.Add(Record("1001", DateTime.Today.AddHours(-3), 0));
+            var terminal = DahuaTerminal("127.0.0.1");
+
+            new TerminalJobsService().SyncTerminal(terminal.Id);
+
+            Assert.Empty(device.Records);
+            Assert.Single(UnitOfWork.GenericRepository<TerminalLog>().Get());
+        }
+
+        [Fact]
+        public void SyncWithoutADeviceReportsTheConnectionError()
+        {
+            NETClient.RemoveDevice("127.0.0.3");
+            var terminal = DahuaTerminal("127.0.0.3");
+
+            var errors = new TerminalJobsService().SyncTerminal(terminal.Id);
+
+            Assert.Equal(TerminalSyncErrorCode.ConnectionError + ": Terminal 1", errors.Single());
+            Assert.False(terminalServices.GetTerminal(terminal.Id).IsSynced);
+            Assert.Equal(new[] { TerminalSyncErrorCode.TerminalNotFound }, new TerminalJobsService().SyncTerminal(Guid.NewGuid()));
+        }
+
+        [Fact]
+        public void TestJobReportsEachStep()
+        {
+            var device = NETClient.AddDevice(new DahuaDevice { Address = "127.0.0.1", Username = "admin", Password = "secret", SerialNumber = "DH-7" });
+            device.Users.Add(new NET_ATTENDANCE_USERINFO { szUserID = "1001", szUserName = "ANA", szCardNo = "499602D2" });
+            var terminal = DahuaTerminal("127.0.0.1");
+            var messages = new List<Tuple<bool, string>>();
+
+            new TerminalJobsService().TestTerminal(terminal.Id, "1234567890", (success, text) => messages.Add(Tuple.Create(success, text)));
+
+            Assert.All(messages, q => Assert.True(q.Item1, q.Item2));
+            Assert.Equal(7, messages.Count);
+            Assert.Contains("S/N: DH-7", messages[1].Item2);
+            Assert.Equal("Kartica 1234567890 pripada korisniku 1001 ANA", messages[4].Item2);
+
+            messages.Clear();
+            new TerminalJobsService().TestTerminal(terminal.Id, "7777777", (success, text) => messages.Add(Tuple.Create(success, text)));
+            Assert.False(messages[4].Item1);
+        }
+    }
+}
