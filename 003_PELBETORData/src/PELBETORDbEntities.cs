@@ -92,6 +92,7 @@ namespace PELBETOR.Data
             modelBuilder.Entity<Workday>().HasKey(e => e.Workday_PK);
             modelBuilder.Entity<Workday>().HasRequired(e => e.Employee).WithMany(e => e.Workday).HasForeignKey(e => e.Employee_FK);
             modelBuilder.Entity<Workday>().HasOptional(e => e.Shift).WithMany(e => e.Workday).HasForeignKey(e => e.Shift_FK);
+            modelBuilder.Entity<Workday>().HasRequired(e => e.WorkCode).WithMany(e => e.Workday).HasForeignKey(e => e.WorkCode_FK);
             modelBuilder.Entity<WorkdayAbsence>().HasKey(e => e.WorkdayAbsence_PK);
             modelBuilder.Entity<WorkdayAbsence>().HasRequired(e => e.Workday).WithMany(e => e.WorkdayAbsence).HasForeignKey(e => e.Workday_FK);
             modelBuilder.Entity<WorkdayAbsence>().HasRequired(e => e.WorkdayAbsenceType).WithMany(e => e.WorkdayAbsence).HasForeignKey(e => e.WorkdayAbsenceType_FK);

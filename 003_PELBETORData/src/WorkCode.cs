@@ -11,6 +11,7 @@ namespace PELBETOR.Data
         public WorkCode()
         {
             this.ShiftScheduleDay = new HashSet<ShiftScheduleDay>();
+            this.Workday = new HashSet<Workday>();
         }
     
         public System.Guid WorkCode_PK { get; set; }
@@ -22,5 +23,6 @@ namespace PELBETOR.Data
         public System.DateTime ModifiedDate { get; set; }
 
         public virtual ICollection<ShiftScheduleDay> ShiftScheduleDay { get; set; }
+        public virtual ICollection<Workday> Workday { get; set; }
     }
 }

@@ -49,9 +49,8 @@ namespace PELBETOR.Core.Modules
     {
         public static string GetStringValue(string paramCode)
         {
-            // The stored code is lowercased but the argument is only trimmed, so a caller passing
-            // mixed case never matches and gets the empty string.
-            var query = UnitOfWorkFactory.UnitOfWork.GenericRepository<AppParam>().Get(q => q.Code.ToLower() == paramCode.Trim());
+            // Both codes are compared lowercased, so the camel-case codes match too.
+            var query = UnitOfWorkFactory.UnitOfWork.GenericRepository<AppParam>().Get(q => q.Code.ToLower() == paramCode.Trim().ToLower());
             if (query != null)
             {
                 var entry = query.FirstOrDefault();
@@ -69,7 +68,7 @@ namespace PELBETOR.Core.Modules
         /// </summary>
         public static decimal GetDecimalValue(string paramCode)
         {
-            var query = UnitOfWorkFactory.UnitOfWork.GenericRepository<AppParam>().Get(q => q.Code.ToLower() == paramCode.Trim());
+            var query = UnitOfWorkFactory.UnitOfWork.GenericRepository<AppParam>().Get(q => q.Code.ToLower() == paramCode.Trim().ToLower());
             if (query != null)
             {
                 var entry = query.FirstOrDefault();
@@ -86,7 +85,7 @@ namespace PELBETOR.Core.Modules
         /// </summary>
         public static bool GetBitValue(string paramCode)
         {
-            var query = UnitOfWorkFactory.UnitOfWork.GenericRepository<AppParam>().Get(q => q.Code.ToLower() == paramCode.Trim());
+            var query = UnitOfWorkFactory.UnitOfWork.GenericRepository<AppParam>().Get(q => q.Code.ToLower() == paramCode.Trim().ToLower());
             if (query != null)
             {
                 var entry = query.FirstOrDefault();

@@ -7,7 +7,7 @@ namespace PELBETOR.Core.Modules.WorkCodes
 {
     /// <summary>
     /// Keeps the work codes; the seeded system code cannot be deleted, nor a code still used by a
-    /// shift schedule day.
+    /// shift schedule day or a workday.
     /// </summary>
     public class WorkCodeServices : IWorkCodeServices
     {
@@ -109,7 +109,7 @@ namespace PELBETOR.Core.Modules.WorkCodes
 
         private bool CanDeleteWorkCode(WorkCode workCode)
         {
-            return workCode != null && !workCode.IsSystemType && workCode.ShiftScheduleDay.Count == 0;
+            return workCode != null && !workCode.IsSystemType && workCode.ShiftScheduleDay.Count == 0 && workCode.Workday.Count == 0;
         }
 
         private LookupItem GetWorkCodeModel(WorkCode workCode)
