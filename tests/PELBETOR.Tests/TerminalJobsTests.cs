@@ -6,6 +6,7 @@ using PELBETOR.Core.Modules;
 using PELBETOR.Core.Modules.Terminals;
 using PELBETOR.Data;
 using Xunit;
+using zkemkeeper;
 using TerminalTypeCode = TerminalDevice.Interface.Constants.TerminalTypeCode;
 
 namespace PELBETOR.Tests
@@ -108,6 +109,66 @@ namespace PELBETOR.Tests
             messages.Clear();
             new TerminalJobsService().TestTerminal(terminal.Id, "7777777", (success, text) => messages.Add(Tuple.Create(success, text)));
             Assert.False(messages[4].Item1);
+        }
+
+        /// <summary>
+        /// Turns the seeded ZKTeco terminal to the address, with all employees assigned.
+        /// </summary>
+        private TerminalModel ZKTecoTerminal(string typeCode)
+        {
+            var terminal = terminalServices.GetAllTerminals().Single();
+            terminal.TerminalTypeCode = typeCode;
+            terminal.IpAddress = "127.0.0.1";
+            terminalServices.UpdateTerminal(terminal);
+            terminalServices.AssignTerminal(terminal.Id, Guid.Empty, true);
+            return terminal;
+        }
+
+        [Fact]
+        public void ZKTecoTftSyncPushesEmployeesRecordsAndKeyLabels()
+        {
+            AddEmployee("1001", "Ana", "1234567890");
+            var device = CZKEM.AddDevice(new ZKTecoDevice { Address = "127.0.0.1", IsTft = true, SerialNumber = "ZK-1" });
+            device.Records.Add(new ZKTecoRecord { UserId = "1001", Time = DateTime.Today.AddHours(-3), VerifyMode = 1, InOutMode = 4 });
+            var terminal = ZKTecoTerminal(TerminalTypeCode.ZKTecoTFT);
+
+            Assert.Empty(new TerminalJobsService().SyncTerminal(terminal.Id));
+
+            var user = device.Users.Single();
+            Assert.Equal(new[] { "1001", "ANA", "1234567890" }, new[] { user.UserId, user.Name, user.CardNumber });
+            Assert.Equal(new[] { "PRIJ/ODJ", "PAUZA", "SLUZBENI IZLAZ", "PRIVATNI IZLAZ" }, device.ShortKeys.Values.Where(q => q.Function != 0).Select(q => q.StateName));
+            Assert.Equal(4, UnitOfWork.GenericRepository<TerminalLog>().Get().Single().KeyCode);
+            Assert.Empty(device.Records);
+            Assert.Equal("ZK-1", terminalServices.GetTerminal(terminal.Id).SerialNumber);
+        }
+
+        [Fact]
+        public void ZKTecoBwSyncTranslatesKeyCodesAndTakesTheReportedType()
+        {
+            var device = CZKEM.AddDevice(new ZKTecoDevice { Address = "127.0.0.1", IsTft = false });
+            var terminal = ZKTecoTerminal(TerminalTypeCode.ZKTecoTFT);
+            Assert.Empty(new TerminalJobsService().SyncTerminal(terminal.Id));
+            Assert.Equal(TerminalTypeCode.ZKTecoBW, terminalServices.GetTerminal(terminal.Id).TerminalTypeCode);
+
+            device.Records.Add(new ZKTecoRecord { UserId = "1001", Time = DateTime.Today.AddHours(-3), InOutMode = 1 });
+            device.Records.Add(new ZKTecoRecord { UserId = "1001", Time = DateTime.Today.AddHours(-2), InOutMode = 2 });
+            Assert.Empty(new TerminalJobsService().SyncTerminal(terminal.Id));
+            Assert.Equal(new[] { 2, 4 }, UnitOfWork.GenericRepository<TerminalLog>().Get().OrderBy(q => q.LogDateTime).Select(q => q.KeyCode));
+        }
+
+        [Fact]
+        public void DeleteAdminsKeepsTheOtherUsers()
+        {
+            var device = CZKEM.AddDevice(new ZKTecoDevice { Address = "127.0.0.1", IsTft = true });
+            device.Users.Add(new ZKTecoUser { UserId = "1", Name = "SEF", Privilege = 3, Enabled = true, CardNumber = "0" });
+            device.Users.Add(new ZKTecoUser { UserId = "1001", Name = "ANA", Privilege = 0, Enabled = true, CardNumber = "0" });
+            var terminal = ZKTecoTerminal(TerminalTypeCode.ZKTecoTFT);
+
+            Assert.True(new TerminalJobsService().DeleteAdmins(terminal.Id));
+
+            Assert.Equal("1001", device.Users.Single().UserId);
+            CZKEM.RemoveDevice("127.0.0.1");
+            Assert.False(new TerminalJobsService().DeleteAdmins(terminal.Id));
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using TerminalDevice.Dahua;
 using TerminalDevice.Interface;
 using TerminalDevice.Interface.Constants;
+using TerminalDevice.ZKTeco;
 
 namespace TerminalDevice
 {
@@ -17,6 +18,10 @@ namespace TerminalDevice
                 case TerminalTypeCode.Dahua:
                 case TerminalTypeCode.DahuaAutoReg:
                     return new TerminalDeviceDahua();
+                case TerminalTypeCode.ZKTecoTFT:
+                case TerminalTypeCode.ZKTecoBW:
+                    // One class serves both: TFT or BW is what the device reports at Connect.
+                    return new TerminalDeviceZKTeco();
                 default:
                     throw new NotSupportedException("Terminal type not supported: " + terminalTypeCode);
             }
