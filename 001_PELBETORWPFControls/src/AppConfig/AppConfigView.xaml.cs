@@ -1,6 +1,4 @@
 using System.Windows;
-using PELBETOR.Core.Enums;
-using PELBETOR.Core.Models;
 
 namespace PELBETOR.WPF.Controls.AppConfig
 {

@@ -1,6 +1,4 @@
-using PELBETOR.Core.Encoder;
 using PELBETOR.Core.Modules;
-using PELBETOR.WPF.Controls.AccessRights;
 using System;
 using System.Collections.Generic;
 using System.Linq;

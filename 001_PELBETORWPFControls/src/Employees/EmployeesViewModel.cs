@@ -3,7 +3,6 @@ using PELBETOR.Core.Modules.Departments;
 using PELBETOR.Core.Modules.Employees;
 using PELBETOR.Core.Modules.Shifts;
 using PELBETOR.Core.Modules.Terminals;
-using PELBETOR.Core.Modules.WorkSchedules;
 using PELBETOR.WPF.Properties;
 using Newtonsoft.Json;
 using System;

@@ -8,9 +8,7 @@ namespace PELBETOR.WPF.Controls.Reports
     using System.Windows.Forms;
     using System.Windows.Shapes;
     using PELBETOR.Core.Modules;
-    using PELBETOR.WPF.Controls.AdConnect.Users;
     using System.IO;
-    using PELBETOR.WPF.Dialogs;
 
     /// <summary>
     /// Interaction logic for ExportDepartmentReportsDialog.xaml

@@ -1,6 +1,4 @@
 using PELBETOR.Core.Modules.Absences;
-using PELBETOR.Core.Modules.NonrecordedAbsences;
-using PELBETOR.Core.Modules.WageTypes;
 using PELBETOR.Core.Modules.Workdays;
 using System.Collections.Generic;
 

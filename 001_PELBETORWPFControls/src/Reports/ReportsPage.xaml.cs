@@ -1,27 +1,10 @@
 using System.Windows;
 using System.Windows.Automation.Peers;
 using System.Windows.Controls;
-using PELBETOR.Core.Controllers;
 using PELBETOR.Core;
-using PELBETOR.WPF.Controls.AdConnect.Users;
 using PELBETOR.Core.Modules;
-using PELBETOR.Modules;
-using PELBETOR.Controllers;
 using Microsoft.Win32;
-using Telerik.Windows.Controls.Export;
-using Telerik.Windows.Controls.FixedDocumentRecordSourceProviders;
-using Telerik.Windows.Controls.GridView;
-using PELBETOR.WPF.Controls.Rasporedi.Bolovanja;
-using PELBETOR.WPF.Dialogs;
-using PELBETOR.WPF.Controls.Settings;
-using PELBETOR.Core.Modules.Readers;
-using PELBETOR.Core.Devices;
-using PELBETOR.Core.Devices.Fargo;
-using PELBETOR.Core.Devices.Nitgen;
-using PELBETOR.WPF.Controls.AccessControl;
-using PELBETOR.Core.Modules.Department;
 using static System.Net.Mime.MediaTypeNames;
-using PELBETOR.WPF.Dialogs.Fargo;
 using System.Windows.Threading;
 using System.Linq.Expressions;
 

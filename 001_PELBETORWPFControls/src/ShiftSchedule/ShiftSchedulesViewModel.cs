@@ -1,4 +1,3 @@
-using PELBETOR.Core.Infrastructure.Communication.Models;
 using PELBETOR.Core.Modules;
 using PELBETOR.Core.Modules.ShiftSchedules;
 using System;

@@ -1,4 +1,3 @@
-using PELBETOR.Modules.LaunchBar;
 using System.Windows.Controls;
 
 namespace PELBETOR.WPF.Controls.Shifts

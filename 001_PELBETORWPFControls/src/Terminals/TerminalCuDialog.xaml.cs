@@ -1,3 +1,4 @@
+using TerminalTypeCode = TerminalDevice.Interface.Constants.TerminalTypeCode;
 using PELBETOR.Core.Modules;
 using PELBETOR.Core.Modules.Terminals;
 using PELBETOR.Core.Modules.Workdays;
