@@ -1,5 +1,8 @@
 using PELBETOR.Core.Modules;
+using PELBETOR.Core.Modules.Terminals;
+using PELBETOR.Core.Modules.Workdays;
 using PELBETOR.Core.Properties;
+using PELBETOR.WPF.Properties;
 using PELBETOR.WPF.Views;
 using System;
 using System.Diagnostics;
@@ -63,12 +66,19 @@ namespace PELBETOR.WPF
 
                     // Попълване на факт.ИД на потребителя
                     AppData.User = new UserModel() { UserName = "Administrator", UserType = UserType.Admin };
+                    AppData.IncludePersonId = AppParameter.GetBitValue(AppParameterCode.IncludePersonId);
 
                     // Стартиране на нишка за запазване в базата данни на начина за времево обозначение и SYNC DATE и TIME
                     Thread thread = new Thread(() => SaveAppParametersThread(licenceDialog.TimeDesignation, licenceDialog.TimeSyncDateTime));
                     // A foreground thread: the process stays alive until both parameters are
                     // saved, even after the window closes.
                     thread.Start();
+
+                    // The terminals are synced by this background thread alone; the Terminals
+                    // screen only marks a terminal for the next sync.
+                    Thread terminalSyncThread = new Thread(TerminalSyncThread);
+                    terminalSyncThread.IsBackground = true;
+                    terminalSyncThread.Start();
                 }
             }
             catch (Exception ex)
@@ -114,6 +124,32 @@ namespace PELBETOR.WPF
             // handler, which logs it but cannot keep the process alive.
             AppParameter.SetAppParameter(appParameter1);
             AppParameter.SetAppParameter(appParameter2);
+        }
+
+        /// <summary>
+        /// Syncs every active terminal and then turns the new logs into workdays, then waits
+        /// download_interval minutes (read again each time, so a changed setting applies to the
+        /// next wait) and starts over. A failed round is logged and the next one runs as usual.
+        /// </summary>
+        private void TerminalSyncThread()
+        {
+            while (true)
+            {
+                try
+                {
+                    TerminalJobsService terminalJobsService = new TerminalJobsService();
+                    foreach (TerminalModel terminal in new TerminalServices(Settings.Default.OLAP_QL, Settings.Default.RANX_LKP).GetAllTerminals())
+                    {
+                        terminalJobsService.SyncTerminal(terminal.Id);
+                    }
+                    new WorkdayServices().CalculateWorkdaysFromNewLogs();
+                }
+                catch (Exception ex)
+                {
+                    SolvatorLogger.LogError(LogErrorType.Terminal, ex);
+                }
+                Thread.Sleep(TimeSpan.FromMinutes(Math.Max(1, (double)AppParameter.GetDecimalValue(AppParameterCode.DownloadInterval))));
+            }
         }
 
         /// <summary>
