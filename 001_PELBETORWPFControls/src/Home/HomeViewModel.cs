@@ -17,6 +17,8 @@ namespace PELBETOR.WPF.Controls.Home
             // The stored setting is read through the property setter, so construction also writes
             // it back and saves the settings file.
             ShowManuals = Settings.Default.SM8J_QWE3;
+            // The view binds ShowManuals and ManualsVisibility.
+            homeView.DataContext = this;
         }
 
         #region Properties
@@ -35,6 +37,9 @@ namespace PELBETOR.WPF.Controls.Home
                 // explicit save step.
                 Settings.Default.SM8J_QWE3 = ShowManuals;
                 Settings.Default.Save();
+                // The manuals panel follows the check box.
+                OnPropertyChanged("ShowManuals");
+                OnPropertyChanged("ManualsVisibility");
             }
         }
 
