@@ -24,6 +24,22 @@ namespace PELBETOR.Tests
         protected static IUnitOfWork UnitOfWork => UnitOfWorkFactory.UnitOfWork;
 
         /// <summary>
+        /// Check-in 07:45-08:15, work 08:00-16:00 at fixed times, check-out 15:45-16:15, a break of
+        /// up to 30 minutes between 11:00 and 13:00, 8 hours, overtime longer than the shift from
+        /// 30 minutes on.
+        /// </summary>
+        protected static ShiftModel DayShift(int overtimeMode = 0) => new ShiftModel
+        {
+            Designation = "1", Name = "Prva",
+            CheckInStartTime = Time(7, 45), CheckInEndTime = Time(8, 15), WorkStartMode = 1, WorkStartTime = Time(8, 0),
+            CheckOutStartTime = Time(15, 45), CheckOutEndTime = Time(16, 15), WorkEndMode = 1, WorkEndTime = Time(16, 0),
+            BreakOutStartTime = Time(11, 0), BreakOutEndTime = Time(13, 0), BreakOutDurationTime = Time(0, 30),
+            WorkTimeTotal = Time(8, 0), OvertimeMode = overtimeMode, OvertimeRule = 0, WorkMinOvertime = Time(0, 30)
+        };
+
+        protected static TimeSpan Time(int hours, int minutes) => new TimeSpan(hours, minutes, 0);
+
+        /// <summary>
         /// Employees go in through the repository: without a licence the program adds none.
         /// </summary>
         protected static Employee AddEmployee(string terminalId, string firstName, string cardNumber = null)

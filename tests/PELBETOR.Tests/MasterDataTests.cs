@@ -65,7 +65,7 @@ namespace PELBETOR.Tests
             services.AssignShiftSchedule(schedule.Id, Guid.Empty, new DateTime(2024, 3, 4), true);
 
             var employees = new PELBETOR.Core.Modules.Employees.EmployeeServices("", "");
-            Assert.Equal("D", employees.GetShiftModel(employee.Employee_PK, new DateTime(2024, 3, 6)).Designation);
+            Assert.Equal("1", employees.GetShiftModel(employee.Employee_PK, new DateTime(2024, 3, 6)).Designation);
             Assert.Null(employees.GetShiftModel(employee.Employee_PK, new DateTime(2024, 3, 7)));
             Assert.Null(employees.GetShiftModel(employee.Employee_PK, new DateTime(2024, 3, 3)));
             Assert.False(services.CanDeleteShiftSchedule(schedule.Id));
@@ -89,28 +89,6 @@ namespace PELBETOR.Tests
 
             services.DeleteWorkCode(seeded.Id);
             Assert.Equal(2, services.GetAllWorkCodes().Count());
-        }
-
-        internal static ShiftModel DayShift()
-        {
-            return new ShiftModel
-            {
-                Designation = "D",
-                Name = "Dnevna",
-                CheckInStartTime = new TimeSpan(7, 45, 0),
-                CheckInEndTime = new TimeSpan(8, 5, 0),
-                WorkStartMode = 1,
-                WorkStartTime = new TimeSpan(8, 0, 0),
-                CheckOutStartTime = new TimeSpan(15, 55, 0),
-                CheckOutEndTime = new TimeSpan(16, 15, 0),
-                WorkEndMode = 1,
-                WorkEndTime = new TimeSpan(16, 0, 0),
-                BreakOutStartTime = new TimeSpan(11, 0, 0),
-                BreakOutEndTime = new TimeSpan(13, 0, 0),
-                BreakOutDurationTime = new TimeSpan(0, 30, 0),
-                WorkTimeTotal = new TimeSpan(8, 0, 0),
-                WorkMinOvertime = new TimeSpan(0, 30, 0)
-            };
         }
 
         /// <summary>

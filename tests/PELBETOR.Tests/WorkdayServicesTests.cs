@@ -15,44 +15,28 @@ namespace PELBETOR.Tests
     {
         private readonly WorkdayServices services = new WorkdayServices();
 
-        private static TimeSpan T(int hours, int minutes) => new TimeSpan(hours, minutes, 0);
-
-        /// <summary>
-        /// Check-in 07:45-08:15, work 08:00-16:00 at fixed times, check-out 15:45-16:15, a break of
-        /// up to 30 minutes between 11:00 and 13:00, 8 hours, overtime longer than the shift from
-        /// 30 minutes on.
-        /// </summary>
-        private static ShiftModel DayShift(int overtimeMode) => new ShiftModel
-        {
-            Designation = "1", Name = "Prva",
-            CheckInStartTime = T(7, 45), CheckInEndTime = T(8, 15), WorkStartMode = 1, WorkStartTime = T(8, 0),
-            CheckOutStartTime = T(15, 45), CheckOutEndTime = T(16, 15), WorkEndMode = 1, WorkEndTime = T(16, 0),
-            BreakOutStartTime = T(11, 0), BreakOutEndTime = T(13, 0), BreakOutDurationTime = T(0, 30),
-            WorkTimeTotal = T(8, 0), OvertimeMode = overtimeMode, OvertimeRule = 0, WorkMinOvertime = T(0, 30)
-        };
-
         [Fact]
         public void ExampleDayShiftCountsLateArrivalOutsAndOvertime()
         {
             var date = new DateTime(2024, 3, 6);
             WorkdayModel Example(int overtimeMode, bool calculateOvertime) => services.GetWorkdayForExample(
-                date, DayShift(overtimeMode), T(8, 10), T(12, 0), T(12, 40), T(17, 30), T(14, 0), T(14, 20), calculateOvertime);
+                date, DayShift(overtimeMode), Time(8, 10), Time(12, 0), Time(12, 40), Time(17, 30), Time(14, 0), Time(14, 20), calculateOvertime);
 
             var workday = Example(0, false);
-            Assert.Equal(T(0, 10), workday.LateArrivalTime);
-            Assert.Equal(date.Add(T(8, 10)), workday.WorkStartTime);
-            Assert.Equal(date.Add(T(16, 0)), workday.WorkEndTime);
-            Assert.Equal(T(0, 40), workday.BreakOutsTotalTime);
+            Assert.Equal(Time(0, 10), workday.LateArrivalTime);
+            Assert.Equal(date.Add(Time(8, 10)), workday.WorkStartTime);
+            Assert.Equal(date.Add(Time(16, 0)), workday.WorkEndTime);
+            Assert.Equal(Time(0, 40), workday.BreakOutsTotalTime);
             Assert.True(workday.IsBreakOutsIrregular);
-            Assert.Equal(T(0, 20), workday.PrivateOutsTotalTime);
+            Assert.Equal(Time(0, 20), workday.PrivateOutsTotalTime);
             // 08:10 to 16:00 less the private out; the break counts as work time.
-            Assert.Equal(T(7, 30), workday.WorkTotalTime);
-            Assert.Equal(T(0, 30), workday.TotalSubtractionTime);
+            Assert.Equal(Time(7, 30), workday.WorkTotalTime);
+            Assert.Equal(Time(0, 30), workday.TotalSubtractionTime);
             // Presence of 9 hours, less the private out, is an hour longer than the shift: counted
             // only once approved, or always with automatic overtime.
             Assert.Equal(TimeSpan.Zero, workday.Overtime);
-            Assert.Equal(T(1, 0), Example(0, true).Overtime);
-            Assert.Equal(T(1, 0), Example(1, false).Overtime);
+            Assert.Equal(Time(1, 0), Example(0, true).Overtime);
+            Assert.Equal(Time(1, 0), Example(1, false).Overtime);
         }
 
         [Fact]
@@ -60,20 +44,20 @@ namespace PELBETOR.Tests
         {
             var shift = new ShiftModel
             {
-                CheckInStartTime = T(21, 45), CheckInEndTime = T(22, 15), WorkStartMode = 1, WorkStartTime = T(22, 0),
-                CheckOutStartTime = T(5, 45), CheckOutEndTime = T(6, 15), WorkEndMode = 1, WorkEndTime = T(6, 0),
-                BreakOutStartTime = T(1, 0), BreakOutEndTime = T(3, 0), BreakOutDurationTime = T(0, 30),
-                WorkTimeTotal = T(8, 0), WorkMinOvertime = T(0, 30)
+                CheckInStartTime = Time(21, 45), CheckInEndTime = Time(22, 15), WorkStartMode = 1, WorkStartTime = Time(22, 0),
+                CheckOutStartTime = Time(5, 45), CheckOutEndTime = Time(6, 15), WorkEndMode = 1, WorkEndTime = Time(6, 0),
+                BreakOutStartTime = Time(1, 0), BreakOutEndTime = Time(3, 0), BreakOutDurationTime = Time(0, 30),
+                WorkTimeTotal = Time(8, 0), WorkMinOvertime = Time(0, 30)
             };
             var friday = new DateTime(2024, 3, 8);
 
-            var workday = services.GetWorkdayForExample(friday, shift, T(21, 50), T(2, 0), T(2, 30), T(6, 10), T(2, 0), T(2, 0), false);
+            var workday = services.GetWorkdayForExample(friday, shift, Time(21, 50), Time(2, 0), Time(2, 30), Time(6, 10), Time(2, 0), Time(2, 0), false);
 
-            Assert.Equal(friday.AddDays(1).Add(T(6, 0)), workday.WorkEndTime);
-            Assert.Equal(T(8, 0), workday.WorkTotalTime);
+            Assert.Equal(friday.AddDays(1).Add(Time(6, 0)), workday.WorkEndTime);
+            Assert.Equal(Time(8, 0), workday.WorkTotalTime);
             // The seeded night is 22:00 to 06:00; the hours after midnight fall on Saturday.
-            Assert.Equal(T(8, 0), workday.NightShiftTotalTime);
-            Assert.Equal(T(6, 0), workday.SaturdayShiftTotalTime);
+            Assert.Equal(Time(8, 0), workday.NightShiftTotalTime);
+            Assert.Equal(Time(6, 0), workday.SaturdayShiftTotalTime);
             Assert.False(workday.IsBreakOutsIrregular);
         }
 
@@ -88,25 +72,25 @@ namespace PELBETOR.Tests
             var holiday = new DateTime(2024, 5, 1);
             // Key 2 is the break and key 4 the private out on the seeded terminal; the next log
             // ends the out.
-            AddLogs("1", saturday, (T(7, 55), 0), (T(12, 0), 2), (T(12, 30), 0), (T(16, 5), 0));
-            AddLogs("2", holiday, (T(8, 0), 1), (T(10, 0), 4), (T(10, 20), 1), (T(16, 0), 1));
+            AddLogs("1", saturday, (Time(7, 55), 0), (Time(12, 0), 2), (Time(12, 30), 0), (Time(16, 5), 0));
+            AddLogs("2", holiday, (Time(8, 0), 1), (Time(10, 0), 4), (Time(10, 20), 1), (Time(16, 0), 1));
 
             services.CalculateWorkdaysFromNewLogs();
 
             Assert.All(UnitOfWork.GenericRepository<TerminalLog>().Get(), q => Assert.True(q.IsProcessed));
             var anaDay = services.GetWorkday(ana, saturday);
-            Assert.Equal(saturday.Add(T(7, 55)), anaDay.CheckInTime);
-            Assert.Equal(saturday.Add(T(8, 0)), anaDay.WorkStartTime);
-            Assert.Equal(T(0, 30), anaDay.BreakOutsTotalTime);
-            Assert.Equal(T(8, 0), anaDay.WorkTotalTime);
-            Assert.Equal(T(8, 0), anaDay.SaturdayShiftTotalTime);
+            Assert.Equal(saturday.Add(Time(7, 55)), anaDay.CheckInTime);
+            Assert.Equal(saturday.Add(Time(8, 0)), anaDay.WorkStartTime);
+            Assert.Equal(Time(0, 30), anaDay.BreakOutsTotalTime);
+            Assert.Equal(Time(8, 0), anaDay.WorkTotalTime);
+            Assert.Equal(Time(8, 0), anaDay.SaturdayShiftTotalTime);
             Assert.Equal("Normalni rad", anaDay.WorkCode.Name);
             Assert.Null(anaDay.ModifiedDate);
             var benDay = services.GetWorkday(ben, holiday);
-            Assert.Equal(T(0, 20), benDay.PrivateOutsTotalTime);
-            Assert.Equal(T(7, 40), benDay.WorkTotalTime);
-            Assert.Equal(T(0, 20), benDay.Undertime);
-            Assert.Equal(T(7, 40), benDay.HolidayShiftTotalTime);
+            Assert.Equal(Time(0, 20), benDay.PrivateOutsTotalTime);
+            Assert.Equal(Time(7, 40), benDay.WorkTotalTime);
+            Assert.Equal(Time(0, 20), benDay.Undertime);
+            Assert.Equal(Time(7, 40), benDay.HolidayShiftTotalTime);
             Assert.Equal(TimeSpan.Zero, benDay.SaturdayShiftTotalTime);
         }
 
@@ -115,23 +99,23 @@ namespace PELBETOR.Tests
         {
             var employee = AddEmployeeWithDayShift("1");
             var date = new DateTime(2024, 3, 6);
-            AddLogs("1", date, (T(8, 0), 0), (T(16, 0), 0));
+            AddLogs("1", date, (Time(8, 0), 0), (Time(16, 0), 0));
             Assert.True(services.RecalculateWorkdays(Guid.Empty, date, date, true));
 
             var workday = services.GetWorkday(employee, date);
-            workday.WorkEndTime = date.Add(T(18, 0));
+            workday.WorkEndTime = date.Add(Time(18, 0));
             workday.CalculateOvertime = true;
             services.UpdateWorkday(workday);
 
             Assert.True(services.RecalculateWorkdays(Guid.Empty, date, date, true));
             var kept = services.GetWorkday(employee, date);
             Assert.NotNull(kept.ModifiedDate);
-            Assert.Equal(T(2, 0), kept.Overtime);
+            Assert.Equal(Time(2, 0), kept.Overtime);
 
             Assert.True(services.RecalculateWorkdays(Guid.Empty, date, date, false));
             var rebuilt = services.GetWorkday(employee, date);
             Assert.Null(rebuilt.ModifiedDate);
-            Assert.Equal(date.Add(T(16, 0)), rebuilt.CheckOutTime);
+            Assert.Equal(date.Add(Time(16, 0)), rebuilt.CheckOutTime);
             Assert.Equal(TimeSpan.Zero, rebuilt.Overtime);
         }
 
@@ -141,19 +125,9 @@ namespace PELBETOR.Tests
         /// </summary>
         private static Guid AddEmployeeWithDayShift(string terminalId)
         {
-            var unitOfWork = UnitOfWork;
-            var employee = new Employee
-            {
-                Employee_PK = Guid.NewGuid(),
-                Department_FK = unitOfWork.GenericRepository<Department>().Get().Single().Department_PK,
-                EmployeeCompanyId = terminalId, EmployeeTerminalId = terminalId,
-                FirstName = "Ime" + terminalId, LastName = "Prezime" + terminalId,
-                CreatedDate = DateTime.Now, ModifiedDate = DateTime.Now
-            };
-            unitOfWork.GenericRepository<Employee>().Insert(employee);
-            Assert.True(unitOfWork.Save());
+            var employee = AddEmployee(terminalId, "Ime" + terminalId);
 
-            var shift = new ShiftServices().GetAllShifts().FirstOrDefault() ?? new ShiftServices().AddShift(DayShift(0));
+            var shift = new ShiftServices().GetAllShifts().FirstOrDefault() ?? new ShiftServices().AddShift(DayShift());
             var workCode = UnitOfWork.GenericRepository<WorkCode>().Get().Single();
             var scheduleServices = new ShiftScheduleServices();
             var schedule = scheduleServices.AddShiftSchedule(new ShiftScheduleModel
@@ -164,7 +138,7 @@ namespace PELBETOR.Tests
                     new ShiftScheduleDayModel { Index = 1, Shift = new LookupItem { Id = shift.Id }, WorkCode = new LookupItem { Id = workCode.WorkCode_PK } }
                 }
             });
-            unitOfWork = UnitOfWork;
+            var unitOfWork = UnitOfWork;
             unitOfWork.GenericRepository<EmployeeShiftSchedule>().Insert(new EmployeeShiftSchedule
             {
                 EmployeeShiftSchedule_PK = Guid.NewGuid(), Employee_FK = employee.Employee_PK, ShiftSchedule_FK = schedule.Id,
