@@ -24,6 +24,19 @@ namespace PELBETOR.Tests
         }
 
         [Fact]
+        public void AWellFormedKeyOfAnotherInstallationIsRefused()
+        {
+            AddEmployee("1001", "Ana");
+            const string key = "AAAAAA-BBBBBB-CCCCCC-DDDDDD-EEEEEE";
+            var employees = new EmployeeServices("ABC123", key);
+            var terminals = new TerminalServices("ABC123", key);
+
+            Assert.Null(employees.AddEmployee(new EmployeeModel { FirstName = "Bo", LastName = "Bo", CardNumber = "", Department = new LookupItem() }));
+            Assert.Empty(employees.GetActiveEmployees());
+            Assert.Equal(1, terminals.GetTerminalsCount());
+        }
+
+        [Fact]
         public void WithoutALicenceOneTerminalIsKept()
         {
             var services = new TerminalServices("", "");

@@ -189,11 +189,11 @@ namespace PELBETOR.Core.Modules
         }
 
         /// <summary>
-        /// The time now as HHmmss.
+        /// The time now as yyyyMMddHHmmssff (16 characters).
         /// </summary>
         public static string GetCurrentTime()
         {
-            return DateTime.Now.ToString("HHmmss");
+            return DateTime.Now.ToString("yyyyMMddHHmmssff");
         }
 
         /// <summary>
