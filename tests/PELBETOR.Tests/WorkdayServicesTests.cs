@@ -64,8 +64,8 @@ namespace PELBETOR.Tests
         [Fact]
         public void NewLogsOfTwoEmployeesBecomeWorkdaysOnSaturdayAndHoliday()
         {
-            var ana = AddEmployeeWithDayShift("1");
-            var ben = AddEmployeeWithDayShift("2");
+            var ana = AddEmployeeWithShift("1");
+            var ben = AddEmployeeWithShift("2");
             // A holiday stored for another year matches the same day in every year.
             new HolidayServices().AddHoliday(new HolidayBindingModel { Name = "Praznik rada", Date = new DateTime(2023, 5, 1) });
             var saturday = new DateTime(2024, 6, 1);
@@ -95,9 +95,59 @@ namespace PELBETOR.Tests
         }
 
         [Fact]
+        public void OvertimeLongerThanTheShiftStartsAtTheFixedWorkStart()
+        {
+            var date = new DateTime(2024, 3, 6);
+            var workday = services.GetWorkdayForExample(date, DayShift(1), Time(7, 52), Time(12, 0), Time(12, 0), Time(17, 10), Time(14, 0), Time(14, 0), false);
+
+            Assert.Equal(date.Add(Time(8, 0)), workday.WorkStartTime);
+            Assert.Equal(Time(1, 10), workday.Overtime);
+        }
+
+        [Fact]
+        public void ACheckOutLongAfterTheShiftEndsItsWorkday()
+        {
+            var employee = AddEmployeeWithShift("1", DayShift(1));
+            var date = new DateTime(2024, 3, 6);
+            AddLogs("1", date, (Time(8, 0), 0));
+            services.CalculateWorkdaysFromNewLogs();
+            AddLogs("1", date, (Time(19, 0), 0));
+            services.CalculateWorkdaysFromNewLogs();
+
+            var workday = services.GetWorkday(employee, date);
+            Assert.Equal(date.Add(Time(19, 0)), workday.CheckOutTime);
+            Assert.Equal(Time(8, 0), workday.WorkTotalTime);
+            Assert.Equal(Time(3, 0), workday.Overtime);
+            Assert.True(workday.IsOutsideOfShift);
+        }
+
+        [Fact]
+        public void AShiftFromMidnightKeepsOneWorkdayOverTwoSyncs()
+        {
+            var employee = AddEmployeeWithShift("1", new ShiftModel
+            {
+                Designation = "3", Name = "Treća",
+                CheckInStartTime = Time(23, 30), CheckInEndTime = Time(0, 30), WorkStartMode = 1, WorkStartTime = Time(0, 0),
+                CheckOutStartTime = Time(7, 30), CheckOutEndTime = Time(8, 30), WorkEndMode = 1, WorkEndTime = Time(8, 0),
+                BreakOutStartTime = Time(3, 0), BreakOutEndTime = Time(4, 0), BreakOutDurationTime = Time(0, 30),
+                WorkTimeTotal = Time(8, 0), WorkMinOvertime = Time(0, 30)
+            });
+            var date = new DateTime(2024, 3, 15);
+            AddLogs("1", date, (Time(23, 50), 0));
+            services.CalculateWorkdaysFromNewLogs();
+            AddLogs("1", date.AddDays(1), (Time(8, 5), 0));
+            services.CalculateWorkdaysFromNewLogs();
+
+            var workday = services.GetWorkdaysByQuery(employee, date, date.AddDays(1)).Single();
+            Assert.Equal(date.Add(Time(23, 50)), workday.CheckInTime);
+            Assert.Equal(date.AddDays(1).Add(Time(8, 5)), workday.CheckOutTime);
+            Assert.Equal(Time(8, 0), workday.WorkTotalTime);
+        }
+
+        [Fact]
         public void ManualUpdateSurvivesRecalculationThatExcludesModified()
         {
-            var employee = AddEmployeeWithDayShift("1");
+            var employee = AddEmployeeWithShift("1");
             var date = new DateTime(2024, 3, 6);
             AddLogs("1", date, (Time(8, 0), 0), (Time(16, 0), 0));
             Assert.True(services.RecalculateWorkdays(Guid.Empty, date, date, true));
@@ -120,14 +170,15 @@ namespace PELBETOR.Tests
         }
 
         /// <summary>
-        /// An employee of the seeded department whose one-day schedule gives the day shift on
-        /// every date from 2024.
+        /// An employee of the seeded department whose one-day schedule gives the new shift, or
+        /// else the first shift or the day shift, on every date from 2024.
         /// </summary>
-        private static Guid AddEmployeeWithDayShift(string terminalId)
+        private static Guid AddEmployeeWithShift(string terminalId, ShiftModel newShift = null)
         {
             var employee = AddEmployee(terminalId, "Ime" + terminalId);
 
-            var shift = new ShiftServices().GetAllShifts().FirstOrDefault() ?? new ShiftServices().AddShift(DayShift());
+            var shift = newShift != null ? new ShiftServices().AddShift(newShift)
+                : new ShiftServices().GetAllShifts().FirstOrDefault() ?? new ShiftServices().AddShift(DayShift());
             var workCode = UnitOfWork.GenericRepository<WorkCode>().Get().Single();
             var scheduleServices = new ShiftScheduleServices();
             var schedule = scheduleServices.AddShiftSchedule(new ShiftScheduleModel

@@ -585,8 +585,8 @@ namespace PELBETOR.WPF.Controls.Workdays
                 if (workday != null)
                 {
 
-                    tsStartWork.Value = workday.WorkStartTime.TimeOfDay;
-                    tsEndWork.Value = workday.WorkEndTime.TimeOfDay;
+                    tsStartWork.Value = workday.CheckInTime.TimeOfDay;
+                    tsEndWork.Value = workday.CheckOutTime.TimeOfDay;
                     chkCalculateOvertime.IsChecked = workday.CalculateOvertime;
                     cuWorkday.WorkdayAbsences = workday.WorkdayAbsences;
                 }

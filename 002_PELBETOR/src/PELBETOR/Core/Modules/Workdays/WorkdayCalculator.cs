@@ -94,7 +94,8 @@ namespace PELBETOR.Core.Modules.Workdays
         }
 
         /// <summary>
-        /// The span in which terminal logs belong to the shift on the date.
+        /// The span around the shift on the date in which terminal logs belong to it; the
+        /// services stretch its end up to the next day's span.
         /// </summary>
         public static DateTimePeriod GetLogPeriod(ShiftModel shift, DateTime date)
         {
@@ -171,12 +172,12 @@ namespace PELBETOR.Core.Modules.Workdays
                 outsideRule ? Min(model.WorkEndTime, periodEnd) : model.WorkEndTime, nonWorkOuts) - model.BreakOutSubtractionTime;
             regular = Min(regular, shift.WorkTimeTotal);
 
-            // Overtime is measured on the presence (check-in to check-out), so work before a
-            // fixed start or after a fixed end can still be overtime; below the minimum it is
-            // not overtime at all.
+            // Overtime is measured from the work start to the check-out, so work after a fixed
+            // end can still be overtime, time before a fixed start cannot; below the minimum it
+            // is not overtime at all.
             TimeSpan extra = outsideRule
                 ? outside
-                : Worked(checkIn, checkOut, nonWorkOuts) - model.BreakOutSubtractionTime - shift.WorkTimeTotal;
+                : Worked(model.WorkStartTime, checkOut, nonWorkOuts) - model.BreakOutSubtractionTime - shift.WorkTimeTotal;
             TimeSpan overtime = model.CalculateOvertime && extra > TimeSpan.Zero && extra >= shift.WorkMinOvertime ? extra : TimeSpan.Zero;
 
             model.WorkTotalTime = RoundDown(Minutes(regular), settings.WorkTimeRoundingMinutes);

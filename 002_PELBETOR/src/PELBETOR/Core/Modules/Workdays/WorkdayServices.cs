@@ -401,7 +401,24 @@ namespace PELBETOR.Core.Modules.Workdays
         private static DateTimePeriod GetPeriod(EmployeeModel employee, DateTime date, CalcData data)
         {
             var shift = SolvatorModel.GetShift(employee, data.ShiftSchedules, data.Shifts, date);
-            return shift == null ? null : WorkdayCalculator.GetLogPeriod(shift, date);
+            return shift == null ? null : GetLogPeriod(employee, shift, date, data);
+        }
+
+        /// <summary>
+        /// The shift's log period, reaching up to the next day's log period (of its scheduled
+        /// shift, or of this shift on a day off), so a check-out long after the shift still ends
+        /// the workday.
+        /// </summary>
+        private static DateTimePeriod GetLogPeriod(EmployeeModel employee, ShiftModel shift, DateTime date, CalcData data)
+        {
+            var period = WorkdayCalculator.GetLogPeriod(shift, date);
+            var nextShift = SolvatorModel.GetShift(employee, data.ShiftSchedules, data.Shifts, date.AddDays(1)) ?? shift;
+            DateTime nextStart = WorkdayCalculator.GetLogPeriod(nextShift, date.AddDays(1)).StartDateTime;
+            if (nextStart > period.EndDateTime)
+            {
+                period.EndDateTime = nextStart.AddTicks(-1);
+            }
+            return period;
         }
 
         private static bool Contains(DateTimePeriod period, DateTime time)
@@ -433,14 +450,14 @@ namespace PELBETOR.Core.Modules.Workdays
         private void RebuildWorkday(IUnitOfWork unitOfWork, EmployeeModel employee, DateTime date, IEnumerable<TerminalLog> employeeLogs,
             CalcData data, bool excludeModified)
         {
-            var existing = FindWorkday(unitOfWork, employee.Id, date);
+            var shift = SolvatorModel.GetShift(employee, data.ShiftSchedules, data.Shifts, date);
+            var existing = FindWorkday(unitOfWork, employee.Id, date, shift == null ? null : GetLogPeriod(employee, shift, date, data));
             bool modified = existing != null && existing.ModifiedDate.HasValue;
             if (modified && excludeModified)
             {
                 return;
             }
 
-            var shift = SolvatorModel.GetShift(employee, data.ShiftSchedules, data.Shifts, date);
             var model = shift == null ? null : BuildFromLogs(employee, date, shift, employeeLogs, existing != null && existing.CalculateOvertime, data);
             if (model == null)
             {
@@ -465,7 +482,7 @@ namespace PELBETOR.Core.Modules.Workdays
         private WorkdayModel BuildFromLogs(EmployeeModel employee, DateTime date, ShiftModel shift, IEnumerable<TerminalLog> employeeLogs,
             bool overtimeApproved, CalcData data)
         {
-            var period = WorkdayCalculator.GetLogPeriod(shift, date);
+            var period = GetLogPeriod(employee, shift, date, data);
             var previous = GetPeriod(employee, date.AddDays(-1), data);
             var logs = employeeLogs
                 .Where(q => Contains(period, q.LogDateTime) && !Contains(previous, q.LogDateTime))
@@ -517,11 +534,16 @@ namespace PELBETOR.Core.Modules.Workdays
             return result;
         }
 
-        private static Workday FindWorkday(IUnitOfWork unitOfWork, Guid employeeId, DateTime date)
+        /// <summary>
+        /// A workday of a shift day starts within that day's log period, which for a shift from
+        /// midnight begins the evening before; without a period, within the date.
+        /// </summary>
+        private static Workday FindWorkday(IUnitOfWork unitOfWork, Guid employeeId, DateTime date, DateTimePeriod period = null)
         {
-            DateTime end = date.AddDays(1);
+            DateTime start = period?.StartDateTime ?? date;
+            DateTime end = period?.EndDateTime ?? date.AddDays(1);
             return unitOfWork.GenericRepository<Workday>()
-                .Get(q => q.Employee_FK == employeeId && q.StartDateTime >= date && q.StartDateTime < end)
+                .Get(q => q.Employee_FK == employeeId && q.StartDateTime >= start && q.StartDateTime < end)
                 .FirstOrDefault();
         }
 
