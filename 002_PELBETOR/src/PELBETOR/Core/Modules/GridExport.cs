@@ -64,7 +64,7 @@ namespace PELBETOR.Core.Modules
                 }
                 else
                 {
-                    book.ExportAsFixedFormat(fileType, fileName, quality, ignorePageSpaces, openAfterPublish, from, to, includeDocProps);
+                    book.ExportAsFixedFormat(fileType, fileName, quality, includeDocProps, ignorePageSpaces, from, to, openAfterPublish);
                 }
             }
             catch (Exception ex)
@@ -234,7 +234,7 @@ namespace PELBETOR.Core.Modules
                         // The logo covers rows 1 to 4 of columns A and B. Company and report names
                         // are therefore written in column 4, beside it. A missing image only
                         // leaves the area blank and does not stop the export.
-                        sheet.Range[sheet.Cells[1, 1], sheet.Cells[4, 2]].Merge();
+                        sheet[sheet.Cells[1, 1], sheet.Cells[4, 2]].Merge();
                         sheet.Shapes.AddPicture(Application.StartupPath +
                             @"\logo.png", Microsoft.Office.Core.MsoTriState.msoFalse,
                             Microsoft.Office.Core.MsoTriState.msoCTrue, 0, 0, 160, 44);
@@ -273,11 +273,11 @@ namespace PELBETOR.Core.Modules
                         sheet.Cells[endRow, 2].Interior.Color = ColorTranslator.ToOle((Color)converter.ConvertFromString("#2A579A"));
                         sheet.Cells[endRow, 3].Font.Color = ColorTranslator.ToOle((Color)converter.ConvertFromString("#F2F2F2"));
                         sheet.Cells[endRow, 3].Interior.Color = ColorTranslator.ToOle((Color)converter.ConvertFromString("#2A579A"));
-                        sheet.Range[sheet.Cells[endRow, 1], sheet.Cells[endRow, 3]].Merge();
+                        sheet[sheet.Cells[endRow, 1], sheet.Cells[endRow, 3]].Merge();
                         // The value cell spans column 4 through the last table column. The same
                         // count is used below for borders and remark merges, so the header block
                         // is exactly as wide as the table.
-                        sheet.Range[sheet.Cells[endRow, 4], sheet.Cells[endRow, columnDefinitions.Count()]].Merge();
+                        sheet[sheet.Cells[endRow, 4], sheet.Cells[endRow, columnDefinitions.Count()]].Merge();
                         sheet.Cells[endRow, 1].EntireRow.Font.Bold = true;
                         sheet.Cells[endRow, 1].NumberFormat = "@";
                         sheet.Cells[endRow, 1] = filter.Key + ":";
@@ -288,7 +288,7 @@ namespace PELBETOR.Core.Modules
                     // endRow already points past the last filter row, so the border range ends one
                     // row earlier.
                     var cellEnd = sheet.Cells[endRow - 1, columnDefinitions.Count()];
-                    var range = sheet.Range[cellStart, cellEnd];
+                    var range = sheet[cellStart, cellEnd];
                     range.Borders[Microsoft.Office.Interop.Excel.XlBordersIndex.xlEdgeLeft].LineStyle = Microsoft.Office.Interop.Excel.XlLineStyle.xlContinuous;
                     range.Borders[Microsoft.Office.Interop.Excel.XlBordersIndex.xlEdgeRight].LineStyle = Microsoft.Office.Interop.Excel.XlLineStyle.xlContinuous;
                     range.Borders[Microsoft.Office.Interop.Excel.XlBordersIndex.xlInsideHorizontal].LineStyle = Microsoft.Office.Interop.Excel.XlLineStyle.xlContinuous;
@@ -410,7 +410,7 @@ namespace PELBETOR.Core.Modules
                     }
 
                     cellEnd = sheet.Cells[endRow - 1, columnDefinitions.Count()];
-                    range = sheet.Range[cellStart, cellEnd];
+                    range = sheet[cellStart, cellEnd];
                     range.Borders[Microsoft.Office.Interop.Excel.XlBordersIndex.xlEdgeLeft].LineStyle = Microsoft.Office.Interop.Excel.XlLineStyle.xlContinuous;
                     range.Borders[Microsoft.Office.Interop.Excel.XlBordersIndex.xlEdgeRight].LineStyle = Microsoft.Office.Interop.Excel.XlLineStyle.xlContinuous;
                     range.Borders[Microsoft.Office.Interop.Excel.XlBordersIndex.xlInsideHorizontal].LineStyle = Microsoft.Office.Interop.Excel.XlLineStyle.xlContinuous;
@@ -427,14 +427,14 @@ namespace PELBETOR.Core.Modules
                     if (remarks.Count() > 0)
                     {
                         endRow += 2;
-                        sheet.Range[sheet.Cells[endRow, 1], sheet.Cells[endRow, columnDefinitions.Count()]].Merge();
+                        sheet[sheet.Cells[endRow, 1], sheet.Cells[endRow, columnDefinitions.Count()]].Merge();
                         sheet.Cells[endRow, 1] = "NAPOMENE:";
                         sheet.Cells[endRow, 1].EntireRow.Font.Bold = true;
 
                         foreach (var remark in remarks)
                         {
                             endRow++;
-                            sheet.Range[sheet.Cells[endRow, 1], sheet.Cells[endRow, columnDefinitions.Count()]].Merge();
+                            sheet[sheet.Cells[endRow, 1], sheet.Cells[endRow, columnDefinitions.Count()]].Merge();
                             sheet.Cells[endRow, 1].EntireRow.Font.Bold = true;
                             sheet.Cells[endRow, 1] = "    - " + remark;
                         }

@@ -9,6 +9,7 @@ namespace Microsoft.Office.Interop.Excel
 	[DefaultMember("_Default")]
 	[Guid("000208DB-0000-0000-C000-000000000046")]
 	[TypeIdentifier]
+	[InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
 	public interface Workbooks : IEnumerable
 	{
 		/// <summary>
@@ -16,7 +17,6 @@ namespace Microsoft.Office.Interop.Excel
 		/// </summary>
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(181)]
-		[LCIDConversion(1)]
 		[return: MarshalAs(UnmanagedType.Interface)]
 		Workbook Add([In][Optional][MarshalAs(UnmanagedType.Struct)] object Template);
 	}

@@ -63,10 +63,12 @@ namespace Microsoft.Office.Interop.Excel
 		}
 
 		/// <summary>
-		/// Range[first cell, last cell] is the block between the two.
+		/// Excel's Range[Cell1, Cell2], the block between the two cells; C# declares a property
+		/// with parameters only as an indexer, so it reads sheet[first cell, last cell].
 		/// </summary>
+		[IndexerName("Range")]
 		[DispId(197)]
-		Range Range
+		Range this[[In][MarshalAs(UnmanagedType.Struct)] object Cell1, [In][Optional][MarshalAs(UnmanagedType.Struct)] object Cell2]
 		{
 			[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
 			[DispId(197)]
