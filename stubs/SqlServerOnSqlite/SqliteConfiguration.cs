@@ -23,6 +23,7 @@ namespace SqlServerOnSqlite
                 .GetService(typeof(DbProviderServices));
             SetProviderServices(ProviderName, new SqliteProviderServices(inner));
             SetProviderFactoryResolver(new FactoryResolver());
+            AddInterceptor(new TSqlInterceptor());
         }
 
         /// <summary>The netstandard SQLiteConnection reports no factory; other connections

@@ -1,6 +1,8 @@
 using System;
+using System.IO;
 using System.Linq;
 using PELBETOR.Core.Modules;
+using PELBETOR.Core.Modules.Holidays;
 using PELBETOR.Data;
 using Xunit;
 
@@ -71,10 +73,23 @@ namespace PELBETOR.Tests
         }
 
         [Fact]
-        public void BackupNeedsAValidPath()
+        public void RestoreBringsBackTheBackedUpDataAndRefusesOtherFiles()
         {
-            Assert.Equal(0, Backuper.Backup("no folder/backup.bak"));
-            Assert.Equal(0, Backuper.Restore(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "missing.bak")));
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "PELBETOR-backup")).FullName;
+            var backup = Path.Combine(folder, "PELBETORDb.bak");
+            var holidays = new HolidayServices();
+            holidays.AddHoliday(new HolidayBindingModel { Name = "Nova godina", Date = new DateTime(2024, 1, 1) });
+            Assert.Equal(1, Backuper.Backup(backup));
+            holidays.AddHoliday(new HolidayBindingModel { Name = "Praznik rada", Date = new DateTime(2024, 5, 1) });
+
+            Assert.Equal(1, Backuper.Restore(backup));
+            Assert.Equal("Nova godina", holidays.GetAllHolidays().Single().Name);
+
+            var other = Path.Combine(folder, "other.bak");
+            File.WriteAllText(other, "no backup");
+            holidays.AddHoliday(new HolidayBindingModel { Name = "Praznik rada", Date = new DateTime(2024, 5, 1) });
+            Assert.Equal(-2, Backuper.Restore(other));
+            Assert.Equal(2, holidays.GetAllHolidays().Count());
         }
     }
 }

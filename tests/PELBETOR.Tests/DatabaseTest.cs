@@ -1,7 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using PELBETOR.Core.Modules;
+using PELBETOR.Core.Modules.Shifts;
+using PELBETOR.Core.Modules.ShiftSchedules;
 using PELBETOR.Data;
+using Xunit;
 
 namespace PELBETOR.Tests
 {
@@ -60,6 +64,51 @@ namespace PELBETOR.Tests
             uow.GenericRepository<Employee>().Insert(employee);
             uow.Save();
             return employee;
+        }
+
+        /// <summary>
+        /// An employee of the seeded department whose one-day schedule gives the new shift, or
+        /// else the first shift or the day shift, on every date from 2024.
+        /// </summary>
+        protected static Guid AddEmployeeWithShift(string terminalId, ShiftModel newShift = null)
+        {
+            var employee = AddEmployee(terminalId, "Ime" + terminalId);
+
+            var shift = newShift != null ? new ShiftServices().AddShift(newShift)
+                : new ShiftServices().GetAllShifts().FirstOrDefault() ?? new ShiftServices().AddShift(DayShift());
+            var workCode = UnitOfWork.GenericRepository<WorkCode>().Get().Single();
+            var scheduleServices = new ShiftScheduleServices();
+            var schedule = scheduleServices.AddShiftSchedule(new ShiftScheduleModel
+            {
+                Name = "Raspored " + terminalId,
+                ShiftScheduleDays = new List<ShiftScheduleDayModel>
+                {
+                    new ShiftScheduleDayModel { Index = 1, Shift = new LookupItem { Id = shift.Id }, WorkCode = new LookupItem { Id = workCode.WorkCode_PK } }
+                }
+            });
+            var unitOfWork = UnitOfWork;
+            unitOfWork.GenericRepository<EmployeeShiftSchedule>().Insert(new EmployeeShiftSchedule
+            {
+                EmployeeShiftSchedule_PK = Guid.NewGuid(), Employee_FK = employee.Employee_PK, ShiftSchedule_FK = schedule.Id,
+                DATETIME = new DateTime(2024, 1, 1), CreatedDate = DateTime.Now
+            });
+            Assert.True(unitOfWork.Save());
+            return employee.Employee_PK;
+        }
+
+        protected static void AddLogs(string terminalId, DateTime date, params (TimeSpan time, int keyCode)[] logs)
+        {
+            var unitOfWork = UnitOfWork;
+            var terminal = unitOfWork.GenericRepository<Terminal>().Get().Single();
+            foreach (var log in logs)
+            {
+                unitOfWork.GenericRepository<TerminalLog>().Insert(new TerminalLog
+                {
+                    TerminalLog_PK = Guid.NewGuid(), Terminal_FK = terminal.Terminal_PK, EmployeeId = terminalId,
+                    KeyCode = log.keyCode, LogDateTime = date.Add(log.time), CreatedDate = DateTime.Now
+                });
+            }
+            Assert.True(unitOfWork.Save());
         }
     }
 }

@@ -16,6 +16,7 @@ namespace PELBETOR.WPF.Controls.AppConfig
         private AppConfigView appConfigView;
         private TimeSpan nightShiftStartTime, nightShiftEndTime;
         private string validation;
+        private const string BackupFilter = "Rezervna kopija (*.bak)|*.bak";
         public string Title { get; set; }
         public bool IsBusy { get; set; }
         public string Status { get; set; }
@@ -113,6 +114,11 @@ namespace PELBETOR.WPF.Controls.AppConfig
         /// reloads the screen from storage.
         /// </summary>
         public DelegateCommand SaveCommand { get; set; }
+        public DelegateCommand BackupCommand { get; set; }
+        /// <summary>
+        /// Asks first, since the backup replaces all data, then reloads the screen from it.
+        /// </summary>
+        public DelegateCommand RestoreCommand { get; set; }
 
         /// <summary>
         /// DownloadIntervals must be filled before UpdateView runs, since UpdateView falls back to
@@ -123,6 +129,8 @@ namespace PELBETOR.WPF.Controls.AppConfig
             Title = "Sistemska podešavanja";
             DownloadIntervals = new List<int> { 5, 10, 15, 30, 60 };
             SaveCommand = new DelegateCommand(OnSaveExecuted);
+            BackupCommand = new DelegateCommand(OnBackupExecuted);
+            RestoreCommand = new DelegateCommand(OnRestoreExecuted);
             workdayServices = new WorkdayServices();
             appConfigView = new AppConfigView();
         }
@@ -334,6 +342,42 @@ namespace PELBETOR.WPF.Controls.AppConfig
             // Reloading from storage makes the form show what was actually persisted rather than
             // what was typed.
             UpdateView();
+        }
+
+        private void OnBackupExecuted(object parameter)
+        {
+            var dialog = new Microsoft.Win32.SaveFileDialog { Filter = BackupFilter, FileName = "PELBETORDb.bak" };
+            if (dialog.ShowDialog().GetValueOrDefault())
+            {
+                ShowBackupRestoreResult(Backuper.Backup(dialog.FileName), PELBETOR.Core.Properties.Resources.BackupRestoreDataNotExported);
+            }
+        }
+
+        private void OnRestoreExecuted(object parameter)
+        {
+            var dialog = new Microsoft.Win32.OpenFileDialog { Filter = BackupFilter };
+            if (dialog.ShowDialog().GetValueOrDefault() && new SolvatorDialog("Vraćanje rezervne kopije...",
+                "Svi trenutni podaci biće zamijenjeni podacima iz rezervne kopije.\n\nDa li ste sigurni da želite da vratite rezervnu kopiju?").ShowDialog().GetValueOrDefault())
+            {
+                ShowBackupRestoreResult(Backuper.Restore(dialog.FileName), PELBETOR.Core.Properties.Resources.BackupRestoreDataNotImported);
+                UpdateView();
+            }
+        }
+
+        /// <summary>
+        /// Backuper's result: 1 done, 0 path not valid, -1 not exported or imported, -2 not a backup
+        /// of this database.
+        /// </summary>
+        private void ShowBackupRestoreResult(int result, string failed)
+        {
+            RadWindow.Alert(new DialogParameters
+            {
+                Header = result == 1 ? PELBETOR.Core.Properties.Resources.BackupRestoreSuccessfulyTitle : "Greška",
+                Content = result == 1 ? PELBETOR.Core.Properties.Resources.BackupRestoreSuccessfuly
+                    : result == 0 ? PELBETOR.Core.Properties.Resources.BackupRestoreValidatePath
+                    : result == -2 ? PELBETOR.Core.Properties.Resources.BackupRestoreIncompatible : failed,
+                OkButtonContent = "U redu"
+            });
         }
 
         public void UpdateView()
