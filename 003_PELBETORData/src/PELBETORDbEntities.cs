@@ -85,7 +85,7 @@ namespace PELBETOR.Data
             modelBuilder.Entity<Terminal>().HasKey(e => e.Terminal_PK);
             modelBuilder.Entity<TerminalLog>().HasKey(e => e.TerminalLog_PK);
             modelBuilder.Entity<TerminalLog>().HasRequired(e => e.Terminal).WithMany(e => e.TerminalLog).HasForeignKey(e => e.Terminal_FK);
-            modelBuilder.Entity<TerminalWorkdayAbsenceType>().HasKey(e => new { e.Terminal_FK, e.WorkdayAbsenceType_FK });
+            modelBuilder.Entity<TerminalWorkdayAbsenceType>().HasKey(e => new { e.Terminal_FK, e.FuncKey });
             modelBuilder.Entity<TerminalWorkdayAbsenceType>().HasRequired(e => e.Terminal).WithMany(e => e.TerminalWorkdayAbsenceType).HasForeignKey(e => e.Terminal_FK);
             modelBuilder.Entity<TerminalWorkdayAbsenceType>().HasRequired(e => e.WorkdayAbsenceType).WithMany(e => e.TerminalWorkdayAbsenceType).HasForeignKey(e => e.WorkdayAbsenceType_FK);
             modelBuilder.Entity<WorkCode>().HasKey(e => e.WorkCode_PK);

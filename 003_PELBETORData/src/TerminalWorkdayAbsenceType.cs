@@ -3,8 +3,8 @@ namespace PELBETOR.Data
     using System;
     
     /// <summary>
-    /// Binds a function key of a terminal to a workday absence type; the terminal and the type
-    /// together are the key.
+    /// Binds a function key of a terminal to a workday absence type; the terminal and the function
+    /// key together are the key, so one type may sit on several keys.
     /// </summary>
     public class TerminalWorkdayAbsenceType
     {

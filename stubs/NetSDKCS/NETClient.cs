@@ -1,7 +1,8 @@
 // Stand-in for the Dahua NetSDK C# wrapper (assembly NetSDKCS). A real device and its native SDK
-// cannot be had here, so this keeps one plain in-memory device per address (users, fingerprints,
-// access-control records, clock, key labels) that a test or a run registers with AddDevice. Only
-// the members that TerminalDevice.Dahua calls exist; each one reads or changes that device state.
+// cannot be had here, so this keeps one plain in-memory device per address and port (users,
+// fingerprints, network interfaces, access-control records, clock, key labels) that a test or a run
+// registers with AddDevice. Only the members that TerminalDevice.Dahua calls exist; each one reads
+// or changes that device state.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -188,20 +189,23 @@ namespace NetSDKCS
     }
 
     /// <summary>
-    /// One device of the stand-in: what a terminal at Address holds.
+    /// One device of the stand-in: what a terminal at Address and Port holds.
     /// </summary>
     public class DahuaDevice
     {
         public string Address { get; set; }
+        public int Port { get; set; } = 37777;
         public string Username { get; set; }
         public string Password { get; set; }
         public string SerialNumber { get; set; }
         public string DeviceType { get; set; }
         public string SoftwareVersion { get; set; }
-        public string Mac { get; set; }
+        /// <summary>The network interfaces with their connection status and MAC.</summary>
+        public List<NET_DEV_NETINTERFACE_INFO> NetInterfaces { get; } = new List<NET_DEV_NETINTERFACE_INFO>();
         public TimeSpan ClockOffset { get; set; }
         public List<NET_ATTENDANCE_USERINFO> Users { get; } = new List<NET_ATTENDANCE_USERINFO>();
-        public Dictionary<string, byte[]> FingerPrints { get; } = new Dictionary<string, byte[]>();
+        /// <summary>Fingerprint templates by user id, all of one length.</summary>
+        public Dictionary<string, List<byte[]>> FingerPrints { get; } = new Dictionary<string, List<byte[]>>();
         public List<NET_RECORDSET_ACCESS_CTL_CARDREC> Records { get; } = new List<NET_RECORDSET_ACCESS_CTL_CARDREC>();
         /// <summary>Key labels by slot, slot 1 first.</summary>
         public List<string> KeyLabels { get; } = new List<string>();
@@ -211,6 +215,8 @@ namespace NetSDKCS
 
     public static class NETClient
     {
+        /// <summary>QueryDevState's state type of the network interfaces.</summary>
+        private const int NetInterfaceStateType = 69;
         private static readonly Dictionary<string, DahuaDevice> devices = new Dictionary<string, DahuaDevice>();
         private static readonly Dictionary<IntPtr, DahuaDevice> logins = new Dictionary<IntPtr, DahuaDevice>();
         private static readonly Dictionary<IntPtr, Queue<NET_RECORDSET_ACCESS_CTL_CARDREC>> finds = new Dictionary<IntPtr, Queue<NET_RECORDSET_ACCESS_CTL_CARDREC>>();
@@ -258,7 +264,7 @@ namespace NetSDKCS
             DahuaDevice device;
             lock (devices)
                 devices.TryGetValue(pchDVRIP ?? string.Empty, out device);
-            if (device == null)
+            if (device == null || device.Port != wDVRPort)
             {
                 Fail("NET_NETWORK_ERROR");
                 return IntPtr.Zero;
@@ -308,10 +314,14 @@ namespace NetSDKCS
             var device = Device(lLoginID);
             if (device == null)
                 return Fail("NET_INVALID_HANDLE");
-            var netInterface = (NET_DEV_NETINTERFACE_INFO)obj[0];
-            netInterface.szConnStatus = "Connected";
-            netInterface.szMAC = device.Mac;
-            obj[0] = netInterface;
+            if (nType != NetInterfaceStateType)
+                return Fail("NET_UNSUPPORTED");
+            for (var i = 0; i < Math.Min(obj.Length, device.NetInterfaces.Count); i++)
+            {
+                var netInterface = device.NetInterfaces[i];
+                netInterface.dwSize = ((NET_DEV_NETINTERFACE_INFO)obj[i]).dwSize;
+                obj[i] = netInterface;
+            }
             return true;
         }
 
@@ -321,7 +331,15 @@ namespace NetSDKCS
             if (device == null)
                 return Fail("NET_INVALID_HANDLE");
             var now = device.Now;
-            pDeviceTime = ToNetTime(now);
+            pDeviceTime = new NET_TIME
+            {
+                dwYear = (uint)now.Year,
+                dwMonth = (uint)now.Month,
+                dwDay = (uint)now.Day,
+                dwHour = (uint)now.Hour,
+                dwMinute = (uint)now.Minute,
+                dwSecond = (uint)now.Second
+            };
             return true;
         }
 
@@ -332,19 +350,6 @@ namespace NetSDKCS
                 return Fail("NET_INVALID_HANDLE");
             device.ClockOffset = ToDateTime(pDeviceTime) - DateTime.Now;
             return true;
-        }
-
-        public static NET_TIME ToNetTime(DateTime dateTime)
-        {
-            return new NET_TIME
-            {
-                dwYear = (uint)dateTime.Year,
-                dwMonth = (uint)dateTime.Month,
-                dwDay = (uint)dateTime.Day,
-                dwHour = (uint)dateTime.Hour,
-                dwMinute = (uint)dateTime.Minute,
-                dwSecond = (uint)dateTime.Second
-            };
         }
 
         private static DateTime ToDateTime(NET_TIME time)
@@ -373,12 +378,20 @@ namespace NetSDKCS
             var device = Device(lLoginID);
             if (device == null)
                 return Fail("NET_INVALID_HANDLE");
-            if (!device.FingerPrints.TryGetValue(pstuIn.szUserID ?? string.Empty, out var data))
+            if (!device.FingerPrints.TryGetValue(pstuIn.szUserID ?? string.Empty, out var templates) || templates.Count == 0)
                 return Fail("NET_ERROR_FINGERPRINT_NOTFOUND");
-            var length = Math.Min(data.Length, pstuOut.nMaxFingerDataLength);
-            Marshal.Copy(data, 0, pstuOut.pbyFingerData, length);
-            pstuOut.nRetFingerPrintCount = 1;
-            pstuOut.nRetFingerDataLength = length;
+            // The templates back to back, as many as the buffer holds; the data length is that
+            // of one template, as TerminalDeviceDahua reads it.
+            var count = 0;
+            var offset = 0;
+            while (count < templates.Count && offset + templates[count].Length <= pstuOut.nMaxFingerDataLength)
+            {
+                Marshal.Copy(templates[count], 0, pstuOut.pbyFingerData + offset, templates[count].Length);
+                offset += templates[count].Length;
+                count++;
+            }
+            pstuOut.nRetFingerPrintCount = count;
+            pstuOut.nRetFingerDataLength = templates[0].Length;
             return true;
         }
 

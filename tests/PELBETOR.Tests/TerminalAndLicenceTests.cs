@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using PELBETOR.Core.Modules;
+using PELBETOR.Core.Modules.Absences;
 using PELBETOR.Core.Modules.Employees;
 using PELBETOR.Core.Modules.Terminals;
 using PELBETOR.Data;
@@ -57,6 +58,22 @@ namespace PELBETOR.Tests
             services.DeleteTerminal(added.Id);
             Assert.Empty(services.GetAllTerminals());
             Assert.NotNull(UnitOfWork.GenericRepository<Terminal>().FindById(added.Id).DeactivatedDate);
+        }
+
+        [Fact]
+        public void OneAbsenceTypeOnTwoFunctionKeysIsKept()
+        {
+            var services = new TerminalServices("", "");
+            var terminal = services.GetAllTerminals().Single();
+            var breakOut = UnitOfWork.GenericRepository<WorkdayAbsenceType>().Get().Single(q => q.Code == (int)AbsenceTypeCode.Out);
+            terminal.Name = "Ulaz";
+            terminal.FuncKeys = new[] { 2, 5 }.Select(key => new TerminalFuncKeyModel { FuncKey = key, AbsenceType = new LookupItem { Id = breakOut.WorkdayAbsenceType_PK } }).ToList();
+            services.UpdateTerminal(terminal);
+
+            var saved = services.GetTerminal(terminal.Id);
+            Assert.Equal("Ulaz", saved.Name);
+            Assert.Equal(new[] { 2, 5 }, saved.FuncKeys.Select(q => q.FuncKey).OrderBy(q => q));
+            Assert.All(saved.FuncKeys, q => Assert.Equal(breakOut.WorkdayAbsenceType_PK, q.AbsenceType.Id));
         }
 
         [Fact]

@@ -34,7 +34,8 @@ namespace PELBETOR.Tests
 
         private static NET_RECORDSET_ACCESS_CTL_CARDREC Record(string userId, DateTime time, int state)
         {
-            return new NET_RECORDSET_ACCESS_CTL_CARDREC { szUserID = userId, stuTime = NETClient.ToNetTime(time), emAttendanceState = state, emMethod = 1 };
+            var netTime = new NET_TIME { dwYear = (uint)time.Year, dwMonth = (uint)time.Month, dwDay = (uint)time.Day, dwHour = (uint)time.Hour, dwMinute = (uint)time.Minute, dwSecond = (uint)time.Second };
+            return new NET_RECORDSET_ACCESS_CTL_CARDREC { szUserID = userId, stuTime = netTime, emAttendanceState = state, emMethod = 1 };
         }
 
         [Fact]
