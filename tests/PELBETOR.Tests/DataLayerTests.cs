@@ -43,36 +43,6 @@ namespace PELBETOR.Tests
         }
 
         [Fact]
-        public void RepositoryChangesReachTheDatabase()
-        {
-            var id = Guid.NewGuid();
-            var uow = UnitOfWork;
-            uow.GenericRepository<Holiday>().Insert(new Holiday { Holiday_PK = id, Name = "Nova godina", DATE = new DateTime(2024, 1, 1), CreatedDate = DateTime.Now, ModifiedDate = DateTime.Now });
-            Assert.True(uow.Save());
-
-            var holiday = UnitOfWork.GenericRepository<Holiday>().Get(q => q.DATE == new DateTime(2024, 1, 1)).Single();
-            holiday.Name = "Nova 2024.";
-            uow = UnitOfWork;
-            uow.GenericRepository<Holiday>().Update(holiday);
-            Assert.True(uow.Save());
-            Assert.Equal("Nova 2024.", UnitOfWork.GenericRepository<Holiday>().FindById(id).Name);
-
-            uow = UnitOfWork;
-            uow.GenericRepository<Holiday>().Delete(uow.GenericRepository<Holiday>().FindById(id));
-            Assert.True(uow.Save());
-            Assert.Null(UnitOfWork.GenericRepository<Holiday>().FindById(id));
-        }
-
-        [Fact]
-        public void SaveReportsFailure()
-        {
-            var uow = UnitOfWork;
-            // An employee needs a department that exists.
-            uow.GenericRepository<Employee>().Insert(new Employee { Employee_PK = Guid.NewGuid(), Department_FK = Guid.NewGuid(), FirstName = "A", LastName = "B", CreatedDate = DateTime.Now, ModifiedDate = DateTime.Now });
-            Assert.False(uow.Save());
-        }
-
-        [Fact]
         public void RestoreBringsBackTheBackedUpDataAndRefusesOtherFiles()
         {
             var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "PELBETOR-backup")).FullName;

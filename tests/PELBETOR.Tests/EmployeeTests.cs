@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using PELBETOR.Core.Modules;
 using PELBETOR.Core.Modules.Absences;
 using PELBETOR.Core.Modules.Employees;
 using PELBETOR.Core.Modules.Terminals;
@@ -11,6 +12,51 @@ namespace PELBETOR.Tests
 {
     public class EmployeeTests : DatabaseTest
     {
+        private readonly EmployeeServices services = new EmployeeServices("", "");
+
+        [Fact]
+        public void AnEditIsStoredTrimmedWithItsTerminals()
+        {
+            var id = AddEmployee("1001", "Ana").Employee_PK;
+            var terminal = UnitOfWork.GenericRepository<Terminal>().Get().Single();
+            var model = services.GetEmployee(id);
+            model.FirstName = " Ana Marija ";
+            model.CardNumber = " 42 ";
+            model.Terminals = new[] { new LookupItem { Id = terminal.Terminal_PK } };
+
+            services.UpdateInfo(model);
+
+            var saved = services.GetEmployee(id);
+            Assert.Equal("Ana Marija", saved.FirstName);
+            Assert.Equal("42", saved.CardNumber);
+            Assert.Equal(terminal.Name, saved.Terminals.Single().Name);
+        }
+
+        [Fact]
+        public void ADeletedEmployeeIsOnlyDeactivated()
+        {
+            var id = AddEmployee("1001", "Ana").Employee_PK;
+
+            services.DeleteEmployee(id);
+
+            Assert.NotNull(services.GetEmployee(id).DeactivatedDate);
+        }
+
+        [Fact]
+        public void ANewShiftScheduleReplacesTheOldOne()
+        {
+            var id = AddEmployeeWithShift("1");
+            var model = services.GetEmployee(id);
+            var schedule = model.ShiftSchedules.Single();
+            model.ShiftSchedules = new[] { new EmployeeShiftScheduleModel { ShiftScheduleId = schedule.ShiftScheduleId, ActivationDate = new DateTime(2024, 3, 1, 10, 0, 0) } };
+
+            services.UpdateShiftSchedule(model);
+
+            Assert.Equal(new DateTime(2024, 3, 1), services.GetEmployee(id).ShiftSchedules.Single().ActivationDate);
+            Assert.Null(services.GetShiftModel(id, new DateTime(2024, 2, 1)));
+            Assert.Equal("Prva", services.GetShiftModel(id, new DateTime(2024, 3, 5)).Name);
+        }
+
         [Fact]
         public void HardDeleteRemovesTheEmployeeWithAllItsRows()
         {
@@ -28,7 +74,7 @@ namespace PELBETOR.Tests
             }
             new WorkdayServices().CalculateWorkdaysFromNewLogs();
 
-            new EmployeeServices("", "").HardDeleteEmployee(ana);
+            services.HardDeleteEmployee(ana);
 
             var uow = UnitOfWork;
             Assert.Null(uow.GenericRepository<Employee>().FindById(ana));

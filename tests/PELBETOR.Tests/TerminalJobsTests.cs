@@ -55,6 +55,7 @@ namespace PELBETOR.Tests
 
             Assert.Equal(new[] { "1001", "1002" }, device.Users.Select(q => q.szUserID).OrderBy(q => q));
             Assert.Contains(device.Users, q => q.szUserName == "DORDE");
+            Assert.Equal("499602D2", device.Users.Single(q => q.szUserID == "1001").szCardNo);
             Assert.InRange(device.ClockOffset.TotalSeconds, -5, 5);
             Assert.Equal("PRIJ/ODJ", device.KeyLabels[0]);
             var logs = UnitOfWork.GenericRepository<TerminalLog>().Get().OrderBy(q => q.LogDateTime).ToList();

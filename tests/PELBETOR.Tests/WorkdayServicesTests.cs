@@ -145,6 +145,48 @@ namespace PELBETOR.Tests
         }
 
         [Fact]
+        public void AManualWorkdayIsAddedOncePerDateAndDeleted()
+        {
+            var employee = AddEmployeeWithShift("1");
+            var date = new DateTime(2024, 3, 6);
+            var workCode = UnitOfWork.GenericRepository<WorkCode>().Get().Single();
+            var model = new WorkdayModel
+            {
+                Employee = new EmployeeModel { Id = employee },
+                WorkdayShift = new WorkdayShiftModel { Shift = new LookupItem { Id = new ShiftServices().GetAllShifts().Single().Id } },
+                WorkCode = new LookupItem { Id = workCode.WorkCode_PK },
+                WorkStartTime = date.Add(Time(7, 50)),
+                WorkEndTime = date.Add(Time(16, 10))
+            };
+
+            var added = services.AddWorkday(model);
+            Assert.Equal(Time(8, 0), services.GetWorkday(employee, date).WorkTotalTime);
+            Assert.Throws<Exception>(() => services.AddWorkday(model));
+
+            services.DeleteWorkday(added.Id);
+            Assert.Null(services.GetWorkday(employee, date));
+        }
+
+        [Fact]
+        public void ReportQueriesListTheCalculatedDaysAndOuts()
+        {
+            AddEmployeeWithShift("1");
+            var date = new DateTime(2024, 3, 6);
+            AddLogs("1", date, (Time(8, 0), 0), (Time(12, 0), 2), (Time(12, 30), 0), (Time(16, 0), 0));
+            services.CalculateWorkdaysFromNewLogs();
+            var types = services.GetWorkdayAbsenceTypes().ToList();
+
+            var day = services.GetWorkdaysShortByQuery(Guid.Empty, date, date).Single();
+            Assert.Equal(date, day.WorkDate);
+            Assert.Equal("1", day.ShiftDesignation);
+            Assert.Empty(services.GetWorkdaysShortByQuery(Guid.NewGuid(), date, date));
+            var breakOut = services.GetWorkdayAbsencesByQuery(Guid.Empty, date, date, types.Single(q => q.Code == "2").Id).Single();
+            Assert.Equal(date.Add(Time(12, 0)), breakOut.StartDateTime);
+            Assert.Equal("Ime1 Test", breakOut.EmployeeFullName);
+            Assert.Empty(services.GetWorkdayAbsencesByQuery(Guid.Empty, date, date, types.Single(q => q.Code == "4").Id));
+        }
+
+        [Fact]
         public void ManualUpdateSurvivesRecalculationThatExcludesModified()
         {
             var employee = AddEmployeeWithShift("1");
