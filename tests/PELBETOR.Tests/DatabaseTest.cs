@@ -67,10 +67,10 @@ namespace PELBETOR.Tests
         }
 
         /// <summary>
-        /// An employee of the seeded department whose one-day schedule gives the new shift, or
-        /// else the first shift or the day shift, on every date from 2024.
+        /// An employee of the seeded department whose schedule gives the new shift, or else the
+        /// first shift or the day shift, from 2024 on, every day or followed by a day off.
         /// </summary>
-        protected static Guid AddEmployeeWithShift(string terminalId, ShiftModel newShift = null)
+        protected static Guid AddEmployeeWithShift(string terminalId, ShiftModel newShift = null, bool dayOff = false)
         {
             var employee = AddEmployee(terminalId, "Ime" + terminalId);
 
@@ -84,7 +84,7 @@ namespace PELBETOR.Tests
                 ShiftScheduleDays = new List<ShiftScheduleDayModel>
                 {
                     new ShiftScheduleDayModel { Index = 1, Shift = new LookupItem { Id = shift.Id }, WorkCode = new LookupItem { Id = workCode.WorkCode_PK } }
-                }
+                }.Concat(dayOff ? new[] { new ShiftScheduleDayModel { Index = 2, Shift = new LookupItem(), WorkCode = new LookupItem() } } : new ShiftScheduleDayModel[0]).ToList()
             });
             var unitOfWork = UnitOfWork;
             unitOfWork.GenericRepository<EmployeeShiftSchedule>().Insert(new EmployeeShiftSchedule

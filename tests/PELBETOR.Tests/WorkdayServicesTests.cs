@@ -122,7 +122,7 @@ namespace PELBETOR.Tests
         }
 
         [Fact]
-        public void AShiftFromMidnightKeepsOneWorkdayOverTwoSyncs()
+        public void AShiftFromMidnightKeepsOneWorkdayOverTwoSyncsAndARecalculation()
         {
             var employee = AddEmployeeWithShift("1", new ShiftModel
             {
@@ -131,12 +131,14 @@ namespace PELBETOR.Tests
                 CheckOutStartTime = Time(7, 30), CheckOutEndTime = Time(8, 30), WorkEndMode = 1, WorkEndTime = Time(8, 0),
                 BreakOutStartTime = Time(3, 0), BreakOutEndTime = Time(4, 0), BreakOutDurationTime = Time(0, 30),
                 WorkTimeTotal = Time(8, 0), WorkMinOvertime = Time(0, 30)
-            });
+            }, dayOff: true);
             var date = new DateTime(2024, 3, 15);
             AddLogs("1", date, (Time(23, 50), 0));
             services.CalculateWorkdaysFromNewLogs();
             AddLogs("1", date.AddDays(1), (Time(8, 5), 0));
             services.CalculateWorkdaysFromNewLogs();
+            // 16.03 is a day off, whose recalculation leaves the night's workday alone.
+            Assert.True(services.RecalculateWorkdays(Guid.Empty, date, date.AddDays(1), false));
 
             var workday = services.GetWorkdaysByQuery(employee, date, date.AddDays(1)).Single();
             Assert.Equal(date.Add(Time(23, 50)), workday.CheckInTime);

@@ -451,7 +451,15 @@ namespace PELBETOR.Core.Modules.Workdays
             CalcData data, bool excludeModified)
         {
             var shift = SolvatorModel.GetShift(employee, data.ShiftSchedules, data.Shifts, date);
-            var existing = FindWorkday(unitOfWork, employee.Id, date, shift == null ? null : GetLogPeriod(employee, shift, date, data));
+            // The date's workday starts in its log period, or on a day off within the date, and
+            // after the period of the day before, which a night shift's workday starts in.
+            var period = shift == null ? new DateTimePeriod { StartDateTime = date, EndDateTime = date.AddDays(1) } : GetLogPeriod(employee, shift, date, data);
+            var previous = GetPeriod(employee, date.AddDays(-1), data);
+            if (previous != null && previous.EndDateTime > period.StartDateTime)
+            {
+                period.StartDateTime = previous.EndDateTime;
+            }
+            var existing = FindWorkday(unitOfWork, employee.Id, date, period);
             bool modified = existing != null && existing.ModifiedDate.HasValue;
             if (modified && excludeModified)
             {
@@ -535,8 +543,7 @@ namespace PELBETOR.Core.Modules.Workdays
         }
 
         /// <summary>
-        /// A workday of a shift day starts within that day's log period, which for a shift from
-        /// midnight begins the evening before; without a period, within the date.
+        /// The workday that starts within the period, or without one within the date.
         /// </summary>
         private static Workday FindWorkday(IUnitOfWork unitOfWork, Guid employeeId, DateTime date, DateTimePeriod period = null)
         {
