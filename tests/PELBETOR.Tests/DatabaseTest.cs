@@ -77,15 +77,15 @@ namespace PELBETOR.Tests
             var shift = newShift != null ? new ShiftServices().AddShift(newShift)
                 : new ShiftServices().GetAllShifts().FirstOrDefault() ?? new ShiftServices().AddShift(DayShift());
             var workCode = UnitOfWork.GenericRepository<WorkCode>().Get().Single();
-            var scheduleServices = new ShiftScheduleServices();
-            var schedule = scheduleServices.AddShiftSchedule(new ShiftScheduleModel
+            var days = new List<ShiftScheduleDayModel>
             {
-                Name = "Raspored " + terminalId,
-                ShiftScheduleDays = new List<ShiftScheduleDayModel>
-                {
-                    new ShiftScheduleDayModel { Index = 1, Shift = new LookupItem { Id = shift.Id }, WorkCode = new LookupItem { Id = workCode.WorkCode_PK } }
-                }.Concat(dayOff ? new[] { new ShiftScheduleDayModel { Index = 2, Shift = new LookupItem(), WorkCode = new LookupItem() } } : new ShiftScheduleDayModel[0]).ToList()
-            });
+                new ShiftScheduleDayModel { Index = 1, Shift = new LookupItem { Id = shift.Id }, WorkCode = new LookupItem { Id = workCode.WorkCode_PK } }
+            };
+            if (dayOff)
+            {
+                days.Add(new ShiftScheduleDayModel { Index = 2, Shift = new LookupItem(), WorkCode = new LookupItem() });
+            }
+            var schedule = new ShiftScheduleServices().AddShiftSchedule(new ShiftScheduleModel { Name = "Raspored " + terminalId, ShiftScheduleDays = days });
             var unitOfWork = UnitOfWork;
             unitOfWork.GenericRepository<EmployeeShiftSchedule>().Insert(new EmployeeShiftSchedule
             {
