@@ -104,6 +104,20 @@ namespace PELBETOR.Tests
             Assert.Empty(services.GetLogs(Guid.Empty, "2002", new DateTime(2024, 3, 4), new DateTime(2024, 3, 5)));
         }
 
+        [Fact]
+        public void TheLogListNamesTheEmployeeOfEachLog()
+        {
+            var services = new TerminalServices("", "");
+            AddEmployee("12", "Ana");
+            var date = new DateTime(2024, 3, 4);
+            // The device wrote Ana's id with leading zeros; nobody has the id 112.
+            AddLogs("0012", date, (Time(7, 55), 0));
+            AddLogs("112", date, (Time(8, 0), 0));
+
+            Assert.Equal(new[] { "Ana Test", "" }, services.GetLogs(Guid.Empty, null, date, date.AddDays(1)).OrderBy(q => q.LogDateTime).Select(q => q.EmployeeFullName));
+            Assert.Equal("", services.GetLogs(Guid.Empty, "12", date, date.AddDays(1)).Single(q => q.EmployeeId == "112").EmployeeFullName);
+        }
+
         private static TerminalModel Model(string name)
         {
             var keys = UnitOfWork.GenericRepository<WorkdayAbsenceType>().Get();

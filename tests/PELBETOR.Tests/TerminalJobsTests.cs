@@ -46,14 +46,15 @@ namespace PELBETOR.Tests
             var device = NETClient.AddDevice(new DahuaDevice { Address = "127.0.0.1", Username = "admin", Password = "secret", SerialNumber = "DH-7", ClockOffset = TimeSpan.FromHours(-2) });
             var day = DateTime.Today.AddDays(-1);
             device.Records.AddRange(new[] { Record("1001", day.AddHours(8), 0), Record("1001", day.AddHours(12), 3), Record("1002", day.AddHours(9), 0) });
+            device.Users.Add(new NET_ATTENDANCE_USERINFO { szUserID = "1001", szUserName = "ANA", szCardNo = "499602D2" });
             AppParameter.SetAppParameter(new AppParameterModel { Code = AppParameterCode.DeleteLogsAfterDownload, BitValue = false, StringValue = "" });
             var terminal = DahuaTerminal("127.0.0.1");
             var jobs = new TerminalJobsService();
 
             Assert.Empty(jobs.SyncTerminal(terminal.Id));
+            Assert.Equal(new[] { "1001", "1002" }, device.Users.Select(q => q.szUserID).OrderBy(q => q));
             Assert.Empty(jobs.SyncTerminal(terminal.Id));
 
-            Assert.Equal(new[] { "1001", "1002" }, device.Users.Select(q => q.szUserID).OrderBy(q => q));
             Assert.Contains(device.Users, q => q.szUserName == "DORDE");
             Assert.Equal("499602D2", device.Users.Single(q => q.szUserID == "1001").szCardNo);
             Assert.InRange(device.ClockOffset.TotalSeconds, -5, 5);
@@ -97,16 +98,16 @@ namespace PELBETOR.Tests
         public void TestJobReportsEachStep()
         {
             var device = NETClient.AddDevice(new DahuaDevice { Address = "127.0.0.1", Username = "admin", Password = "secret", SerialNumber = "DH-7" });
-            device.Users.Add(new NET_ATTENDANCE_USERINFO { szUserID = "1001", szUserName = "ANA", szCardNo = "499602D2" });
+            device.Users.Add(new NET_ATTENDANCE_USERINFO { szUserID = "1001", szUserName = "ANA", szCardNo = "00BC614E" });
             var terminal = DahuaTerminal("127.0.0.1");
             var messages = new List<Tuple<bool, string>>();
 
-            new TerminalJobsService().TestTerminal(terminal.Id, "1234567890", (success, text) => messages.Add(Tuple.Create(success, text)));
+            new TerminalJobsService().TestTerminal(terminal.Id, "0012345678", (success, text) => messages.Add(Tuple.Create(success, text)));
 
             Assert.All(messages, q => Assert.True(q.Item1, q.Item2));
             Assert.Equal(7, messages.Count);
             Assert.Contains("S/N: DH-7", messages[1].Item2);
-            Assert.Equal("Kartica 1234567890 pripada korisniku 1001 ANA", messages[4].Item2);
+            Assert.Equal("Kartica 0012345678 pripada korisniku 1001 ANA", messages[4].Item2);
 
             messages.Clear();
             new TerminalJobsService().TestTerminal(terminal.Id, "7777777", (success, text) => messages.Add(Tuple.Create(success, text)));

@@ -233,7 +233,8 @@ namespace PELBETOR.Core.Modules.Terminals
             var dbUsers = terminal.Employee.Where(q => q.DeactivatedDate == null);
             var deviceUsers = GetTerminalDeviceUsers(device);
             SyncDeleteUsers(device, terminal, dbUsers, deviceUsers);
-            SyncUpdateUsers(device, terminal, dbUsers, deviceUsers);
+            // Read again: the delete may have wiped users that are still to be pushed.
+            SyncUpdateUsers(device, terminal, dbUsers, GetTerminalDeviceUsers(device));
         }
 
         private void SyncDeleteUsers(ITerminalDevice device, Terminal terminal, IEnumerable<Employee> dbUsers, IEnumerable<TerminalDeviceUser> deviceUsers)
@@ -666,9 +667,10 @@ namespace PELBETOR.Core.Modules.Terminals
                 return string.Empty;
 
             // Only purely numeric values longer than 8 digits are converted, e.g. "1234567890"
-            // becomes "499602D2"; shorter ones are compared as text.
+            // becomes "499602D2" and "0012345678" becomes "00BC614E" (at least 8 digits, as the
+            // Dahua device stores them); shorter ones are compared as text.
             if (cardNumber.Length > 8 && long.TryParse(cardNumber, out long longCardHex))
-                return longCardHex.ToString("X");
+                return longCardHex.ToString("X8");
             return cardNumber;
         }
         /// <summary>

@@ -219,7 +219,7 @@ namespace PELBETOR.Core.Modules.Terminals
                     }
                     Employee employee = employees.Where(q => q.EmployeeTerminalId == log.EmployeeId).FirstOrDefault();
                     int empIdIntWanted = 0;
-                    if (employee == null && Int32.TryParse(employeeId, out empIdIntWanted)) employee = employees.Where(q => Int32.TryParse(q.EmployeeTerminalId, out empIdInt) && empIdInt == empIdIntWanted).FirstOrDefault();
+                    if (employee == null && Int32.TryParse(log.EmployeeId, out empIdIntWanted)) employee = employees.Where(q => Int32.TryParse(q.EmployeeTerminalId, out empIdInt) && empIdInt == empIdIntWanted).FirstOrDefault();
                     string keyName = "";
                     if (log.VerifyMode == 1)
                     {
