@@ -147,6 +147,31 @@ namespace PELBETOR.Tests
         }
 
         [Fact]
+        public void ADeletedScheduleStillGivesTheShiftsOfItsPastDates()
+        {
+            var employee = AddEmployeeWithShift("1");
+            var unitOfWork = UnitOfWork;
+            var old = unitOfWork.GenericRepository<EmployeeShiftSchedule>().Get().Single().ShiftSchedule_FK;
+            var schedules = new ShiftScheduleServices();
+            var current = schedules.AddShiftSchedule(new ShiftScheduleModel
+            {
+                Name = "Slobodno", ShiftScheduleDays = new List<ShiftScheduleDayModel> { new ShiftScheduleDayModel { Index = 1, Shift = new LookupItem(), WorkCode = new LookupItem() } }
+            });
+            unitOfWork.GenericRepository<EmployeeShiftSchedule>().Insert(new EmployeeShiftSchedule
+            {
+                EmployeeShiftSchedule_PK = Guid.NewGuid(), Employee_FK = employee, ShiftSchedule_FK = current.Id, DATETIME = new DateTime(2024, 3, 1), CreatedDate = DateTime.Now
+            });
+            Assert.True(unitOfWork.Save());
+            schedules.DeleteShiftSchedule(old);
+            Assert.NotNull(UnitOfWork.GenericRepository<ShiftSchedule>().FindById(old).DeactivatedDate);
+            var date = new DateTime(2024, 2, 6);
+            AddLogs("1", date, (Time(8, 0), 0), (Time(16, 0), 0));
+
+            Assert.True(services.RecalculateWorkdays(Guid.Empty, date, date, false));
+            Assert.Equal(Time(8, 0), services.GetWorkday(employee, date).WorkTotalTime);
+        }
+
+        [Fact]
         public void AManualWorkdayIsAddedOncePerDateAndDeleted()
         {
             var employee = AddEmployeeWithShift("1");

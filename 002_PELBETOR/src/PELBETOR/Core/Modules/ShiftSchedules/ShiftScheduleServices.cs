@@ -228,7 +228,7 @@ namespace PELBETOR.Core.Modules.ShiftSchedules
             unitOfWork.Save();
         }
 
-        private ShiftScheduleModel GetShiftScheduleModel(ShiftSchedule shiftSchedule)
+        internal ShiftScheduleModel GetShiftScheduleModel(ShiftSchedule shiftSchedule)
         {
             ShiftScheduleModel shiftScheduleModel = new ShiftScheduleModel();
 

@@ -358,14 +358,19 @@ namespace PELBETOR.Core.Modules.Workdays
             unitOfWork.Save();
         }
 
+        /// <summary>
+        /// Deleted schedules are included: their old assignments still give the shifts of those
+        /// dates.
+        /// </summary>
         private CalcData LoadCalcData(IUnitOfWork unitOfWork)
         {
             var entities = SolvatorModel.LoadEntities(unitOfWork);
+            var scheduleServices = new ShiftScheduleServices();
             return new CalcData
             {
                 Entities = entities,
                 Shifts = entities.Shifts.Select(x => SolvatorModel.GetShiftModel(x)).ToList(),
-                ShiftSchedules = new ShiftScheduleServices().GetAllShiftSchedules().ToList(),
+                ShiftSchedules = entities.ShiftSchedules.Select(x => scheduleServices.GetShiftScheduleModel(x)).ToList(),
                 Settings = WorkdayCalcSettings.Load(unitOfWork)
             };
         }
