@@ -3,6 +3,7 @@ using System.Linq;
 using PELBETOR.Core.Modules;
 using PELBETOR.Core.Modules.Absences;
 using PELBETOR.Core.Modules.StandbyTimes;
+using PELBETOR.Core.Modules.Workdays;
 using Xunit;
 
 namespace PELBETOR.Tests
@@ -51,6 +52,22 @@ namespace PELBETOR.Tests
         }
 
         [Fact]
+        public void AnAbsenceCountsItsShiftDaysWithoutAWorkday()
+        {
+            var employee = AddEmployeeWithShift("1001");
+            var services = new AbsenceServices();
+            var vacation = services.GetActiveAbsenceTypes().Single(q => q.Code == AbsenceTypeCode.Vacation);
+            // Attendance on the last day of the absence, which is then not an absence day.
+            AddLogs("1001", new DateTime(2024, 3, 8), (Time(8, 0), 0), (Time(16, 0), 0));
+            new WorkdayServices().CalculateWorkdaysFromNewLogs();
+
+            var absence = services.AddAbsence(new AbsenceBindingModel { EmployeeId = employee, AbsenceTypeId = vacation.Id, StartDate = new DateTime(2024, 3, 4), EndDate = new DateTime(2024, 3, 8) });
+
+            Assert.Equal(4, absence.TotalAbsenceDays);
+            Assert.Equal(4 * 480, services.GetAbsencesByQuery(Guid.Empty, new DateTime(2024, 3, 1), new DateTime(2024, 3, 31)).Single().TotalAbsenceMinutes);
+        }
+
+        [Fact]
         public void StandbyTimesAreKeptApartFromAbsences()
         {
             var services = new StandbyTimeServices();
@@ -60,7 +77,7 @@ namespace PELBETOR.Tests
             Assert.Equal(TimeSpan.FromHours(4), standby.TotalStandbyTime);
             Assert.Throws<Exception>(() => services.AddStandbyTime(new StandbyTimeModel { Employee = employee, StartDateTime = start.AddHours(4), EndDateTime = start.AddHours(5) }));
 
-            Assert.Single(services.GetStandbyTimesByQuery(null, "Ana", null, start.Date, start.Date.AddDays(1)));
+            Assert.Single(services.GetStandbyTimesByQuery(null, "Ana", null, start.Date, start.Date));
             Assert.Empty(new AbsenceServices().GetAllEmployeeAbsences(employee.Id));
 
             services.DeleteStandbyTime(standby.Id);

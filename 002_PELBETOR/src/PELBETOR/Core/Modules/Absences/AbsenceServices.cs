@@ -159,12 +159,11 @@ namespace PELBETOR.Core.Modules.Absences {
 				var maxDate = absences.Max(q => q.EndDate);
 
 				minDate = minDate.Date;
-				maxDate = maxDate.Date;
+				maxDate = maxDate.Date.AddDays(1);
 
-				// Workdays are loaded for all employees across the overall date span;
-				// GetAbsenceModel filters them by employee. The upper bound is midnight of the
-				// last date, so a workday starting later that day is not loaded.
-				workdays = unitOfWork.GenericRepository<Workday>().Get(q => q.StartDateTime >= minDate && q.StartDateTime <= maxDate, null, "").ToList();
+				// Workdays are loaded for all employees across the overall date span, the last
+				// date included; GetAbsenceModel filters them by employee.
+				workdays = unitOfWork.GenericRepository<Workday>().Get(q => q.StartDateTime >= minDate && q.StartDateTime < maxDate, null, "").ToList();
 
 				foreach (var abs in absences) {
 					var emp = allEmployees.Where(q => q.Employee_PK == abs.Employee_FK).FirstOrDefault();
@@ -386,7 +385,8 @@ namespace PELBETOR.Core.Modules.Absences {
 
 			if (workdays == null) {
 				// This fallback loads only this employee's workdays within the absence dates.
-				workdays = unitOfWork.GenericRepository<Workday>().Get(q => q.StartDateTime >= startDt && q.StartDateTime <= endDt && q.Employee_FK == absence.Employee_FK, null, "");
+				var afterEndDt = endDt.AddDays(1);
+				workdays = unitOfWork.GenericRepository<Workday>().Get(q => q.StartDateTime >= startDt && q.StartDateTime < afterEndDt && q.Employee_FK == absence.Employee_FK, null, "");
 			}
 
 			if (entities == null) {

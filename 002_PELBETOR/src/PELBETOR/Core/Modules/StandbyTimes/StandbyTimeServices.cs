@@ -88,10 +88,10 @@ namespace PELBETOR.Core.Modules.StandbyTimes
             employeeId = employeeId?.Trim();
             firstName = firstName?.Trim();
             lastName = lastName?.Trim();
-            // Truncated to midnight, so a period ending on the given end date after 00:00 is still
-            // found only if it starts by that midnight.
+            // Whole days: a period is found when it overlaps the days from the start date to the
+            // end date.
             startDate = startDate.Date;
-            endDate = endDate.Date;
+            endDate = endDate.Date.AddDays(1);
 
             // Get UnitOfWork instance
             IUnitOfWork unitOfWork = UnitOfWorkFactory.UnitOfWork;
@@ -101,7 +101,7 @@ namespace PELBETOR.Core.Modules.StandbyTimes
                 (string.IsNullOrEmpty(employeeId) || q.Employee.EmployeeCompanyId.StartsWith(employeeId)) &&
                 (string.IsNullOrEmpty(firstName) || q.Employee.FirstName.Contains(firstName)) &&
                 (string.IsNullOrEmpty(lastName) || q.Employee.LastName.Contains(lastName)) &&
-                (startDate <= q.EndDate) && (endDate >= q.StartDate) &&
+                (startDate <= q.EndDate) && (endDate > q.StartDate) &&
                 (q.AbsenceType.Code == "standby") &&
                 ((departmentId == default(Guid)) || (departmentId == q.Employee.Department_FK)));
 
