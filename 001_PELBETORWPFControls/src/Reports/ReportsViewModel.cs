@@ -1127,7 +1127,7 @@ public class ReportsViewModel : ViewModelBase, IModelControl
             IEnumerable<AbsenceModel> allAbsences
                 = absenceServices.GetAbsencesByQuery(Guid.Empty, startDt, endDt);
             IEnumerable<StandbyTimeModel> allStandbyTimes
-                = standbyTimeServices.GetStandbyTimesByQuery(Guid.Empty, startDt, endDt);
+                = standbyTimeServices.GetStandbyTimesByQuery(Guid.Empty, startDt, endDt.AddDays(1));
             IEnumerable<HolidayViewModel> allHolidays
                 = holidayServices.GetAllHolidays().Where(q => q.Date >= startDt && q.Date <= endDt);
             IEnumerable<LookupItem> workdayAbsenceTypes = workdayServices.GetWorkdayAbsenceTypes(false);
@@ -1654,7 +1654,7 @@ public class ReportsViewModel : ViewModelBase, IModelControl
             });
 
             // Any report type other than "report_monthly_fbih" gets the "RS " prefix.
-            string filePrefix = (ReportTypeCode == "report_monthly_fbih" ? "FBiH " : "RS ") + StartDate.ToString("yyMM");
+            string filePrefix = (ReportTypeCode == "report_monthly_fbih" ? "FBiH " : "RS ") + startDt.ToString("yyMM");
 
             int count = 0;
             TimeSpan totalTime = new TimeSpan();
