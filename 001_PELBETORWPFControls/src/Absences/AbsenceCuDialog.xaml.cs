@@ -119,13 +119,11 @@ namespace PELBETOR.WPF.Controls.Absences
                 return false;
             }
             // Looks up this employee's absences between the chosen dates, by date only. When
-            // adding, any match blocks saving. When editing, a match blocks saving only if the
-            // first result is a different absence, so the edited absence does not conflict with
-            // itself.
+            // adding, any match blocks saving. When editing, any match other than the edited
+            // absence blocks saving, so the edited absence does not conflict with itself.
             if (selectedEmployee != null && dtStart.SelectedValue != null && dtEnd.SelectedValue != null) {
                 var absences = absenceServices.GetAbsencesByQuery(selectedEmployee.EmployeeId, null, null, dtStart.SelectedValue.Value.Date, dtEnd.SelectedValue.Value.Date, default(Guid), default(Guid));
-                if (cuAbsence == null && absences.Count() > 0 ||
-                    (cuAbsence != null && absences.Count() > 0 && cuAbsence.Id!=absences.FirstOrDefault().Id))
+                if (absences.Any(q => cuAbsence == null || q.Id != cuAbsence.Id))
                 {
                     lblDateValidation.Content = "Odsustvo već postoji u izabranom periodu";
                     return false;
@@ -137,11 +135,12 @@ namespace PELBETOR.WPF.Controls.Absences
         #endregion
         private void btnAccept_Click(object sender, RoutedEventArgs e)
         {
-            // Both checks run before the result is tested, so both labels show their messages at
+            // All checks run before the result is tested, so all labels show their messages at
             // the same time.
             var validDates = ValidateDates();
             var validEmployee = ValidateEmployee();
-            if (!validDates || !validEmployee)
+            lblAbsenceTypeValidation.Content = cmbAbsenceTypes.SelectedValue == null ? "Izaberite tip odsustva" : "";
+            if (!validDates || !validEmployee || cmbAbsenceTypes.SelectedValue == null)
                 return;
             try
             {
@@ -166,9 +165,9 @@ namespace PELBETOR.WPF.Controls.Absences
                 // list.
                 DialogResult = true;
             }
-            catch
+            catch (Exception ex)
             {
-
+                Telerik.Windows.Controls.RadWindow.Alert(ex.Message);
             }
 
         }

@@ -151,12 +151,12 @@ namespace PELBETOR.WPF.Controls.Absences
             DeleteAbsenceCommand = new DelegateCommand(OnDeleteAbsenceExecuted);
             SearchCommand = new DelegateCommand(OnSearchExecuted);
             Title = "Odsustva";
-            // The first load happens here. The dates below are written to the fields, not the
-            // properties, so they start no further load.
-            AbsenceTypes = absenceServices.GetActiveAbsenceTypes(addAll: true);
-            // The default range runs from one month back to one month ahead.
+            // The default range runs from one month back to one month ahead. The dates are written
+            // to the fields, not the properties, so they start no load of their own.
             startDate = DateTime.Now.AddMonths(-1);
             endDate = DateTime.Now.AddMonths(1);
+            // The first load happens here, with the dates above.
+            AbsenceTypes = absenceServices.GetActiveAbsenceTypes(addAll: true);
             absencesView = new AbsencesView();
             absencesView.DataContext = this;
         }

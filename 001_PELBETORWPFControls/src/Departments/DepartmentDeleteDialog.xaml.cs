@@ -30,7 +30,11 @@ namespace PELBETOR.WPF.Controls.Departments
         private void btnAccept_Click(object sender, RoutedEventArgs e)
         {
             SelectedDepartment = (LookupItem)cmbDepartments.SelectedItem;
-            DialogResult = true;
+            // The dialog stays open until a department is chosen.
+            if (SelectedDepartment != null)
+            {
+                DialogResult = true;
+            }
         }
 
         private void btnCancel_Click(object sender, RoutedEventArgs e)

@@ -162,9 +162,8 @@ namespace PELBETOR.WPF.Controls.Departments
 
                     if (result.GetValueOrDefault() == true)
                     {
-                        // The second Id is where the employees go. If Accept was clicked with
-                        // nothing chosen, SelectedDepartment is null and this line throws; the
-                        // catch below takes it.
+                        // The second Id is where the employees go; the dialog gives true only
+                        // with a department chosen.
                         departmentServices.DeleteDepartment(SelectedDepartment.Id, deleteDialog.SelectedDepartment.Id);
                         UpdateView();
                     }
@@ -172,8 +171,12 @@ namespace PELBETOR.WPF.Controls.Departments
             }
             catch (Exception ex)
             {
-                // Errors are caught here and the user is shown nothing.
-                string p = ex.Message;
+                // Errors are caught here and shown to the user.
+                RadWindow.Alert(new DialogParameters()
+                {
+                    Header = "Brisanje nije moguće",
+                    Content = ex.Message
+                });
             }
         }
 

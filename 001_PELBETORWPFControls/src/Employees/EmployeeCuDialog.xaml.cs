@@ -311,8 +311,8 @@ namespace PELBETOR.WPF.Controls.Employees
             // commit changes to db
             if (this.employeeCu.Id == Guid.Empty)
             {
-                // new
-                this.employeeCu = this.employeeServices.AddEmployee(this.employeeCu);
+                // new; a failed insert returns null, and the model is kept with its empty Id
+                this.employeeCu = this.employeeServices.AddEmployee(this.employeeCu) ?? this.employeeCu;
             }
             else
             {
@@ -321,7 +321,7 @@ namespace PELBETOR.WPF.Controls.Employees
             }
 
             // Plain Accept closes the dialog with a true result so the caller reloads its list.
-            if (continute == false)
+            if (continute == false && this.employeeCu.Id != Guid.Empty)
             {
                 // close dialog
                 this.DialogResult = true;
@@ -329,10 +329,10 @@ namespace PELBETOR.WPF.Controls.Employees
             else
             {
                 //clear input
-                if (this.employeeCu == null)
+                if (this.employeeCu.Id == Guid.Empty)
                 {
-                    // A null result from AddEmployee is read as a failed insert, and the form is
-                    // left filled.
+                    // An employee still without an Id was not inserted, and the form is left
+                    // filled.
                     lblValidation.Content = "Došlo je do greške prilikom unosa";
                 }
                 else

@@ -28,15 +28,17 @@ namespace PELBETOR.WPF.Controls.Employees
             dtShiftScheduleActivationDate.SelectedValue = DateTime.Now;
             Title = "Izmjena rasporeda - " + employee.FullName;
             // The grid shows the employee's own collection; edits below replace that collection on
-            // the same model, not a copy.
+            // the same model, not a copy, and a dialog closed without Accept puts it back.
             dataGrid.ItemsSource = employee.ShiftSchedules;
             employeeCu = employee;
+            var shiftSchedules = employee.ShiftSchedules;
+            Closed += (s, e) => { if (DialogResult != true) employee.ShiftSchedules = shiftSchedules; };
         }
 
         private void btnAccept_Click(object sender, RoutedEventArgs e)
         {
             // Changes are made on employeeCu in memory and reach the service only here; cancelling
-            // skips this call, but the in-memory model keeps the edits.
+            // skips this call, and the in-memory model gets its schedules back on close.
             employeeServices.UpdateShiftSchedule(employeeCu);
             this.DialogResult = true;
         }
@@ -49,9 +51,13 @@ namespace PELBETOR.WPF.Controls.Employees
         private void btnAddShiftScheduleAccept_Click(object sender, RoutedEventArgs e)
         {
             lblAddingScheduleValidation.Content = "";
-            // A combo box with no selection gives null here, and the following Id access would
-            // then throw.
+            // A combo box with no selection gives null here, and no schedule is added.
             LookupItem selectedSchedule = (LookupItem)cmbShiftSchedules.SelectedValue;
+            if (selectedSchedule == null)
+            {
+                lblAddingScheduleValidation.Content = "Izaberite raspored smjena";
+                return;
+            }
             EmployeeShiftScheduleModel employeeSchedule = new EmployeeShiftScheduleModel()
             {
                 Id = Guid.NewGuid(),

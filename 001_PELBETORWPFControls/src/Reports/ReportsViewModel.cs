@@ -35,9 +35,38 @@ public class ReportsViewModel : ViewModelBase, IModelControl
 
     private IEnumerable<EmployeeModel> allEmployees;
 
-    public string Title { get; set; }
-    public string Status { get; set; }
-    public bool IsBusy { get; set; }
+    private string title;
+    public string Title
+    {
+        get { return title; }
+        set
+        {
+            title = value;
+            OnPropertyChanged("Title");
+        }
+    }
+
+    private string status;
+    public string Status
+    {
+        get { return status; }
+        set
+        {
+            status = value;
+            OnPropertyChanged("Status");
+        }
+    }
+
+    private bool isBusy;
+    public bool IsBusy
+    {
+        get { return isBusy; }
+        set
+        {
+            isBusy = value;
+            OnPropertyChanged("IsBusy");
+        }
+    }
 
     private string rowCount;
     public string RowCount
@@ -643,9 +672,9 @@ public class ReportsViewModel : ViewModelBase, IModelControl
     private void GenerateReportThread()
     {
         Task reportTask = Task.Run(() => LoadReport());
-        // This waits up to 900 seconds, that is 15 minutes. On timeout the user sees an error, but
-        // Wait does not stop the task, which keeps running.
-        if (!reportTask.Wait(TimeSpan.FromSeconds(900)))
+        // This waits up to 900 seconds, that is 15 minutes. On timeout, or when the report fails
+        // with an error, the user sees an error; a timed-out task is not stopped and keeps running.
+        if (Task.WhenAny(reportTask, Task.Delay(TimeSpan.FromSeconds(900))).Result != reportTask || reportTask.IsFaulted)
         {
             IsBusy = false;
             MessageBox.Show("Došlo je do greške prilikom generisanja izvještaja. Molimo pokušajte ponovo.", "Greška!", MessageBoxButton.OK, MessageBoxImage.Error);
@@ -1136,7 +1165,7 @@ public class ReportsViewModel : ViewModelBase, IModelControl
 
             // An employee deactivated on or after the first day of the month is still listed,
             // because that employee has data for part of the month.
-            IEnumerable<EmployeeModel> employees = Employees.Where(q => (!q.DeactivatedDate.HasValue || q.DeactivatedDate >= startDt) && (SelectedDepartment.Id == default(Guid) || q.Department.Id == SelectedDepartment.Id));
+            IEnumerable<EmployeeModel> employees = allEmployees.Where(q => (!q.DeactivatedDate.HasValue || q.DeactivatedDate >= startDt) && (SelectedDepartment.Id == default(Guid) || q.Department.Id == SelectedDepartment.Id));
 
             foreach (EmployeeModel emp in employees)
             {
@@ -1561,9 +1590,8 @@ public class ReportsViewModel : ViewModelBase, IModelControl
 
     private List<List<string>> GetDataFromList(List<GridViewColumnDefinition> columnDefinitions, List<object> list)
     {
-        // The row count is used only as the starting capacity. The rows themselves come from the
-        // list argument, which the department export fills from the same GridData.
-        int count = (GridData.ToList()).Count();
+        // The row count is used only as the starting capacity of the rows taken from the list.
+        int count = list.Count();
         List<List<string>> dataList = new List<List<string>>(count);
 
         foreach (var element in list)
@@ -1639,8 +1667,8 @@ public class ReportsViewModel : ViewModelBase, IModelControl
 
             LoadFilteredEmployees();
 
-            // filter employees
-            Employees = Employees.Where(q => department.Id == default(Guid) || q.Department.Id == department.Id).ToList();
+            // filter employees: the chosen department's, with those deactivated during the month
+            Employees = allEmployees.Where(q => (!q.DeactivatedDate.HasValue || q.DeactivatedDate >= new DateTime(Month.Year, Month.Month, 1)) && (department.Id == default(Guid) || q.Department.Id == department.Id)).ToList();
 
             DateTime startDt = new DateTime(Month.Year, Month.Month, 1);
             DateTime endDt = startDt.AddMonths(1).AddDays(-1);
@@ -1686,9 +1714,9 @@ public class ReportsViewModel : ViewModelBase, IModelControl
                 // employee, and its name is already in the file name.
                 var filtersDict = GetFilters(true);
 
-                // Report Data
-                gridData = LoadDailyReports(emp, startDt, endDt, shiftSchedules, shifts);
-                List<List<string>> dataList = GetDataFromList(columnDefinitions, this.GridData.ToList());
+                // Report Data; each file's rows are kept apart from the grid's GridData
+                IEnumerable<object> reportData = LoadDailyReports(emp, startDt, endDt, shiftSchedules, shifts);
+                List<List<string>> dataList = GetDataFromList(columnDefinitions, reportData.ToList());
 
                 string fileName = filePrefix + " - " + emp.FullName;
 

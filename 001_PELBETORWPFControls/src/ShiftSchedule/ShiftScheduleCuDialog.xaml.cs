@@ -185,13 +185,13 @@ namespace PELBETOR.WPF.Controls.ShiftSchedule
         }
 
         /// <summary>
-        /// The work code panel is enabled only while no shift is chosen; picking any shift disables
-        /// it.
+        /// The work code panel is enabled only for a real shift, as only such a day gets a work
+        /// code; with no shift or the empty-Id entry it is disabled.
         /// </summary>
         private void cmbShifts_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             var selectedShift = cmbShifts.SelectedItem as LookupItem;
-            if(selectedShift != null)
+            if(selectedShift == null || selectedShift.Id == Guid.Empty)
             {
                 panelWorkCode.IsEnabled = false;
             }

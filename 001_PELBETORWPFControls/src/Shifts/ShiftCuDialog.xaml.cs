@@ -102,7 +102,9 @@ namespace PELBETOR.WPF.Controls.Shifts
                 tsOvertimeMin.Value = shift.WorkMinOvertime;
                 cmbOvertimeMode.SelectedValue = shift.OvertimeMode;
                 cmbOvertimeRule.SelectedValue = shiftCu.OvertimeRule;
-                shiftCu = shift;
+                // The dialog fills its own model, so the preview and a cancel leave the caller's
+                // shift as it was.
+                shiftCu = new ShiftModel() { Id = shift.Id };
 
             }
             else
@@ -565,9 +567,8 @@ namespace PELBETOR.WPF.Controls.Shifts
                     DateTime date = dtDateExample.SelectedValue.Value.Date;
 
                     // This copies the current inputs into shiftCu even though nothing is saved
-                    // here. When editing, shiftCu is the instance passed to the constructor, so
-                    // its fields change while the preview runs, whether or not the dialog is later
-                    // accepted.
+                    // here. shiftCu is the dialog's own model, so the caller's shift is not
+                    // changed by the preview.
                     PrepareShiftModel();
 
                     var workday = workdayServices.GetWorkdayForExample(date, shiftCu, checkIn, obligedBreakOutStart, obligedBreakOutEnd, checkOut,  privateOutStart, privateOutEnd, chkCalculateOvertimeExample.IsChecked.GetValueOrDefault());

@@ -185,9 +185,9 @@ namespace PELBETOR.WPF.Controls.StandbyTime
                 // the list reload.
                 DialogResult = true;
             }
-            catch
+            catch (Exception ex)
             {
-
+                RadWindow.Alert(ex.Message);
             }
 
         }

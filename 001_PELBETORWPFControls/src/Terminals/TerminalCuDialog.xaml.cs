@@ -64,7 +64,6 @@ namespace PELBETOR.WPF.Controls.Terminals
                 this.Title = "Izmjena terminala";
                 txtTerminalName.Text = terminal.Name;
                 txtIpAddress.Text = terminal.IpAddress;
-                txtPort.Text = terminal.Port.ToString();
                 txtUsername.Text = terminal.Username;
                 txtPassword.Text = terminal.Password;
 
@@ -73,6 +72,8 @@ namespace PELBETOR.WPF.Controls.Terminals
                 {
                     cmbTerminalType.SelectedValue = terminalType;
                 }
+                // Set after the type, whose SelectionChanged handler writes the type's default port.
+                txtPort.Text = terminal.Port.ToString();
 
                 TerminalFuncKeyModel f2 = terminal.FuncKeys.Where(q => q.FuncKey == 2).FirstOrDefault();
                 if (f2 != null)
@@ -164,6 +165,10 @@ namespace PELBETOR.WPF.Controls.Terminals
             {
                 lblFinalValidation.Content = "Port mora biti između 100 i 60000";
             }
+            else if (cmbTerminalType.SelectedValue == null)
+            {
+                lblFinalValidation.Content = "Morate izabrati tip terminala";
+            }
             else
             {
                 // Both sides are compared in IPAddress.ToString form, so the stored value and the
@@ -199,8 +204,7 @@ namespace PELBETOR.WPF.Controls.Terminals
                 terminalCu.Port = Int32.Parse(txtPort.Text.Trim());
                 terminalCu.Username = txtUsername.Text.Trim();
                 terminalCu.Password = txtPassword.Text.Trim();
-                // No type selected means a null cast result, and reading Code from it throws. On a
-                // new terminal the type must therefore be picked first.
+                // ValidateInputs has already required a type, so the cast result is not null.
                 terminalCu.TerminalTypeCode = ((LookupItem)cmbTerminalType.SelectedValue).Code;
                 // Function keys are rebuilt from scratch, so a key left on the unused entry or
                 // disabled with no selection is removed on save.

@@ -127,8 +127,9 @@ namespace PELBETOR.WPF.Controls.Workdays
         {
             lblWorktimeValidation.Content = "";
 
-            // With no date or no employee, it returns false without showing a message.
-            if(dtStartWork.SelectedValue == null || selectedEmployee == null)
+            // With no date, no employee or a cleared time, it returns false without showing a
+            // message.
+            if(dtStartWork.SelectedValue == null || selectedEmployee == null || tsStartWork.Value == null || tsEndWork.Value == null)
             {
                 return false;
             }

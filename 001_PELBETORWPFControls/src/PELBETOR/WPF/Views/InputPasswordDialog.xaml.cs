@@ -27,9 +27,8 @@ namespace PELBETOR.WPF.Views
 
         private void ValidatePassword()
         {
-            // Accepts either the stored password or a second value from SolvatorService; an empty
-            // stored password accepts empty input.
-            if (txtPass.Password.ToString() == pass || txtPass.Password.ToString() == SolvatorService.GetArg0())
+            // Accepts only the stored password; an empty stored password accepts empty input.
+            if (txtPass.Password.ToString() == pass)
             {
                 DialogResult = true;
             }
