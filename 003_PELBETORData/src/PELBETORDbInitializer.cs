@@ -446,18 +446,8 @@ namespace PELBETOR.Data
 
 
 
-            try
-            {
-
-
-                // Sets the server's LoginMode registry value to 2 so the SQL login created below
-                // can sign in. Any error, such as missing permission, is swallowed and seeding
-                // goes on.
-                context.Database.ExecuteSqlCommand("EXEC xp_instance_regwrite N'HKEY_LOCAL_MACHINE', N'Software\\Microsoft\\MSSQLServer\\MSSQLServer', N'LoginMode', REG_DWORD, 2");
-            }
-            catch { }
-
-
+            // The server's authentication mode is left as its administrator set it; the SQL login
+            // created below signs in only where SQL Server authentication is enabled.
 
             // Each try block swallows its own errors, so a login or user that already exists, or a
             // statement that is refused, does not stop the seed data from being saved.
