@@ -38,8 +38,9 @@ namespace PELBETOR.Tests
             Assert.True(AppParameter.GetBitValue(AppParameterCode.TimeDesignation));
             Assert.Equal(2.5m, AppParameter.GetDecimalValue(AppParameterCode.TimeDesignation));
             Assert.Equal(0, AppParameter.GetDecimalValue("no_such_parameter"));
-            AppParameter.SetAppParameter(new AppParameterModel { Code = AppParameterCode.SubtractPauseOverrun, BitValue = true, StringValue = "" });
+            AppParameter.SetAppParameter(new AppParameterModel { Code = AppParameterCode.SubtractPauseOverrun, BitValue = true });
             Assert.True(AppParameter.GetBitValue(AppParameterCode.SubtractPauseOverrun));
+            Assert.True(AppParameter.GetAppParameter(AppParameterCode.SubtractPauseOverrun).BitValue);
         }
 
         [Fact]

@@ -37,6 +37,7 @@ namespace PELBETOR.Tests
             var employee = AddEmployee("1001", "Ana");
 
             services.DeleteDepartment(seeded.Id, added.Id);
+            services.DeleteDepartment(services.AddDepartment("3", "Prazan").Id, added.Id);
 
             Assert.Equal(new[] { "", "2" }, services.GetAllDepartments(true).Select(q => q.Designation));
             Assert.Equal(added.Id, UnitOfWork.GenericRepository<Employee>().FindById(employee.Employee_PK).Department_FK);

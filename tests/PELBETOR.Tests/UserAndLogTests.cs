@@ -4,6 +4,7 @@ using PELBETOR.Core.Modules;
 using PELBETOR.Core.Modules.Absences;
 using PELBETOR.Core.Modules.Departments;
 using PELBETOR.Core.Modules.Users;
+using PELBETOR.Data;
 using Xunit;
 
 namespace PELBETOR.Tests
@@ -49,6 +50,25 @@ namespace PELBETOR.Tests
             Assert.Equal(new[] { "Prijava na sistem - pogrešno korisničko ime", "Odsustvo - dodavanje" }, actions.Select(q => q.ActionName));
             Assert.Equal("Administrator", actions.Last().User);
             Assert.Single(SolvatorLogger.GetActionsByQuery(DateTime.Today, DateTime.Today.AddDays(1), null, LogActionCode.AbsenceAdd));
+        }
+
+        [Fact]
+        public void ActionListShowsTheNewestOfMoreThan5000Actions()
+        {
+            for (var batch = 0; batch < 10; batch++)
+            {
+                var uow = UnitOfWork;
+                for (var i = 0; i < 500; i++)
+                {
+                    uow.GenericRepository<AppLog>().Insert(new AppLog { AppLog_PK = Guid.NewGuid(), Username = "ana", ActionCode = LogActionCode.LogInSuccess, MESSAGE = "ana", CreatedDate = DateTime.Today });
+                }
+                Assert.True(uow.Save());
+            }
+            SolvatorLogger.LogAction(LogActionCode.ReportExport, "Izvještaj");
+
+            var actions = SolvatorLogger.GetActionsByQuery(DateTime.Today, DateTime.Today.AddDays(1), null, null).ToList();
+            Assert.Equal(5000, actions.Count);
+            Assert.Equal("Izvještaj", actions.First().Message);
         }
     }
 }

@@ -109,8 +109,8 @@ namespace PELBETOR.Core.Modules
                 item.Code = row.Code;
                 item.BitValue = row.BitValue;
                 item.DecimalValue = row.DecimalValue;
-                // Trim throws if the stored string value is null.
-                item.StringValue = row.StringValue.Trim();
+                // A stored null string value, as a pure bit or decimal parameter has, stays null.
+                item.StringValue = row.StringValue?.Trim();
                 return item;
             }
             return null;

@@ -20,7 +20,8 @@ namespace PELBETOR.Core.Modules
 
         /// <summary>
         /// Saves the prepared output into dirPath under the stored file name, then always closes
-        /// the workbook and quits Excel, including when saving fails.
+        /// the workbook and quits Excel, including when saving fails. With alerts disabled a failed
+        /// save is thrown to the caller.
         /// </summary>
         public static void Export(string dirPath, bool disableAlerts)
         {
@@ -58,9 +59,9 @@ namespace PELBETOR.Core.Modules
                 else if (exportFormat == "xlsx")
                 {
                     book.SaveAs(fileName);
-                    // This closes the workbook once here, and the finally block closes it again.
-                    // Any error from that second close is swallowed.
+                    // The workbook is closed here, so the finally block does not close it again.
                     book.Close(false);
+                    book = null;
                 }
                 else
                 {
@@ -73,6 +74,11 @@ namespace PELBETOR.Core.Modules
                 {
                     MessageBox.Show("Greška pri čuvanju dokumenta!\n\nDokument je možda već otvoren.\n\n" + ex.Message, "Greška", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
+                else
+                {
+                    // Without the alert the caller learns of the failure from the error itself.
+                    throw;
+                }
             }
             finally
             {
@@ -82,7 +88,7 @@ namespace PELBETOR.Core.Modules
                     {
                         // Excel is released only if it was started, so the text formats skip this.
                         // Clearing the reference makes the next Export call skip it as well.
-                        book.Close(false);
+                        book?.Close(false);
                         excel.Quit();
                         excel = null;
                     }
@@ -93,7 +99,7 @@ namespace PELBETOR.Core.Modules
 
         /// <summary>
         /// Shows a save dialog limited to the prepared format, then exports into the chosen folder.
-        /// Cancelling leaves the prepared workbook open and Excel running.
+        /// Cancelling closes the prepared workbook and quits Excel.
         /// </summary>
         public static void Export()
         {
@@ -145,6 +151,12 @@ namespace PELBETOR.Core.Modules
                 var dir = Path.GetDirectoryName(fileName);
                 Export(dir, false);
             }
+            else if (excel != null)
+            {
+                book.Close(false);
+                excel.Quit();
+                excel = null;
+            }
         }
 
         /// <summary>
@@ -168,9 +180,9 @@ namespace PELBETOR.Core.Modules
                 string separator = "";
                 foreach (var c in columnDefinitions)
                 {
-                    // Every header and cell is wrapped in quotes, but quotes inside a value are
-                    // not doubled.
-                    stringBuilder.Append(separator + "\"" + c.ColumnName + "\"");
+                    // Every header and cell is wrapped in quotes, and quotes inside a value are
+                    // doubled.
+                    stringBuilder.Append(separator + "\"" + c.ColumnName?.Replace("\"", "\"\"") + "\"");
                     // The separator becomes non-empty after the first field, so only fields after
                     // the first get one.
                     if (separator == "")
@@ -186,7 +198,7 @@ namespace PELBETOR.Core.Modules
                     separator = "";
                     foreach (var cell in row)
                     {
-                        stringBuilder.Append(separator + "\"" + cell + "\"");
+                        stringBuilder.Append(separator + "\"" + cell?.Replace("\"", "\"\"") + "\"");
                         if (separator == "")
                         {
                             separator = format == "csv" ? "," : "\t";

@@ -76,8 +76,8 @@ namespace PELBETOR.Core.Modules
         }
 
         /// <summary>
-        /// Writes one text file per call; any I/O failure is swallowed, so logging never throws to
-        /// the caller.
+        /// Writes one text file per error type and minute; any I/O failure is swallowed, so logging
+        /// never throws to the caller.
         /// </summary>
         public static void LogError(string logErrorType, string message)
         {
@@ -101,10 +101,10 @@ namespace PELBETOR.Core.Modules
                     Directory.CreateDirectory(folderName);
                 var logStr = str.ToString().Replace("C:\\Users\\builder\\YandexDisk\\Projects\\PELBETOR\\Source", "").Replace("builder", "E365");
                 // The name has minute precision, e.g. Logs\Errors_App_2024_03_05_14_07.txt, so a
-                // second error of the same type in the same minute overwrites the first.
+                // second error of the same type in the same minute is added after the first.
                 var fileName = folderName + "\\Errors_" + logErrorType + "_" +
                                DateTime.Now.ToString("yyyy_MM_dd_HH_mm") + ".txt";
-                File.WriteAllText(fileName, logStr);
+                File.AppendAllText(fileName, logStr + Environment.NewLine + Environment.NewLine);
             }
             catch { }
         }
@@ -167,9 +167,8 @@ namespace PELBETOR.Core.Modules
                 (string.IsNullOrEmpty(username) || q.Username.Contains(username.Trim())) &&
                 (string.IsNullOrEmpty(actionCode) || q.ActionCode == actionCode));
 
-            // At most 5000 rows are read; the newest-first sort happens only afterwards, in
-            // memory.
-            var queryList = query.Take(5000).Select(x => x);
+            // At most 5000 rows are taken, the newest first.
+            var queryList = query.OrderByDescending(x => x.CreatedDate).Take(5000).Select(x => x);
             var list = new List<LogActionModel>();
             var dictAction = GetActionDictionary();
             var users = uow.GenericRepository<AppUser>().Get();

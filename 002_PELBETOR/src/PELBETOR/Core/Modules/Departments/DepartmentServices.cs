@@ -111,9 +111,9 @@ namespace PELBETOR.Core.Modules.Departments
             Department backupDept =
                 unitOfWork.GenericRepository<Department>().FindById(backupDepartmentId);
 
-            // Only a department that exists and still has staff is touched: an empty department or
-            // an unknown id leaves the database unchanged and nothing is deleted.
-            if (dept != null && dept.Employee.Count > 0)
+            // Only a department that exists is touched: an unknown id leaves the database
+            // unchanged and nothing is deleted.
+            if (dept != null)
             {
                 // ToList copies the collection first, because reassigning an employee's department
                 // can remove it from dept.Employee while the loop runs.

@@ -61,7 +61,7 @@ namespace PELBETOR.Core.Modules.Terminals
                 SyncTime(device, terminal);
                 SyncFunctionKeys(device, terminal);
                 // Logs are read after users and time are pushed, and before any clearing below, so
-                // records are stored in the unit of work before the device is wiped.
+                // records are saved in the database before the device is wiped.
                 SyncLogs(device, terminal);
                 SyncPhotos(device, terminal);
 
@@ -91,7 +91,7 @@ namespace PELBETOR.Core.Modules.Terminals
             {
                 sblog.AppendLine(err);
             }
-            // One save commits the inserted logs and the terminal update together.
+            // The inserted logs are already saved by SyncLogs; this save commits the terminal update.
             unitOfWork.Save();
             if (!Directory.Exists(LOGS_PATH))
                 Directory.CreateDirectory(LOGS_PATH);
@@ -233,8 +233,12 @@ namespace PELBETOR.Core.Modules.Terminals
             var dbUsers = terminal.Employee.Where(q => q.DeactivatedDate == null);
             var deviceUsers = GetTerminalDeviceUsers(device);
             SyncDeleteUsers(device, terminal, dbUsers, deviceUsers);
-            // Read again: the delete may have wiped users that are still to be pushed.
-            SyncUpdateUsers(device, terminal, dbUsers, GetTerminalDeviceUsers(device));
+            // Read again: the delete may have wiped users that are still to be pushed. After a
+            // failed read nothing is pushed, so no device admin is pushed back as a plain user.
+            int errorCount = device.Exceptions.Count;
+            deviceUsers = GetTerminalDeviceUsers(device);
+            if (device.Exceptions.Count == errorCount)
+                SyncUpdateUsers(device, terminal, dbUsers, deviceUsers);
         }
 
         private void SyncDeleteUsers(ITerminalDevice device, Terminal terminal, IEnumerable<Employee> dbUsers, IEnumerable<TerminalDeviceUser> deviceUsers)
@@ -284,9 +288,8 @@ namespace PELBETOR.Core.Modules.Terminals
                 // Keeps the device's admin flag so a sync never demotes an admin set on the
                 // terminal.
                 dbUser.IsAdmin = existingDbUser?.IsAdmin ?? false;
-                // The name is compared through the card-number rule, so names shorter than 6
-                // characters all count as equal.
-                if (existingDbUser != null && IsEqualTerminalCardNumbers(dbUser.CardNumber, existingDbUser.CardNumber) && IsEqualTerminalCardNumbers(dbUser.Name, existingDbUser.Name))
+                // The name is compared as text, ignoring case.
+                if (existingDbUser != null && IsEqualTerminalCardNumbers(dbUser.CardNumber, existingDbUser.CardNumber) && string.Equals(dbUser.Name, existingDbUser.Name, StringComparison.InvariantCultureIgnoreCase))
                     continue;
 
                 if (!UpdateUser(device, dbUser))
@@ -330,7 +333,7 @@ namespace PELBETOR.Core.Modules.Terminals
         }
 
         /// <summary>
-        /// A failed read yields an empty list, which makes every active employee look new and
+        /// A failed read is recorded in the device exceptions and yields an empty list, which
         /// selects no device user for deletion.
         /// </summary>
         private IEnumerable<TerminalDeviceUser> GetTerminalDeviceUsers(ITerminalDevice device)
@@ -339,8 +342,9 @@ namespace PELBETOR.Core.Modules.Terminals
             {
                 return device.GetUsers();
             }
-            catch
+            catch (Exception ex)
             {
+                device.Exceptions.Add(new TerminalException("usersLoadError", TerminalSyncErrorCode.UserSyncFailed, ex.Message));
                 return new List<TerminalDeviceUser>();
             }
         }
@@ -418,13 +422,19 @@ namespace PELBETOR.Core.Modules.Terminals
                     TerminalLog dbLog = GetTerminalDbLog(terminal, deviceLog);
                     unitOfWork.GenericRepository<TerminalLog>().Insert(dbLog);
                 }
+                // Saved before the device can be cleared; a refused save is recorded like any other
+                // failure here, so the records stay on the device.
+                if (!unitOfWork.Save())
+                    device.Exceptions.Add(new TerminalException("logsLoadError", TerminalSyncErrorCode.ReadingLogsFailed));
                 terminal.LastLogDownloadDate = dtNow;
             }
-            catch (TerminalException)
+            catch (TerminalException ex)
             {
+                device.Exceptions.Add(ex);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                device.Exceptions.Add(new TerminalException("logsLoadError", TerminalSyncErrorCode.ReadingLogsFailed, ex.Message));
             }
         }
 
@@ -501,9 +511,9 @@ namespace PELBETOR.Core.Modules.Terminals
                     File.WriteAllBytes(photoFilePath, devicePhoto.Photo);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                device.Exceptions.Add(new TerminalException("photosLoadError", TerminalSyncErrorCode.ReadingPhotosFailed, ex.Message));
             }
         }
 
@@ -517,8 +527,8 @@ namespace PELBETOR.Core.Modules.Terminals
 
         private void ClearPhotos(ITerminalDevice device)
         {
-            if (device.Exceptions == null && !device.Exceptions.Any())
-                device.ClearLogs();
+            if (device.Exceptions == null || !device.Exceptions.Any())
+                device.ClearPhotos();
         }
         #endregion
 
