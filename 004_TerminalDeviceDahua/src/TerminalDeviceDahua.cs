@@ -41,7 +41,8 @@ namespace TerminalDevice.Dahua
         /// </summary>
         private List<string> deletedUsers;
         /// <summary>
-        /// Cache filled by GetUsers. Every call to GetUsers replaces it.
+        /// Cache filled by GetUsers, which replaces it on every call; UpdateUser adds the users it
+        /// adds to the device.
         /// </summary>
         private IEnumerable<TerminalDeviceUser> users;
 
@@ -93,9 +94,9 @@ namespace TerminalDevice.Dahua
                 ThrowException("connectionError", $"Address: {connection.Address}, Port: {connection.Port}");
             }
 
-            // Runs while info is still set from any earlier connection, so that cached value is
-            // kept.
-            info = GetInfo();
+            // Read only after a successful login, so a failed one caches no empty info.
+            if (loginId != IntPtr.Zero)
+                info = GetInfo();
 
             return loginId != IntPtr.Zero;
         }
@@ -129,9 +130,16 @@ namespace TerminalDevice.Dahua
             }
 
             var deviceUuid = Marshal.StringToHGlobalAnsi(connection.DeviceUid);
-            return NETClient.LoginWithHighLevelSecurity(connection.Address, Convert.ToUInt16(connection.Port),
-                connection.Username, connection.Password,
-                EM_LOGIN_SPAC_CAP_TYPE.SERVER_CONN, deviceUuid, ref device);
+            try
+            {
+                return NETClient.LoginWithHighLevelSecurity(connection.Address, Convert.ToUInt16(connection.Port),
+                    connection.Username, connection.Password,
+                    EM_LOGIN_SPAC_CAP_TYPE.SERVER_CONN, deviceUuid, ref device);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(deviceUuid);
+            }
         }
        
         /// <summary>
@@ -336,9 +344,11 @@ namespace TerminalDevice.Dahua
             {
                 ModifyUser(user);
             }
-            else
+            else if (AddUser(user))
             {
-                AddUser(user);
+                // Listed as on the device from now on, so a second update modifies it.
+                deletedUsers.Remove(user.UserID);
+                ((List<TerminalDeviceUser>)users).Add(user);
             }
         }
 
@@ -507,8 +517,8 @@ namespace TerminalDevice.Dahua
         }
 
         /// <summary>
-        /// Reads records in batches of 20 and stops at the first batch holding fewer than 20.
-        /// Returns empty if the find could not be opened.
+        /// Reads records in batches of 20 and stops at the first batch holding fewer than 20, then
+        /// closes the find. Returns empty if the find could not be opened.
         /// </summary>
         public IEnumerable<TerminalDeviceLog> GetLogs()
         {
@@ -534,6 +544,7 @@ namespace TerminalDevice.Dahua
                 }
             }
 
+            NETClient.FindRecordClose(findId);
             return result;
         }
 
@@ -674,7 +685,7 @@ namespace TerminalDevice.Dahua
                 // Only the first word is kept, e.g. "IN Office" becomes "IN".
                 var shortKeyText = GetShortKeyText(currKeyText);
 
-                keyConfig.stuKeyBindingInfo[i - 1] = GetKeyInfo(1, shortKeyText);
+                keyConfig.stuKeyBindingInfo[i - 1] = GetKeyInfo(i, shortKeyText);
             }
 
             var result = NETClient.SetAttendanceConfig(loginId, -1, keyConfig,

@@ -1,8 +1,8 @@
 // Stand-in for the Dahua NetSDK C# wrapper (assembly NetSDKCS). A real device and its native SDK
 // cannot be had here, so this keeps one plain in-memory device per address and port (users,
-// fingerprints, network interfaces, access-control records, clock, key labels) that a test or a run
-// registers with AddDevice. Only the members that TerminalDevice.Dahua calls exist; each one reads
-// or changes that device state.
+// fingerprints, network interfaces, access-control records and open finds, clock, key labels)
+// that a test or a run registers with AddDevice. Only the members that TerminalDevice.Dahua calls
+// exist; each one reads or changes that device state.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -207,8 +207,10 @@ namespace NetSDKCS
         /// <summary>Fingerprint templates by user id, all of one length.</summary>
         public Dictionary<string, List<byte[]>> FingerPrints { get; } = new Dictionary<string, List<byte[]>>();
         public List<NET_RECORDSET_ACCESS_CTL_CARDREC> Records { get; } = new List<NET_RECORDSET_ACCESS_CTL_CARDREC>();
-        /// <summary>Key labels by slot, slot 1 first.</summary>
+        /// <summary>Key labels by the key number they are bound to, key 1 first.</summary>
         public List<string> KeyLabels { get; } = new List<string>();
+        /// <summary>Record finds opened on the device and not yet closed.</summary>
+        public List<IntPtr> OpenFinds { get; } = new List<IntPtr>();
 
         public DateTime Now => DateTime.Now + ClockOffset;
     }
@@ -443,7 +445,22 @@ namespace NetSDKCS
                 return Fail("NET_INVALID_HANDLE");
             lFindeHandle = new IntPtr(System.Threading.Interlocked.Increment(ref lastHandle));
             lock (devices)
+            {
                 finds[lFindeHandle] = new Queue<NET_RECORDSET_ACCESS_CTL_CARDREC>(device.Records);
+                device.OpenFinds.Add(lFindeHandle);
+            }
+            return true;
+        }
+
+        public static bool FindRecordClose(IntPtr lFindHandle)
+        {
+            lock (devices)
+            {
+                if (!finds.Remove(lFindHandle))
+                    return Fail("NET_INVALID_HANDLE");
+                foreach (var device in logins.Values)
+                    device.OpenFinds.Remove(lFindHandle);
+            }
             return true;
         }
 
@@ -491,11 +508,14 @@ namespace NetSDKCS
                 return Fail("NET_INVALID_HANDLE");
             var config = (NET_CFG_ACCESSCTL_KEYBINDINGINFOCFG)obj;
             device.KeyLabels.Clear();
-            foreach (var key in config.stuKeyBindingInfo.Take(config.nKeyNum))
+            // Each entry binds its label to the key named by nKey; an entry with key 0 binds none.
+            foreach (var key in config.stuKeyBindingInfo.Take(config.nKeyNum).Where(q => q.nKey > 0))
             {
                 var bytes = key.szBindingInfo ?? new byte[0];
                 var length = Array.IndexOf(bytes, (byte)0);
-                device.KeyLabels.Add(System.Text.Encoding.UTF8.GetString(bytes, 0, length < 0 ? bytes.Length : length));
+                while (device.KeyLabels.Count < key.nKey)
+                    device.KeyLabels.Add(string.Empty);
+                device.KeyLabels[(int)key.nKey - 1] = System.Text.Encoding.UTF8.GetString(bytes, 0, length < 0 ? bytes.Length : length);
             }
             return true;
         }

@@ -5,6 +5,8 @@ using NetSDKCS;
 using PELBETOR.Core.Modules;
 using PELBETOR.Core.Modules.Terminals;
 using PELBETOR.Data;
+using TerminalDevice.Dahua;
+using TerminalDevice.Interface;
 using Xunit;
 using zkemkeeper;
 using TerminalTypeCode = TerminalDevice.Interface.Constants.TerminalTypeCode;
@@ -58,7 +60,8 @@ namespace PELBETOR.Tests
             Assert.Contains(device.Users, q => q.szUserName == "DORDE");
             Assert.Equal("499602D2", device.Users.Single(q => q.szUserID == "1001").szCardNo);
             Assert.InRange(device.ClockOffset.TotalSeconds, -5, 5);
-            Assert.Equal("PRIJ/ODJ", device.KeyLabels[0]);
+            Assert.Equal(new[] { "PRIJ/ODJ", "PAUZA", "SLUZBENI", "PRIVATNI" }, device.KeyLabels.Take(4));
+            Assert.Empty(device.OpenFinds);
             var logs = UnitOfWork.GenericRepository<TerminalLog>().Get().OrderBy(q => q.LogDateTime).ToList();
             Assert.Equal(new[] { "1001", "1002", "1001" }, logs.Select(q => q.EmployeeId));
             Assert.Equal(4, logs.Last().KeyCode);
@@ -92,6 +95,41 @@ namespace PELBETOR.Tests
             Assert.Equal(TerminalSyncErrorCode.ConnectionError + ": Terminal 1", errors.Single());
             Assert.False(terminalServices.GetTerminal(terminal.Id).IsSynced);
             Assert.Equal(new[] { TerminalSyncErrorCode.TerminalNotFound }, new TerminalJobsService().SyncTerminal(Guid.NewGuid()));
+        }
+
+        [Fact]
+        public void DahuaDeviceReadsItsInfoWhenItConnectsAfterAFailedConnect()
+        {
+            NETClient.RemoveDevice("127.0.0.1");
+            var connection = new TerminalDeviceConnectionModel { Address = "127.0.0.1", Port = 37777, Username = "admin", Password = "secret" };
+            var dahua = new TerminalDeviceDahua();
+            dahua.Initialize();
+            Assert.False(dahua.Connect(connection));
+
+            NETClient.AddDevice(new DahuaDevice { Address = "127.0.0.1", Username = "admin", Password = "secret", SerialNumber = "DH-7" });
+            Assert.True(dahua.Connect(connection));
+            Assert.Equal("DH-7", dahua.GetInfo().SerialNumber);
+        }
+
+        [Fact]
+        public void DahuaDeviceModifiesAUserItAddedOrDeletedBefore()
+        {
+            var device = NETClient.AddDevice(new DahuaDevice { Address = "127.0.0.1", Username = "admin", Password = "secret" });
+            device.Users.Add(new NET_ATTENDANCE_USERINFO { szUserID = "1002", szUserName = "BOJAN" });
+            var dahua = new TerminalDeviceDahua();
+            dahua.Initialize();
+            dahua.Connect(new TerminalDeviceConnectionModel { Address = "127.0.0.1", Port = 37777, Username = "admin", Password = "secret" });
+            Assert.Single(dahua.GetUsers());
+            dahua.DeleteUser("1002");
+
+            foreach (var name in new[] { "ANA", "IVA" })
+            {
+                dahua.UpdateUser(new TerminalDeviceUser { UserID = "1001", Name = name });
+                dahua.UpdateUser(new TerminalDeviceUser { UserID = "1002", Name = name });
+            }
+
+            Assert.Empty(dahua.Exceptions);
+            Assert.Equal(new[] { "IVA", "IVA" }, device.Users.Select(q => q.szUserName));
         }
 
         [Fact]
