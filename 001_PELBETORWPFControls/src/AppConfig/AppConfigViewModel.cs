@@ -263,12 +263,14 @@ namespace PELBETOR.WPF.Controls.AppConfig
             // save night shift start time/end time
             param.Code = AppParameterCode.NightShiftStartTotalMinutes;
             param.StringValue = "";
+            param.BitValue = false;
             // Saved as total minutes, e.g. 22:30 becomes 1350, and read back by
             // GetTimeSpanFromTotalMinutes.
             param.DecimalValue = GetTotalMinutesValueFromTimeSpan(NightShiftStartTime);
             AppParameter.SetAppParameter(param);
             param.Code = AppParameterCode.NightShiftEndTotalMinutes;
             param.StringValue = "";
+            param.BitValue = false;
             param.DecimalValue = GetTotalMinutesValueFromTimeSpan(NightShiftEndTime);
             AppParameter.SetAppParameter(param);
 
@@ -428,7 +430,9 @@ namespace PELBETOR.WPF.Controls.AppConfig
             OvertimeDesignation = AppParameter.GetStringValue(AppParameterCode.OvertimeColumn);
 
             // DataContext is set last, once all properties are filled. The properties raise no
-            // change events, so the view picks up new values only when the DataContext is set.
+            // change events, so the view picks up new values only when the DataContext is set;
+            // clearing it first makes a reload on the same instance rebind as well.
+            appConfigView.DataContext = null;
             appConfigView.DataContext = this;
         }
 

@@ -1730,7 +1730,7 @@ public class ReportsViewModel : ViewModelBase, IModelControl
             }
 
             // log action
-            SolvatorLogger.LogAction(LogActionCode.ReportExport, "Izvještaj za odjel (" + SelectedDepartment.Name.Replace("- ", "").Replace(" -", "") + "): " + this.Title + GetFiltersForLog(true) + ", Format: " + format.ToUpper());
+            SolvatorLogger.LogAction(LogActionCode.ReportExport, "Izvještaj za odjel (" + department.Name.Replace("- ", "").Replace(" -", "") + "): " + this.Title + GetFiltersForLog(true) + ", Format: " + format.ToUpper());
         }
         catch
         {

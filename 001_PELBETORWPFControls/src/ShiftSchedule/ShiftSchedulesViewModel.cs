@@ -110,8 +110,7 @@ namespace PELBETOR.WPF.Controls.ShiftSchedule
 
         /// <summary>
         /// A schedule in use cannot be deleted; the alert tells the user to assign other schedules
-        /// to employees first. Exceptions, including a null selection, are swallowed without a
-        /// message.
+        /// to employees first. Exceptions, including a null selection, are shown in an alert.
         /// </summary>
         private void OnDeleteShiftScheduleExecuted(object parameter)
         {
@@ -136,9 +135,14 @@ namespace PELBETOR.WPF.Controls.ShiftSchedule
                 }
                 UpdateView();
             }
-            catch
+            catch (Exception ex)
             {
-
+                RadWindow.Alert(new DialogParameters()
+                {
+                    Header = "Brisanje nije moguće",
+                    Content = ex.Message,
+                    OkButtonContent = "Potvrdi"
+                });
             }
         }
 

@@ -97,7 +97,7 @@ namespace PELBETOR.WPF.Controls.Shifts
         /// <summary>
         /// The usage check runs before the confirmation dialog, so a shift still in use is refused
         /// without asking. The list is reloaded either way, and any exception, including a null
-        /// selection, is swallowed with no message.
+        /// selection, is shown in an alert.
         /// </summary>
         private void OnDeleteShiftExecuted(object parameter)
         {
@@ -122,8 +122,14 @@ namespace PELBETOR.WPF.Controls.Shifts
                 }
                 UpdateView();
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
+                RadWindow.Alert(new DialogParameters()
+                {
+                    Header = "Brisanje nije moguće",
+                    Content = ex.Message,
+                    OkButtonContent = "Potvrdi"
+                });
             }
         }
 

@@ -118,7 +118,7 @@ namespace PELBETOR.WPF.Controls.Terminals
         protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
         {
             if (deleting)
-                e.Cancel = false;
+                e.Cancel = true;
             else
                 base.OnClosing(e);
 

@@ -113,7 +113,7 @@ namespace PELBETOR.WPF.Controls.WorkCodes
             }
             catch (Exception ex)
             {
-                string s = ex.Message;
+                Telerik.Windows.Controls.RadWindow.Alert(new DialogParameters() { Header = "Brisanje nije moguće", Content = ex.Message, OkButtonContent = "Potvrdi" });
             }
         }
 
