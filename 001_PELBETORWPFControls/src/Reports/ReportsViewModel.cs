@@ -1665,13 +1665,11 @@ public class ReportsViewModel : ViewModelBase, IModelControl
         {
             Status = "Priprema...";
 
-            LoadFilteredEmployees();
-
-            // filter employees: the chosen department's, with those deactivated during the month
-            Employees = allEmployees.Where(q => (!q.DeactivatedDate.HasValue || q.DeactivatedDate >= new DateTime(Month.Year, Month.Month, 1)) && (department.Id == default(Guid) || q.Department.Id == department.Id)).ToList();
-
             DateTime startDt = new DateTime(Month.Year, Month.Month, 1);
             DateTime endDt = startDt.AddMonths(1).AddDays(-1);
+
+            // filter employees: the chosen department's, with those deactivated during the month
+            Employees = allEmployees.Where(q => (!q.DeactivatedDate.HasValue || q.DeactivatedDate >= startDt) && (department.Id == default(Guid) || q.Department.Id == department.Id)).ToList();
 
             string companyName = AppParameter.GetStringValue(AppParameterCode.CompanyName);
             List<GridViewColumnDefinition> columnDefinitions = GridViewColumnDefinitionFactory.GetColumnDefinitions(ReportTypeCode);
