@@ -1,6 +1,6 @@
 // Stand-in for Telerik UI for WPF (the Telerik.Windows.Controls assemblies and their XAML namespace
 // http://schemas.telerik.com/2008/xaml/presentation), which is not served here. It is not Telerik's
-// code: it carries only the types and members that PELBETOR.WPF (001_PELBETORWPFControls) uses, each
+// code: it carries only the types and members that PELBETOR.WPF uses, each
 // written from those callers on the nearest standard WPF control, so that the program compiles here
 // and runs on Windows:
 //   RadDatePicker, RadDateTimePicker  -> DatePicker (SelectedValue, SelectionChanged, Culture)
