@@ -9,7 +9,6 @@ namespace PELBETOR.WPF.Controls.AppConfig
     {
         public AppConfigView()
         {
-            // Loads the XAML markup, which declares only an empty Grid.
             InitializeComponent();
         }
     }

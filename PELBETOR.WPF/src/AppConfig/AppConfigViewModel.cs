@@ -275,8 +275,8 @@ namespace PELBETOR.WPF.Controls.AppConfig
             AppParameter.SetAppParameter(param);
 
             // save outs in work time part
-            workdayServices.SetWorkdayAbsenceTypeForWorkTimePart((int)AbsenceTypeCode.Out, IsBreakOutWorkTimePart);
-            workdayServices.SetWorkdayAbsenceTypeForWorkTimePart((int)AbsenceTypeCode.OutPrivate, IsPrivateOutWorkTimePart);
+            workdayServices.SetWorkdayAbsenceTypeForWorkTimePart(AbsenceTypeCode.Out, IsBreakOutWorkTimePart);
+            workdayServices.SetWorkdayAbsenceTypeForWorkTimePart(AbsenceTypeCode.OutPrivate, IsPrivateOutWorkTimePart);
 
             // save work on Holiday column
             param.Code = AppParameterCode.WorkOnHolidayColumn;
@@ -405,8 +405,8 @@ namespace PELBETOR.WPF.Controls.AppConfig
             NightShiftStartTime = GetTimeSpanFromTotalMinutes(AppParameter.GetDecimalValue(AppParameterCode.NightShiftStartTotalMinutes));
             NightShiftEndTime = GetTimeSpanFromTotalMinutes(AppParameter.GetDecimalValue(AppParameterCode.NightShiftEndTotalMinutes));
 
-            IsBreakOutWorkTimePart = workdayServices.GetWorkdayAbsenceTypeForWorkTimePart((int)AbsenceTypeCode.Out);
-            IsPrivateOutWorkTimePart = workdayServices.GetWorkdayAbsenceTypeForWorkTimePart((int)AbsenceTypeCode.OutPrivate);
+            IsBreakOutWorkTimePart = workdayServices.GetWorkdayAbsenceTypeForWorkTimePart(AbsenceTypeCode.Out);
+            IsPrivateOutWorkTimePart = workdayServices.GetWorkdayAbsenceTypeForWorkTimePart(AbsenceTypeCode.OutPrivate);
 
             // header columns
             ShowWorkOnHoliday = AppParameter.GetBitValue(AppParameterCode.WorkOnHolidayColumn);

@@ -68,18 +68,17 @@ namespace PELBETOR.WPF.Controls.AppLogs
         }
 
         
-        private string cardNumber;
+        private string actionCode;
 
         /// <summary>
-        /// Holds the selected action key in the cardNumber field; setting it re-runs the query like
-        /// the other filters.
+        /// The selected action key; setting it re-runs the query like the other filters.
         /// </summary>
         public string ActionCode
         {
-            get { return cardNumber; }
+            get { return actionCode; }
             set
             {
-                cardNumber = value;
+                actionCode = value;
                 UpdateView();
             }
         }
@@ -147,7 +146,7 @@ namespace PELBETOR.WPF.Controls.AppLogs
                 Status = "Pretraga aktivnosti";
                 // Invoke runs LoadLogs synchronously on the UI thread, so the IsBusy and Status
                 // set above never get a chance to show during the query.
-                System.Windows.Application.Current.Dispatcher.Invoke((Action)(() => LoadLogs()));                
+                System.Windows.Application.Current.Dispatcher.Invoke(() => LoadLogs());                
             }
         }
 

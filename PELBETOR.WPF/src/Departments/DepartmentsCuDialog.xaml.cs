@@ -107,9 +107,9 @@ namespace PELBETOR.WPF.Controls.Departments
             // Same duplicate rule as for the name: a match is allowed only when it is the
             // department being edited.
             LookupItem dept = departmentCu != null ? departmentServices.GetDepartment(departmentCu.Id) : null;  //  current or NULL
-            LookupItem deptByDesignaion = departmentServices.GetDepartmentByDesignation(txtDesignation.Text.Trim());  //  new Designation or NULL
+            LookupItem deptByDesignation = departmentServices.GetDepartmentByDesignation(txtDesignation.Text.Trim());  //  new Designation or NULL
             
-            if ((dept == null && deptByDesignaion != null) || (dept != null && deptByDesignaion != null && dept.Id != deptByDesignaion.Id))
+            if ((dept == null && deptByDesignation != null) || (dept != null && deptByDesignation != null && dept.Id != deptByDesignation.Id))
             {
                 lblDesignationValidation.Content = "Odjel sa unesenom šifrom već postoji";
                 return false;

@@ -275,7 +275,7 @@ namespace PELBETOR.WPF.Controls.Employees
             return true;
         }
 
-        private void Accept(bool continute)
+        private void Accept(bool acceptAndContinue)
         {
             // Checks run against freshly loaded employees, so codes saved by others after the
             // dialog opened are caught.
@@ -321,7 +321,7 @@ namespace PELBETOR.WPF.Controls.Employees
             }
 
             // Plain Accept closes the dialog with a true result so the caller reloads its list.
-            if (continute == false && this.employeeCu.Id != Guid.Empty)
+            if (acceptAndContinue == false && this.employeeCu.Id != Guid.Empty)
             {
                 // close dialog
                 this.DialogResult = true;

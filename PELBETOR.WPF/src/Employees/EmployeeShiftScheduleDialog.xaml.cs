@@ -70,7 +70,7 @@ namespace PELBETOR.WPF.Controls.Employees
             // is handled.
             if(employeeCu.ShiftSchedules != null && employeeCu.ShiftSchedules.Count() > 0)
             {
-                schedules = employeeCu.ShiftSchedules.Select(x => x).ToList();
+                schedules = employeeCu.ShiftSchedules.ToList();
             }
             // Only the calendar day is compared, so two schedules on the same day at different
             // times count as duplicates.

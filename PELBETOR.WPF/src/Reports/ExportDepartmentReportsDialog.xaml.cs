@@ -43,12 +43,12 @@ namespace PELBETOR.WPF.Controls.Reports
 
         private void btnChoosePath_Click(object sender, RoutedEventArgs e)
         {
-            FolderBrowserDialog path = new FolderBrowserDialog();
-            DialogResult result = path.ShowDialog();
+            FolderBrowserDialog folderDialog = new FolderBrowserDialog();
+            DialogResult result = folderDialog.ShowDialog();
             // Cancelling the folder picker leaves the current path and message untouched.
-            if (result == System.Windows.Forms.DialogResult.OK && !string.IsNullOrWhiteSpace(path.SelectedPath))
+            if (result == System.Windows.Forms.DialogResult.OK && !string.IsNullOrWhiteSpace(folderDialog.SelectedPath))
             {
-                txtPath.Text = path.SelectedPath;
+                txtPath.Text = folderDialog.SelectedPath;
                 ValidatePath();
             }
 

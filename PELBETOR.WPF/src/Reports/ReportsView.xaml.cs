@@ -87,7 +87,7 @@ namespace PELBETOR.WPF.Controls.Reports
         /// Rebuilds the grid for one report type; each call replaces every column, so switching
         /// types never leaves stale columns.
         /// </summary>
-        private void InitalizeColumns(string reportType)
+        private void InitializeColumns(string reportType)
         {
             List<GridViewColumnDefinition> columnDefinitions = GridViewColumnDefinitionFactory.GetColumnDefinitions(reportType);
 
@@ -118,7 +118,7 @@ namespace PELBETOR.WPF.Controls.Reports
 
             if (!String.IsNullOrEmpty(reportType))
             {
-                InitalizeColumns(reportType);
+                InitializeColumns(reportType);
             }
         }
     }

@@ -475,7 +475,7 @@ public class ReportsViewModel : ViewModelBase, IModelControl
         }
     }
 
-    #region Constuctor
+    #region Constructor
     public ReportsViewModel()
     {
         // Initialise commands
@@ -774,7 +774,7 @@ public class ReportsViewModel : ViewModelBase, IModelControl
                 // entry excludes it.
                 if (holiday == null && absence == null && workday == null && standbyTime.Count() == 0)
                 {
-                    LookupItem l = new LookupItem()
+                    LookupItem shiftItem = new LookupItem()
                     {
                         Id = shift.Id,
                         Designation = shift.Designation,
@@ -786,7 +786,7 @@ public class ReportsViewModel : ViewModelBase, IModelControl
                         EmployeeId = emp.EmployeeId,
                         PersonId = emp.PersonId,
                         EmployeeFullName = emp.FirstName + " " + emp.LastName,
-                        Shift = l.ToString(),
+                        Shift = shiftItem.ToString(),
                         Date = DateTimeConvert.Date(currDt),
                         WeekdayName = SolvatorModel.GetWeekdayName(currDt.DayOfWeek)
                     });
@@ -865,7 +865,7 @@ public class ReportsViewModel : ViewModelBase, IModelControl
 
             else if (workday != null)   // Rad
             {
-                string otherData = "";
+                string separator = "";
                 StringBuilder otherDataBuilder = new StringBuilder();
 
                 dr.WorkStart = workday.WorkStartTime.ToString("HH:mm");
@@ -882,8 +882,8 @@ public class ReportsViewModel : ViewModelBase, IModelControl
                     dr.NightShift = DateTimeConvert.Time(workday.NightShiftTotalTime, true);
                     // The separator is empty for the first entry and ", " after it. A night shift
                     // plus overtime gives "1 - 2:00, 2 - 1:00".
-                    otherDataBuilder.Append(otherData + "1 - " + DateTimeConvert.Time(workday.NightShiftTotalTime, true));
-                    otherData = ", ";
+                    otherDataBuilder.Append(separator + "1 - " + DateTimeConvert.Time(workday.NightShiftTotalTime, true));
+                    separator = ", ";
                     nsSum += workday.NightShiftTotalTime.TotalMinutes;
                     // Night, overtime and holiday shift minutes also add up into one combined
                     // total, which is shown in the OtherData column of the sum row.
@@ -893,8 +893,8 @@ public class ReportsViewModel : ViewModelBase, IModelControl
                 if (workday.Overtime.TotalMinutes > 0)
                 {
                     dr.Overtime = DateTimeConvert.Time(workday.Overtime, true);
-                    otherDataBuilder.Append(otherData + "2 - " + DateTimeConvert.Time(workday.Overtime, true));
-                    otherData = ", ";
+                    otherDataBuilder.Append(separator + "2 - " + DateTimeConvert.Time(workday.Overtime, true));
+                    separator = ", ";
                     otSum += workday.Overtime.TotalMinutes;
                     otherWotSum += workday.Overtime.TotalMinutes;
                 }
@@ -902,8 +902,8 @@ public class ReportsViewModel : ViewModelBase, IModelControl
                 if (workday.HolidayShiftTotalTime.TotalMinutes > 0)
                 {
                     dr.HolidayShift = DateTimeConvert.Time(workday.HolidayShiftTotalTime, true);
-                    otherDataBuilder.Append(otherData + "5 - " + DateTimeConvert.Time(workday.HolidayShiftTotalTime, true));
-                    otherData = ", ";
+                    otherDataBuilder.Append(separator + "5 - " + DateTimeConvert.Time(workday.HolidayShiftTotalTime, true));
+                    separator = ", ";
                     hsSum += workday.HolidayShiftTotalTime.TotalMinutes;
                     otherWotSum += workday.HolidayShiftTotalTime.TotalMinutes;
                 }
@@ -1072,8 +1072,7 @@ public class ReportsViewModel : ViewModelBase, IModelControl
         // Whole minutes are split into hours and two-digit minutes, with the fraction dropped. For
         // example, 135.7 minutes becomes 135 and is shown as "2:15". Past 24 hours it keeps
         // counting, so 1500 minutes gives "25:00".
-        string result = (intMinutes / 60).ToString() + ":" + (intMinutes % 60).ToString("D2");
-        return result;
+        return (intMinutes / 60).ToString() + ":" + (intMinutes % 60).ToString("D2");
     }
 
     private void LoadMonthlyReport()
@@ -1383,7 +1382,7 @@ public class ReportsViewModel : ViewModelBase, IModelControl
         {
             // This is also deferred. It is evaluated outside this try block, when GridData reads
             // its count.
-            IEnumerable<WorkdayAbsenceReportModel> result = workdayServices.GetWorkdayAbsencesByQuery(SelectedDepartment.Id, StartDate, EndDate, SelectedAbsenceType.Id)
+            GridData = workdayServices.GetWorkdayAbsencesByQuery(SelectedDepartment.Id, StartDate, EndDate, SelectedAbsenceType.Id)
                 .Select(x => new WorkdayAbsenceReportModel()
                 {
                     DepartmentDesignation = x.DepartmentDesignation,
@@ -1396,8 +1395,6 @@ public class ReportsViewModel : ViewModelBase, IModelControl
                     Duration = DateTimeConvert.Time(x.EndDateTime - x.StartDateTime, true),
                     Shift = x.Shift.ToString()
                 });
-
-            GridData = result;
         }
         catch
         { }
@@ -1563,7 +1560,6 @@ public class ReportsViewModel : ViewModelBase, IModelControl
 
         List<GridViewColumnDefinition> columnDefinitions = GridViewColumnDefinitionFactory.GetColumnDefinitions(ReportTypeCode);
         var list = this.GridData.ToList();
-        int count = list.Count();
         List<List<string>> dataList = GetDataFromList(columnDefinitions, list);
         IEnumerable<GridColumnDefinition> gridColumnDefinitions = columnDefinitions.Select(x => new GridColumnDefinition()
         {
@@ -1762,9 +1758,9 @@ public class ReportsViewModel : ViewModelBase, IModelControl
     {
         Dictionary<string, string> filters = new Dictionary<string, string>();
 
-        string visibile = "Visible";
+        string visible = "Visible";
 
-        if (FilterDepartmentVisibility == visibile)
+        if (FilterDepartmentVisibility == visible)
         {
             // Guid.Empty stands for all departments here, as it does in the employee filters.
             if (SelectedDepartment.Id == default(Guid))
@@ -1777,7 +1773,7 @@ public class ReportsViewModel : ViewModelBase, IModelControl
             }
         }
 
-        if (FilterAbsenceTypeVisibility == visibile)
+        if (FilterAbsenceTypeVisibility == visible)
         {
             string absenceTypeKey = "Vrsta odsustva";
             if (SelectedAbsenceType == null || SelectedAbsenceType.Id == default(Guid))
@@ -1790,7 +1786,7 @@ public class ReportsViewModel : ViewModelBase, IModelControl
             }
         }
 
-        if (FilterMonthVisibility == visibile)
+        if (FilterMonthVisibility == visible)
         {
             DateTime startDt = new DateTime(Month.Year, Month.Month, 1);
             DateTime endDt = startDt.AddMonths(1).AddDays(-1);
@@ -1817,28 +1813,28 @@ public class ReportsViewModel : ViewModelBase, IModelControl
             filters.Add("Period", startDt.ToString("dd.MM.yyyy") + " - " + endDt.ToString("dd.MM.yyyy.") + " (" + monthName + ")");
         }
 
-        if (FilterStartDateVisibility == visibile)
+        if (FilterStartDateVisibility == visible)
         {
             filters.Add("Od datuma", StartDate.ToString("dd.MM.yyyy."));
         }
 
-        if (FilterEndDateVisibility == visibile)
+        if (FilterEndDateVisibility == visible)
         {
             filters.Add("Do datuma", EndDate.ToString("dd.MM.yyyy."));
         }
 
-        if (FilterDateVisibility == visibile)
+        if (FilterDateVisibility == visible)
         {
             filters.Add("Datum", Date.ToString("dd.MM.yyyy."));
         }
 
-        if (!ignoreEmployee && FilterEmployeeVisibility == visibile && SelectedEmployee != null)
+        if (!ignoreEmployee && FilterEmployeeVisibility == visible && SelectedEmployee != null)
         {
             filters.Add("Šifra zaposlenika", SelectedEmployee.EmployeeId);
             filters.Add("Ime i prezime", SelectedEmployee.FullName);
         }
 
-        if (FilterTimeUnitsVisibility == visibile)
+        if (FilterTimeUnitsVisibility == visible)
         {
             filters.Add("Obračunska jedinica", SelectedTimeUnit.Name);
         }
@@ -1848,11 +1844,9 @@ public class ReportsViewModel : ViewModelBase, IModelControl
 
     private void LoadFilteredEmployees()
     {
-        List<EmployeeModel> filteredEmployees = new List<EmployeeModel>();
         // Only employees without a deactivation date are kept. The department filter is skipped
         // when the selected department Id is Guid.Empty.
-        filteredEmployees = allEmployees.Where(x => x.DeactivatedDate == null && (SelectedDepartment.Id == default(Guid) || x.Department.Id == SelectedDepartment.Id)).ToList();
-        Employees = filteredEmployees;
+        Employees = allEmployees.Where(x => x.DeactivatedDate == null && (SelectedDepartment.Id == default(Guid) || x.Department.Id == SelectedDepartment.Id)).ToList();
     }
     #endregion
 

@@ -116,9 +116,9 @@ namespace PELBETOR.WPF.Controls.ShiftSchedule
                 }
                 this.DialogResult = true;
             }
-            catch (Exception qe)
+            catch (Exception ex)
             {
-                lblValidation.Content = qe.Message;
+                lblValidation.Content = ex.Message;
             }
         }
 
@@ -138,7 +138,7 @@ namespace PELBETOR.WPF.Controls.ShiftSchedule
             var shiftScheduleDays = new List<ShiftScheduleDayModel>();
             if (shiftScheduleCu.ShiftScheduleDays != null && shiftScheduleCu.ShiftScheduleDays.Count() > 0)
             {
-                shiftScheduleDays = shiftScheduleCu.ShiftScheduleDays.Select(x => x).ToList();
+                shiftScheduleDays = shiftScheduleCu.ShiftScheduleDays.ToList();
             }
             if (shiftScheduleDays.Count() >= 100) return;
             shiftScheduleDays.Add(new ShiftScheduleDayModel()
@@ -156,12 +156,12 @@ namespace PELBETOR.WPF.Controls.ShiftSchedule
 
         private void btnDeleteShift_Click(object sender, RoutedEventArgs e)
         {
-            var selectedSchedule = dataGrid.SelectedItem as ShiftScheduleDayModel;
-            if(selectedSchedule != null)
+            var selectedDay = dataGrid.SelectedItem as ShiftScheduleDayModel;
+            if(selectedDay != null)
             {
                 // Removes by day Id; the result is a lazy query over the previous sequence, which
                 // UpdateGrid then walks to renumber.
-                shiftScheduleCu.ShiftScheduleDays = shiftScheduleCu.ShiftScheduleDays.Where(q => q.Id != selectedSchedule.Id);
+                shiftScheduleCu.ShiftScheduleDays = shiftScheduleCu.ShiftScheduleDays.Where(q => q.Id != selectedDay.Id);
                 UpdateGrid();
             }
             dataGrid_SelectionChanged(null, null);
@@ -176,10 +176,10 @@ namespace PELBETOR.WPF.Controls.ShiftSchedule
         {
             if (shiftScheduleCu.ShiftScheduleDays == null) return;
 
-            int id = 1;
+            int index = 1;
             foreach (var item in shiftScheduleCu.ShiftScheduleDays)
             {
-                item.Index = id++;
+                item.Index = index++;
             }
             dataGrid.ItemsSource = shiftScheduleCu.ShiftScheduleDays;
         }
@@ -208,8 +208,8 @@ namespace PELBETOR.WPF.Controls.ShiftSchedule
         /// </summary>
         private void dataGrid_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            var selectedSchedule = dataGrid.SelectedItem as ShiftScheduleDayModel;
-            if(selectedSchedule != null)
+            var selectedDay = dataGrid.SelectedItem as ShiftScheduleDayModel;
+            if(selectedDay != null)
             {
                 btnDeleteShift.IsEnabled = true;
             }

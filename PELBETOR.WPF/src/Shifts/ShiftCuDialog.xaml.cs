@@ -169,8 +169,7 @@ namespace PELBETOR.WPF.Controls.Shifts
             TimeSpan time = timeSpanPicker.Value.Value;
             // Only hours and minutes are kept, on the first day of year 1. Seconds and the
             // picker's day part are dropped.
-            DateTime dateTime = new DateTime(1, 1, 1, time.Hours, time.Minutes, 0);
-            return dateTime;
+            return new DateTime(1, 1, 1, time.Hours, time.Minutes, 0);
         }
 
         private bool ValidateDesignation()
@@ -223,22 +222,22 @@ namespace PELBETOR.WPF.Controls.Shifts
             try
             {
 
-                TimeSpan checkInValue = tsCheckInStart.Value.Value;
-                TimeSpan checkIvalue = tsCheckInEnd.Value.Value;
-                TimeSpan checkOutValue = tsCheckOutStart.Value.Value;
-                TimeSpan checkOutvalue = tsCheckOutEnd.Value.Value;
+                TimeSpan checkInStart = tsCheckInStart.Value.Value;
+                TimeSpan checkInEnd = tsCheckInEnd.Value.Value;
+                TimeSpan checkOutStart = tsCheckOutStart.Value.Value;
+                TimeSpan checkOutEnd = tsCheckOutEnd.Value.Value;
                 TimeSpan workValue = tsWorkTime.Value.Value;
-                TimeSpan breakOutObligValue = tsBreakOutStart.Value.Value;
-                TimeSpan breakOutValue = tsBreakOutEnd.Value.Value;
-                TimeSpan durationValue = tsBreakOutDuration.Value.Value;
+                TimeSpan breakOutStart = tsBreakOutStart.Value.Value;
+                TimeSpan breakOutEnd = tsBreakOutEnd.Value.Value;
+                TimeSpan breakOutDuration = tsBreakOutDuration.Value.Value;
 
-                if (checkIvalue < checkInValue)
+                if (checkInEnd < checkInStart)
                 {
                     lblValidation.Content = "\"Prijava - do vremena\" ne može biti manja od \"Prijava - od vremena\"";
                     return false;
                 }
 
-                if (checkOutvalue < checkOutValue)
+                if (checkOutEnd < checkOutStart)
                 {
                     lblValidation.Content = "\"Odjava - do vremena\" ne može biti manja od \"Odjava - od vremena\"";
                     return false;
@@ -247,8 +246,8 @@ namespace PELBETOR.WPF.Controls.Shifts
                 // A check-out end earlier than check-in start is taken as the next day. For
                 // example, 22:00 to 06:15 gives a span of 8:15, which the required work time must
                 // not exceed.
-                DateTime dateTimeCheckInStart = DateTime.Now.Date.Add(checkInValue);
-                DateTime dateTimeCheckOutEnd = DateTime.Now.Date.Add(checkOutvalue);
+                DateTime dateTimeCheckInStart = DateTime.Now.Date.Add(checkInStart);
+                DateTime dateTimeCheckOutEnd = DateTime.Now.Date.Add(checkOutEnd);
 
                 if (dateTimeCheckOutEnd < dateTimeCheckInStart)
                 {
@@ -265,7 +264,7 @@ namespace PELBETOR.WPF.Controls.Shifts
                 {
                     TimeSpan workStartValue = tsWorkStartTime.Value.Value;
 
-                    if (workStartValue < checkInValue || workStartValue > checkIvalue)
+                    if (workStartValue < checkInStart || workStartValue > checkInEnd)
                     {
                         lblValidation.Content = "Početak rada ne može biti izvan perioda prijave";
                         return false;
@@ -276,30 +275,30 @@ namespace PELBETOR.WPF.Controls.Shifts
                 {
                     TimeSpan workEndValue = tsWorkEndTime.Value.Value;
 
-                    if (workEndValue < checkOutValue || workEndValue > checkOutvalue)
+                    if (workEndValue < checkOutStart || workEndValue > checkOutEnd)
                     {
                         lblValidation.Content = "Kraj rada ne može biti izvan perioda odjave";
                         return false;
                     }
                 }
 
-                DateTime breakOutObligDateTime = DateTime.Now.Date.Add(breakOutObligValue);
-                DateTime breakOutDateTime = DateTime.Now.Date.Add(breakOutValue);
+                DateTime dateTimeBreakOutStart = DateTime.Now.Date.Add(breakOutStart);
+                DateTime dateTimeBreakOutEnd = DateTime.Now.Date.Add(breakOutEnd);
 
                 // The break is measured from the check-in start. A break start before that moves
                 // to the next day, and a break end before the break start moves a day after it.
                 // The whole break must then lie inside the check-in to check-out span.
-                if (breakOutObligDateTime < dateTimeCheckInStart)
+                if (dateTimeBreakOutStart < dateTimeCheckInStart)
                 {
-                    breakOutObligDateTime = breakOutObligDateTime.AddDays(1);
+                    dateTimeBreakOutStart = dateTimeBreakOutStart.AddDays(1);
                 }
 
-                if (breakOutDateTime < breakOutObligDateTime)
+                if (dateTimeBreakOutEnd < dateTimeBreakOutStart)
                 {
-                    breakOutDateTime = breakOutDateTime.AddDays(1);
+                    dateTimeBreakOutEnd = dateTimeBreakOutEnd.AddDays(1);
                 }
 
-                if (breakOutObligDateTime < dateTimeCheckInStart || breakOutObligDateTime > dateTimeCheckOutEnd || breakOutDateTime < dateTimeCheckInStart || breakOutDateTime > dateTimeCheckOutEnd)
+                if (dateTimeBreakOutStart < dateTimeCheckInStart || dateTimeBreakOutStart > dateTimeCheckOutEnd || dateTimeBreakOutEnd < dateTimeCheckInStart || dateTimeBreakOutEnd > dateTimeCheckOutEnd)
                 {
                     lblValidation.Content = "Pauza ne može biti izvan perioda radnog vremena";
                     return false;
@@ -307,7 +306,7 @@ namespace PELBETOR.WPF.Controls.Shifts
 
                 // The break window must be at least as long as the break duration. For example,
                 // 11:00 to 13:00 allows up to 2:00.
-                if (breakOutDateTime - breakOutObligDateTime < durationValue)
+                if (dateTimeBreakOutEnd - dateTimeBreakOutStart < breakOutDuration)
                 {
                     lblValidation.Content = "Trajanje pauze ne može biti duže od podešenog perioda";
                     return false;

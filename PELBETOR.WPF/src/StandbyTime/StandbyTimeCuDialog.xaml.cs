@@ -138,11 +138,11 @@ namespace PELBETOR.WPF.Controls.StandbyTime
 
                 // Midnight of the date plus the picker's minutes. For example, 08:30 adds 510
                 // minutes.
-                var absencesFrom = dtDate.SelectedValue.Value.Date.AddMinutes(tsStart.Value.Value.TotalMinutes);
-                var absencesTo = dtDate.SelectedValue.Value.Date.AddMinutes(tsEnd.Value.Value.TotalMinutes);
+                var standbyFrom = dtDate.SelectedValue.Value.Date.AddMinutes(tsStart.Value.Value.TotalMinutes);
+                var standbyTo = dtDate.SelectedValue.Value.Date.AddMinutes(tsEnd.Value.Value.TotalMinutes);
 
                 // The shift being edited is excluded so it does not clash with itself.
-                var standbyTimes = standbyTimeServices.GetStandbyTimesByQuery(selectedEmployee.Id, absencesFrom, absencesTo).Where(q => q.Id != cuStandbyTime.Id);
+                var standbyTimes = standbyTimeServices.GetStandbyTimesByQuery(selectedEmployee.Id, standbyFrom, standbyTo).Where(q => q.Id != cuStandbyTime.Id);
 
                 if (standbyTimes.Count() > 0)
                 {

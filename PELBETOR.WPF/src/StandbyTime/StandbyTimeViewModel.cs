@@ -145,8 +145,8 @@ namespace PELBETOR.WPF.Controls.StandbyTime
         {
             if (SelectedStandbyTime != null)
             {
-                SolvatorDialog delAbsDlg = new SolvatorDialog("Brisanje pripravnosti", "Da li ste sigurni da želite da izbrišete ovu pripravnost?");
-                bool? dlgResult = delAbsDlg.ShowDialog();
+                SolvatorDialog dialog = new SolvatorDialog("Brisanje pripravnosti", "Da li ste sigurni da želite da izbrišete ovu pripravnost?");
+                bool? dlgResult = dialog.ShowDialog();
 
                 // The delete and reload happen only after the user confirms.
                 if (dlgResult.GetValueOrDefault())

@@ -114,9 +114,9 @@ namespace PELBETOR.WPF.Controls.Terminals
             {
                 // A null model opens the dialog in create mode. The list reloads only when the
                 // dialog returns true.
-                TerminalCuDialog addSectorDialog = new TerminalCuDialog(null);
+                TerminalCuDialog addTerminalDialog = new TerminalCuDialog(null);
 
-                if (addSectorDialog.ShowDialog() == true)
+                if (addTerminalDialog.ShowDialog() == true)
                 {
                     UpdateView();
                 }
@@ -147,9 +147,9 @@ namespace PELBETOR.WPF.Controls.Terminals
             var allowedTerminalCount = terminalServices.GetTerminalsCount();
             if (terminalServices.GetAllTerminals().Count() <= terminalServices.GetTerminalsCount())
             {
-                TerminalCuDialog editSectorDialog = new TerminalCuDialog(SelectedTerminal);
+                TerminalCuDialog editTerminalDialog = new TerminalCuDialog(SelectedTerminal);
 
-                if (editSectorDialog.ShowDialog() == true)
+                if (editTerminalDialog.ShowDialog() == true)
                 {
                     UpdateView();
                 }
@@ -233,8 +233,8 @@ namespace PELBETOR.WPF.Controls.Terminals
         private void OnDeleteAdminsExecuted(Object parameter)
         {
             if (this.SelectedTerminal != null) {
-                TerminalDeleteAdminsDialog deteleAdminsDialog = new TerminalDeleteAdminsDialog(this.SelectedTerminal.Id, this.SelectedTerminal.Name);
-                deteleAdminsDialog.ShowDialog();
+                TerminalDeleteAdminsDialog deleteAdminsDialog = new TerminalDeleteAdminsDialog(this.SelectedTerminal.Id, this.SelectedTerminal.Name);
+                deleteAdminsDialog.ShowDialog();
                 UpdateView();
             }
             

@@ -48,10 +48,10 @@ namespace PELBETOR.WPF.Controls.WorkCodes
         {
             // Both validators run before the check so each label shows its own message in one
             // click.
-            bool nValid = ValidateName();
-            bool dValid = ValidateDesignation();
+            bool nameValid = ValidateName();
+            bool designationValid = ValidateDesignation();
 
-            if (!nValid || !dValid)
+            if (!nameValid || !designationValid)
             {
                 return;
             }
@@ -115,12 +115,12 @@ namespace PELBETOR.WPF.Controls.WorkCodes
             else
             {
                 LookupItem itemById = workCodeCu != null ? workCodeServices.GetWorkCode(workCodeCu.Id) : null;
-                LookupItem itemByName = workCodeServices.GetWorkCodeByDesignation(txtDesignation.Text.Trim());
+                LookupItem itemByDesignation = workCodeServices.GetWorkCodeByDesignation(txtDesignation.Text.Trim());
 
                 // Same rule as for the name: an edited item may keep its own code, another record
                 // may not share it.
-                if ((itemById == null && itemByName != null) ||
-                    (itemById != null && itemByName != null && itemById.Id != itemByName.Id))
+                if ((itemById == null && itemByDesignation != null) ||
+                    (itemById != null && itemByDesignation != null && itemById.Id != itemByDesignation.Id))
                 {
                     lblDesignationValidation.Content = "Vrsta rada sa unesenom šifrom već postoji";
                     return false;

@@ -109,10 +109,7 @@ namespace PELBETOR.WPF.Controls.Workdays
 
         private bool ValidateInputs()
         {
-            bool valid = true;
-
-            
-            return valid;
+            return true;
         }
 
         
@@ -221,18 +218,18 @@ namespace PELBETOR.WPF.Controls.Workdays
 
         private void dtStartWork_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            var date = (RadDatePicker)sender;
+            var datePicker = (RadDatePicker)sender;
             
             try
             {
                 // This reads the value only to find out whether it is null; a null value throws
                 // here, and the catch then resets the date to now.
-                var val = date.SelectedValue.Value;
+                var val = datePicker.SelectedValue.Value;
                 
             }
             catch
             {
-                date.SelectedValue = DateTime.Now;
+                datePicker.SelectedValue = DateTime.Now;
                 e.Handled = true;
             }
 
@@ -450,11 +447,7 @@ namespace PELBETOR.WPF.Controls.Workdays
 
         private DateTime GetWorkStartDateTime()
         {
-            DateTime datetime = dtStartWork.SelectedValue.Value.Date.Add(tsStartWork.Value.Value);
-
-           
-
-            return datetime;
+            return dtStartWork.SelectedValue.Value.Date.Add(tsStartWork.Value.Value);
         }
 
         /// <summary>
@@ -516,8 +509,8 @@ namespace PELBETOR.WPF.Controls.Workdays
                 // the dialog.
                 if(durationPeriod.TotalMinutes > 180)
                 {
-                    SolvatorDialog ed = new SolvatorDialog("Period odsustva", "Trajanje odsustva je duže od tri časa. Da li ste sigurni da želite da dodate ovo odsustvo?");
-                    if(!ed.ShowDialog().GetValueOrDefault())
+                    SolvatorDialog dialog = new SolvatorDialog("Period odsustva", "Trajanje odsustva je duže od tri časa. Da li ste sigurni da želite da dodate ovo odsustvo?");
+                    if(!dialog.ShowDialog().GetValueOrDefault())
                     {
                         return;
                     }

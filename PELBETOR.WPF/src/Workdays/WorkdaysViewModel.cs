@@ -70,19 +70,18 @@ namespace PELBETOR.WPF.Controls.Workdays
 
         void UpdateBtnVisibility()
         {
-            // These parameters are "Disable" flags, so a true value hides the matching button even
-            // though the local names read as enabled.
-            bool recEnabled = AppParameter.GetBitValue(AppParameterCode.DisableRecalculate);
-            bool addEnabled = AppParameter.GetBitValue(AppParameterCode.DisableWorkdayAdd);
-            bool updateEnabled = AppParameter.GetBitValue(AppParameterCode.DisableWorkdayUpdate);
+            // These parameters are "Disable" flags, so a true value hides the matching button.
+            bool recalculateDisabled = AppParameter.GetBitValue(AppParameterCode.DisableRecalculate);
+            bool addDisabled = AppParameter.GetBitValue(AppParameterCode.DisableWorkdayAdd);
+            bool updateDisabled = AppParameter.GetBitValue(AppParameterCode.DisableWorkdayUpdate);
 
             // All three buttons stay collapsed until a search has returned at least one row and
             // one is selected, even the Add button.
             bool visible = (Workdays != null && Workdays.Any() && SelectedWorkday != null);
 
-            RecalculateBtnVisibility = visible && !recEnabled ? "Visible" : "Collapsed";
-            AddBtnVisibility = visible && !addEnabled ? "Visible" : "Collapsed";
-            EditDeleteBtnVisibility = visible && !updateEnabled ? "Visible" : "Collapsed";
+            RecalculateBtnVisibility = visible && !recalculateDisabled ? "Visible" : "Collapsed";
+            AddBtnVisibility = visible && !addDisabled ? "Visible" : "Collapsed";
+            EditDeleteBtnVisibility = visible && !updateDisabled ? "Visible" : "Collapsed";
 
             OnPropertyChanged("RecalculateBtnVisibility");
             OnPropertyChanged("AddBtnVisibility");

@@ -16,19 +16,19 @@ namespace PELBETOR.WPF.Views
         int faultCounter = 0;
         string pass = "";
 
-        public InputPasswordDialog(string paswordType)
+        public InputPasswordDialog(string passwordType)
         {
             InitializeComponent();
             // The parameter code is given by the caller, so one dialog serves several password
             // kinds.
-            pass = AppParameter.GetStringValue(paswordType);
+            pass = AppParameter.GetStringValue(passwordType);
             txtPass.Focus();
         }
 
         private void ValidatePassword()
         {
             // Accepts only the stored password; an empty stored password accepts empty input.
-            if (txtPass.Password.ToString() == pass)
+            if (txtPass.Password == pass)
             {
                 DialogResult = true;
             }
