@@ -1389,31 +1389,31 @@ namespace PELBETOR.WPF.Controls.Reports
             // through to the daily layout.
             switch (reportType)
             {
-                case "report_periodic":
+                case ReportType.Periodic:
                     definitions = GetPeriodicColumnDefinitions();
                     break;
-                case "report_monthly_rs":
+                case ReportType.MonthlyRS:
                     definitions = GetMonthlyRSColumnDefinitions();
                     break;
-                case "report_monthly_fbih":
+                case ReportType.MonthlyFBiH:
                     definitions = GetMonthlyFBiHColumnDefinitions();
                     break;
-                case "report_monthly":
+                case ReportType.Monthly:
                     definitions = GetMonthlyColumnDefinitions();
                     break;
-                case "report_absences":
+                case ReportType.Absences:
                     definitions = GetAbsencesColumnDefinitions();
                     break;
-                case "report_non_recorded_absences":
+                case ReportType.NonRecordedAbsences:
                     definitions = GetNonRecordedAbsencesColumnDefinitions();
                     break;
-                case "report_shift_schedules":
+                case ReportType.ShiftSchedules:
                     definitions = GetShiftSchedulesColumnDefinitions();
                     break;
-                case "report_workday_absences":
+                case ReportType.WorkdayAbsences:
                     definitions = GetWorkdayAbsencesColumnDefinitions();
                     break;
-                case "report_overtime":
+                case ReportType.Overtime:
                     definitions = GetOvertimeColumnDefinitions();
                     break;
                 // The daily layout has no key of its own; it is reached through the default

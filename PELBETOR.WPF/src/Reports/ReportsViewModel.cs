@@ -561,80 +561,80 @@ public class ReportsViewModel : ViewModelBase, IModelControl
 
         switch (ReportTypeCode)
         {
-            case "report_daily":
+            case ReportType.Daily:
                 Title = "Dnevni izvještaj";
                 FilterDateVisibility = "Visible";
                 FilterStartDateVisibility = "Collapsed";
                 FilterEndDateVisibility = "Collapsed";
                 FilterTimeUnitsVisibility = "Collapsed";
                 break;
-            case "report_work_on_holiday":
+            case ReportType.WorkOnHoliday:
                 Title = "Rad na neradne dane";
                 break;
-            case "report_work_on_saturday":
+            case ReportType.WorkOnSaturday:
                 Title = "Rad subotom";
                 break;
-            case "report_work_on_sunday":
+            case ReportType.WorkOnSunday:
                 Title = "Rad nedjeljom";
                 break;
-            case "report_night_shift":
+            case ReportType.NightShift:
                 Title = "Noćni rad";
                 break;
-            case "report_outside_of_shift":
+            case ReportType.OutsideOfShift:
                 Title = "Prisustvo izvan rasporeda smjene";
                 break;
-            case "report_undertime":
+            case ReportType.Undertime:
                 Title = "Skraćeno prisustvo";
                 break;
-            case "report_late_arrival":
+            case ReportType.LateArrival:
                 Title = "Kašnjenja na posao";
                 break;
-            case "report_early_out":
+            case ReportType.EarlyOut:
                 Title = "Raniji izasci sa posla";
                 break;
-            case "report_irregular_break_out":
+            case ReportType.IrregularBreakOut:
                 Title = "Prekoračenja pauze";
                 break;
-            case "report_modified":
+            case ReportType.Modified:
                 Title = "Ručni unosi";
                 break;
-            case "report_overtime":
+            case ReportType.Overtime:
                 Title = "Prekovremeni rad";
                 break;
-            case "report_shift_schedules":
+            case ReportType.ShiftSchedules:
                 Title = "Mjesečni raspored smjena";
                 FilterStartDateVisibility = "Collapsed";
                 FilterEndDateVisibility = "Collapsed";
                 FilterMonthVisibility = "Visible";
                 break;
-            case "report_workday_absences":
+            case ReportType.WorkdayAbsences:
                 Title = "Izvještaj o odsustvima u toku radnog vremena";
                 // Each absence report loads its own list of types: workday absences here, and
                 // active absence types in the report_absences case.
                 AbsenceTypes = workdayServices.GetWorkdayAbsenceTypes(true);
                 FilterAbsenceTypeVisibility = "Visible";
                 break;
-            case "report_non_recorded_absences":
+            case ReportType.NonRecordedAbsences:
                 Title = "Izvještaj o neevidentiranim odsustvima";
                 break;
-            case "report_absences":
+            case ReportType.Absences:
                 Title = "Izvještaj o odsustvima";
                 FilterAbsenceTypeVisibility = "Visible";
                 AbsenceTypes = absenceServices.GetActiveAbsenceTypes(true);
                 break;
-            case "report_monthly":
+            case ReportType.Monthly:
                 Title = "Mjesečni izvještaj";
                 FilterStartDateVisibility = "Collapsed";
                 FilterEndDateVisibility = "Collapsed";
                 FilterMonthVisibility = "Visible";
                 FilterTimeUnitsVisibility = "Visible";
                 break;
-            case "report_periodic":
+            case ReportType.Periodic:
                 Title = "Periodični izvještaj";
                 FilterDepartmentVisibility = "Collapsed";
                 FilterEmployeeVisibility = "Visible";
                 break;
-            case "report_monthly_fbih":
+            case ReportType.MonthlyFBiH:
                 Title = "Mjesečni izvještaj - Federacija Bosne i Hercegovine";
                 FilterDepartmentVisibility = "Collapsed";
                 FilterStartDateVisibility = "Collapsed";
@@ -645,7 +645,7 @@ public class ReportsViewModel : ViewModelBase, IModelControl
                 // of a department.
                 FilterGenerateDepartmentReportsVisibility = "Visible";
                 break;
-            case "report_monthly_rs":
+            case ReportType.MonthlyRS:
                 Title = "Mjesečni izvještaj - Republika Srpska";
                 FilterDepartmentVisibility = "Collapsed";
                 FilterStartDateVisibility = "Collapsed";
@@ -688,39 +688,39 @@ public class ReportsViewModel : ViewModelBase, IModelControl
         Status = "Obrada izvještaja...";
         switch (ReportTypeCode)
         {
-            case "report_periodic":         // Periodic report
+            case ReportType.Periodic:
                 LoadPeriodicReport();
                 break;
 
-            case "report_monthly":
+            case ReportType.Monthly:
                 LoadMonthlySummaryReport();
                 break;
 
-            case "report_monthly_fbih":     // Monthly report FBiH
-            case "report_monthly_rs":       // Monthly report RS
+            case ReportType.MonthlyFBiH:
+            case ReportType.MonthlyRS:
                 LoadMonthlyReport();
                 break;
 
-            case "report_shift_schedules":     // Shift Schedules report
+            case ReportType.ShiftSchedules:
                 LoadShiftSchedulesReport();
                 break;
 
-            case "report_absences":          // Absences report
+            case ReportType.Absences:
                 LoadAbsencesReport();
                 break;
 
-            case "report_non_recorded_absences": // Nonrecorded absences
+            case ReportType.NonRecordedAbsences:
                 LoadNonrecordedAbsencesReport();
                 break;
 
-            case "report_workday_absences":
+            case ReportType.WorkdayAbsences:
                 // These report types refresh the employee list for the current department before
                 // loading. The others use the list as it stands.
                 LoadFilteredEmployees();
                 LoadWorkdayAbsencesReport();
                 break;
 
-            case "report_overtime":
+            case ReportType.Overtime:
                 LoadFilteredEmployees();
                 LoadOvertimeReport();
                 break;
@@ -1406,8 +1406,8 @@ public class ReportsViewModel : ViewModelBase, IModelControl
         {
             // For the daily report, start and end fall on the same selected day. Otherwise the
             // start and end pickers are used.
-            DateTime startDt = ReportTypeCode == "report_daily" ? Date.Date : StartDate.Date;
-            DateTime endDt = ReportTypeCode == "report_daily" ? Date.Date : EndDate.Date;
+            DateTime startDt = ReportTypeCode == ReportType.Daily ? Date.Date : StartDate.Date;
+            DateTime endDt = ReportTypeCode == ReportType.Daily ? Date.Date : EndDate.Date;
             IEnumerable<WorkdayModel> workdays = workdayServices.GetWorkdaysByQuery(null, null, null, startDt, endDt, SelectedDepartment.Id).Where(q => q.Overtime.TotalMinutes > 0);
 
             List<OvertimeReportModel> orms = new List<OvertimeReportModel>();
@@ -1487,8 +1487,8 @@ public class ReportsViewModel : ViewModelBase, IModelControl
     {
         try
         {
-            DateTime startDt = ReportTypeCode == "report_daily" ? Date.Date : StartDate.Date;
-            DateTime endDt = ReportTypeCode == "report_daily" ? Date.Date : EndDate.Date;
+            DateTime startDt = ReportTypeCode == ReportType.Daily ? Date.Date : StartDate.Date;
+            DateTime endDt = ReportTypeCode == ReportType.Daily ? Date.Date : EndDate.Date;
 
             IEnumerable<WorkdayModel> workdays = workdayServices.GetWorkdaysByQuery(null, null, null, startDt, endDt, SelectedDepartment.Id);
 
@@ -1502,18 +1502,18 @@ public class ReportsViewModel : ViewModelBase, IModelControl
             // The report type picks the condition. The daily report takes every workday, and every
             // other type keeps only rows where its measure is set.
             GridData = workdays.Where(x =>
-                (ReportTypeCode == "report_daily")
-                || (ReportTypeCode == "report_work_on_holiday" && x.HolidayShiftTotalTime.TotalMinutes > 0)
-                || (ReportTypeCode == "report_work_on_saturday" && x.SaturdayShiftTotalTime.TotalMinutes > 0)
-                || (ReportTypeCode == "report_work_on_sunday" && x.SundayShiftTotalTime.TotalMinutes > 0)
-                || (ReportTypeCode == "report_night_shift" && x.NightShiftTotalTime.TotalMinutes > 0)
-                || (ReportTypeCode == "report_outside_of_shift" && x.IsOutsideOfShift)
-                || (ReportTypeCode == "report_overtime" && x.Overtime.TotalMinutes > 0)
-                || (ReportTypeCode == "report_undertime" && x.Undertime.TotalMinutes > 0)
-                || (ReportTypeCode == "report_late_arrival" && x.LateArrivalTime.TotalMinutes > 0)
-                || (ReportTypeCode == "report_early_out" && x.EarlyOutTime.TotalMinutes > 0)
-                || (ReportTypeCode == "report_irregular_break_out" && x.IsBreakOutsIrregular)
-                || (ReportTypeCode == "report_modified" && x.ModifiedDate.HasValue)
+                (ReportTypeCode == ReportType.Daily)
+                || (ReportTypeCode == ReportType.WorkOnHoliday && x.HolidayShiftTotalTime.TotalMinutes > 0)
+                || (ReportTypeCode == ReportType.WorkOnSaturday && x.SaturdayShiftTotalTime.TotalMinutes > 0)
+                || (ReportTypeCode == ReportType.WorkOnSunday && x.SundayShiftTotalTime.TotalMinutes > 0)
+                || (ReportTypeCode == ReportType.NightShift && x.NightShiftTotalTime.TotalMinutes > 0)
+                || (ReportTypeCode == ReportType.OutsideOfShift && x.IsOutsideOfShift)
+                || (ReportTypeCode == ReportType.Overtime && x.Overtime.TotalMinutes > 0)
+                || (ReportTypeCode == ReportType.Undertime && x.Undertime.TotalMinutes > 0)
+                || (ReportTypeCode == ReportType.LateArrival && x.LateArrivalTime.TotalMinutes > 0)
+                || (ReportTypeCode == ReportType.EarlyOut && x.EarlyOutTime.TotalMinutes > 0)
+                || (ReportTypeCode == ReportType.IrregularBreakOut && x.IsBreakOutsIrregular)
+                || (ReportTypeCode == ReportType.Modified && x.ModifiedDate.HasValue)
                 ).Select(x => new StandardDailyReportModel()
                 {
                     DepartmentDesignation = x.Employee.Department.Designation,
@@ -1675,8 +1675,8 @@ public class ReportsViewModel : ViewModelBase, IModelControl
                 ColumnSize = x.ExcelWidth
             });
 
-            // Any report type other than "report_monthly_fbih" gets the "RS " prefix.
-            string filePrefix = (ReportTypeCode == "report_monthly_fbih" ? "FBiH " : "RS ") + startDt.ToString("yyMM");
+            // Any report type other than ReportType.MonthlyFBiH gets the "RS " prefix.
+            string filePrefix = (ReportTypeCode == ReportType.MonthlyFBiH ? "FBiH " : "RS ") + startDt.ToString("yyMM");
 
             int count = 0;
             TimeSpan totalTime = new TimeSpan();
