@@ -65,7 +65,7 @@ namespace PELBETOR.Tests
         {
             var services = new TerminalServices("", "");
             var terminal = services.GetAllTerminals().Single();
-            var breakOut = UnitOfWork.GenericRepository<WorkdayAbsenceType>().Get().Single(q => q.Code == (int)AbsenceTypeCode.Out);
+            var breakOut = UnitOfWork.GenericRepository<WorkdayAbsenceType>().Get().Single(q => q.Code == AbsenceTypeCode.Out);
             terminal.Name = "Ulaz";
             terminal.FuncKeys = new[] { 2, 5 }.Select(key => new TerminalFuncKeyModel { FuncKey = key, AbsenceType = new LookupItem { Id = breakOut.WorkdayAbsenceType_PK } }).ToList();
             services.UpdateTerminal(terminal);

@@ -511,7 +511,7 @@ namespace PELBETOR.WPF.Controls.Shifts
                     return false;
                 }
 
-                if (SolvatorModel.CheckOverloap(dateTimeBreakOutStartExample, dateTimeBreakOutEndExample, dateTimePrivateOutStartExample, dateTimePrivateOutEndExample))
+                if (SolvatorModel.CheckOverlap(dateTimeBreakOutStartExample, dateTimeBreakOutEndExample, dateTimePrivateOutStartExample, dateTimePrivateOutEndExample))
                 {
                     lblValidationExample.Content = "Pauza i privatni izlaz se ne mogu preklapati";
                     return false;

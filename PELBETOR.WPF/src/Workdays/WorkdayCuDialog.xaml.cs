@@ -142,14 +142,14 @@ namespace PELBETOR.WPF.Controls.Workdays
             }
 
             overlapWd = workdayServices.GetWorkday(selectedEmployee.Id, dtStartWork.SelectedValue.Value.Date.AddDays(-1));
-            if(overlapWd != null && overlapWd.Id != cuWorkday.Id && SolvatorModel.CheckOverloap(cuWorkday.WorkStartTime, cuWorkday.WorkEndTime, overlapWd.WorkStartTime, overlapWd.WorkEndTime))
+            if(overlapWd != null && overlapWd.Id != cuWorkday.Id && SolvatorModel.CheckOverlap(cuWorkday.WorkStartTime, cuWorkday.WorkEndTime, overlapWd.WorkStartTime, overlapWd.WorkEndTime))
             {
                 lblWorktimeValidation.Content = "Nije moguće preklapanje sa danom ranije";
                 return false;
             }
 
             overlapWd = workdayServices.GetWorkday(selectedEmployee.Id, dtStartWork.SelectedValue.Value.Date.AddDays(1));
-            if (overlapWd != null && overlapWd.Id != cuWorkday.Id && SolvatorModel.CheckOverloap(cuWorkday.WorkStartTime, cuWorkday.WorkEndTime, overlapWd.WorkStartTime, overlapWd.WorkEndTime))
+            if (overlapWd != null && overlapWd.Id != cuWorkday.Id && SolvatorModel.CheckOverlap(cuWorkday.WorkStartTime, cuWorkday.WorkEndTime, overlapWd.WorkStartTime, overlapWd.WorkEndTime))
             {
                 lblWorktimeValidation.Content = "Nije moguće preklapanje sa danom kasnije";
                 return false;
@@ -498,7 +498,7 @@ namespace PELBETOR.WPF.Controls.Workdays
                 {
                     // A new absence must not overlap any absence already in the list; the first
                     // clash found is reported and the absence is not added.
-                    if (SolvatorModel.CheckOverloap(ab.StartDateTime, ab.EndDateTime, model.StartDateTime, model.EndDateTime))
+                    if (SolvatorModel.CheckOverlap(ab.StartDateTime, ab.EndDateTime, model.StartDateTime, model.EndDateTime))
                     {
                         lblAbsenceValidation.Content = $"Nije moguće preklapanje odsustva. Odsustvo već postoji u periodu {ab.StartDateTime.ToString("HH:mm")}-{ab.EndDateTime.ToString("HH:mm")}";
                         return;

@@ -28,7 +28,7 @@ namespace PELBETOR.Core.Modules
             var fileType = Microsoft.Office.Interop.Excel.XlFixedFormatType.xlTypePDF;
             var quality = Microsoft.Office.Interop.Excel.XlFixedFormatQuality.xlQualityStandard;
             var includeDocProps = true;
-            var ignorePageSpaces = true;
+            var ignorePrintAreas = true;
 
             var openAfterPublish = false;
             object from = Type.Missing;
@@ -65,7 +65,7 @@ namespace PELBETOR.Core.Modules
                 }
                 else
                 {
-                    book.ExportAsFixedFormat(fileType, fileName, quality, includeDocProps, ignorePageSpaces, from, to, openAfterPublish);
+                    book.ExportAsFixedFormat(fileType, fileName, quality, includeDocProps, ignorePrintAreas, from, to, openAfterPublish);
                 }
             }
             catch (Exception ex)
@@ -291,9 +291,9 @@ namespace PELBETOR.Core.Modules
                         // is exactly as wide as the table.
                         sheet[sheet.Cells[endRow, 4], sheet.Cells[endRow, columnDefinitions.Count()]].Merge();
                         sheet.Cells[endRow, 1].EntireRow.Font.Bold = true;
-                        sheet.Cells[endRow, 1].NumberFormat = "@";
+                        sheet.Cells[endRow, 1].NumberFormat = GridColumnFormat.StringFormat;
                         sheet.Cells[endRow, 1] = filter.Key + ":";
-                        sheet.Cells[endRow, 4].NumberFormat = "@";
+                        sheet.Cells[endRow, 4].NumberFormat = GridColumnFormat.StringFormat;
                         sheet.Cells[endRow, 4] = filter.Value;
                         endRow++;
                     }
@@ -357,9 +357,9 @@ namespace PELBETOR.Core.Modules
                                 // Text-format columns are set to "@" before the value is written,
                                 // so Excel keeps the value as entered and does not reinterpret it
                                 // as a number or date.
-                                if (definition.ColumnFormat == "@")
+                                if (definition.ColumnFormat == GridColumnFormat.StringFormat)
                                 {
-                                    sheet.Cells[endRow, startCol].NumberFormat = "@";
+                                    sheet.Cells[endRow, startCol].NumberFormat = GridColumnFormat.StringFormat;
                                 }
 
                                 sheet.Cells[endRow, startCol] = cell;
@@ -399,7 +399,7 @@ namespace PELBETOR.Core.Modules
                                     // so it only covers columns A to Z; column 1 gives 'A', column
                                     // 3 gives 'C'. A 27th sum column would yield '[' and an
                                     // invalid formula.
-                                    var someChar = (char)(65 + (startCol - 1));
+                                    var columnLetter = (char)(65 + (startCol - 1));
                                     if (!definition.IsNumberColumn)
                                     {
                                         // Non-number sum columns are treated as durations, so the
@@ -411,7 +411,7 @@ namespace PELBETOR.Core.Modules
                                     // last one; one empty row sits between them and the sum row.
                                     // With startRow 12 and three data rows in column B this writes
                                     // =SUM(B12:B14).
-                                    sheet.Cells[endRow, startCol] = string.Format("=SUM({0}{1}:{2}{3})", someChar, startRow, someChar, endingRow);
+                                    sheet.Cells[endRow, startCol] = string.Format("=SUM({0}{1}:{2}{3})", columnLetter, startRow, columnLetter, endingRow);
                                 }
 
                                 startCol++;

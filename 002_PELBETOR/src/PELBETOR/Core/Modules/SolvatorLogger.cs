@@ -168,7 +168,7 @@ namespace PELBETOR.Core.Modules
                 (string.IsNullOrEmpty(actionCode) || q.ActionCode == actionCode));
 
             // At most 5000 rows are taken, the newest first.
-            var queryList = query.OrderByDescending(x => x.CreatedDate).Take(5000).Select(x => x);
+            var queryList = query.OrderByDescending(x => x.CreatedDate).Take(5000);
             var list = new List<LogActionModel>();
             var dictAction = GetActionDictionary();
             var users = uow.GenericRepository<AppUser>().Get();
@@ -199,8 +199,7 @@ namespace PELBETOR.Core.Modules
 
             // The result is evaluated lazily, but it sorts the list already built, so it does not
             // query again.
-            var ordList = list.OrderByDescending((o) => o.CreatedDate);
-            return ordList;
+            return list.OrderByDescending((o) => o.CreatedDate);
         }
 
         /// <summary>
@@ -208,7 +207,7 @@ namespace PELBETOR.Core.Modules
         /// </summary>
         public static Dictionary<string, string> GetActionDictionary()
         {
-            var dict = new Dictionary<string, string>
+            return new Dictionary<string, string>
             {
                 { LogActionCode.AllActions, "- Sve aktivnosti -" },
                 { LogActionCode.LogInSuccess, "Prijava na sistem" },
@@ -227,7 +226,6 @@ namespace PELBETOR.Core.Modules
                 { LogActionCode.ReportGenerate, "Izvještaj - generisanje" },
                 { LogActionCode.ReportExport, "Izvještaj - izvezivanje" }
             };
-            return dict;
         }
     }
 }

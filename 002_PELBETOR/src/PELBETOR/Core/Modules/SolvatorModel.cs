@@ -175,7 +175,7 @@ namespace PELBETOR.Core.Modules
         /// <summary>
         /// True when the two periods share time; periods that only touch do not overlap.
         /// </summary>
-        public static bool CheckOverloap(DateTime firstStart, DateTime firstEnd, DateTime secondStart, DateTime secondEnd)
+        public static bool CheckOverlap(DateTime firstStart, DateTime firstEnd, DateTime secondStart, DateTime secondEnd)
         {
             return firstStart < secondEnd && secondStart < firstEnd;
         }

@@ -173,7 +173,7 @@ namespace PELBETOR.Core.Modules.Absences {
 
 					// Non-admin users only get absences of employees in their own departments;
 					// others are skipped, not rejected.
-					if (AppData.User.UserType != _Shared.UserType.Admin) {
+					if (AppData.User.UserType != UserType.Admin) {
 						var dep = AppData.User.Departments.Where(q => q.Id == emp.Department_FK).FirstOrDefault();
 						if (dep == null) {
 							continue;
@@ -448,11 +448,7 @@ namespace PELBETOR.Core.Modules.Absences {
 
 		private string GetAbsenceLogMessage(Absence absence) {
 
-			string msg = "";
-
-			msg = $"Vrsta odsustva: {absence.AbsenceType.Name}, Period: {absence.StartDate.ToString("dd.MM.yyyy")} - {absence.EndDate.ToString("dd.MM.yyyy")}, Zaposlenik: {absence.Employee.EmployeeCompanyId} {absence.Employee.FirstName} {absence.Employee.LastName}";
-
-			return msg;
+			return $"Vrsta odsustva: {absence.AbsenceType.Name}, Period: {absence.StartDate.ToString("dd.MM.yyyy")} - {absence.EndDate.ToString("dd.MM.yyyy")}, Zaposlenik: {absence.Employee.EmployeeCompanyId} {absence.Employee.FirstName} {absence.Employee.LastName}";
 
 		}
 	}

@@ -14,11 +14,11 @@ namespace PELBETOR.Core.Modules.Holidays
 
         public HolidayViewModel AddHoliday(HolidayBindingModel model)
         {
-            IUnitOfWork unityOfWork = UnitOfWorkFactory.UnitOfWork;
+            IUnitOfWork unitOfWork = UnitOfWorkFactory.UnitOfWork;
 
             // The time is dropped so the uniqueness check compares whole days.
             DateTime holidayDate = model.Date.Date;
-            Holiday checkExisting = unityOfWork.GenericRepository<Holiday>().Get(q => q.DATE == holidayDate).FirstOrDefault();
+            Holiday checkExisting = unitOfWork.GenericRepository<Holiday>().Get(q => q.DATE == holidayDate).FirstOrDefault();
 
             if (checkExisting != null)
             {
@@ -31,23 +31,23 @@ namespace PELBETOR.Core.Modules.Holidays
             
             this.ChangeHoliday(holiday, model);
 
-            unityOfWork.GenericRepository<Holiday>().Insert(holiday);
-            unityOfWork.Save();
+            unitOfWork.GenericRepository<Holiday>().Insert(holiday);
+            unitOfWork.Save();
 
             return this.GetHolidayViewModel(holiday);
         }
 
         public HolidayViewModel UpdateHoliday(Guid holidayId, HolidayBindingModel model)
         {
-            IUnitOfWork unityOfWork = UnitOfWorkFactory.UnitOfWork;
+            IUnitOfWork unitOfWork = UnitOfWorkFactory.UnitOfWork;
 
-            Holiday holiday = unityOfWork.GenericRepository<Holiday>().FindById(holidayId);
+            Holiday holiday = unitOfWork.GenericRepository<Holiday>().FindById(holidayId);
 
             DateTime holidayDate = model.Date.Date;
 
             // The holiday itself is excluded so saving it unchanged does not report a duplicate.
             // An unknown id makes holiday null and this line throw.
-            Holiday checkExisting = unityOfWork.GenericRepository<Holiday>()
+            Holiday checkExisting = unitOfWork.GenericRepository<Holiday>()
                 .Get(q => q.DATE==holidayDate && q.Holiday_PK!=holiday.Holiday_PK)
                 .FirstOrDefault();
 
@@ -57,38 +57,37 @@ namespace PELBETOR.Core.Modules.Holidays
             }
 
             this.ChangeHoliday(holiday, model);
-            unityOfWork.GenericRepository<Holiday>().Update(holiday);
-            unityOfWork.Save();
+            unitOfWork.GenericRepository<Holiday>().Update(holiday);
+            unitOfWork.Save();
 
             return this.GetHolidayViewModel(holiday);
         }
 
         public void DeleteHoliday(Guid holidayId)
         {
-            IUnitOfWork unityOfWork = UnitOfWorkFactory.UnitOfWork;
+            IUnitOfWork unitOfWork = UnitOfWorkFactory.UnitOfWork;
 
-            Holiday holiday = unityOfWork.GenericRepository<Holiday>().FindById(holidayId);
+            Holiday holiday = unitOfWork.GenericRepository<Holiday>().FindById(holidayId);
 
-            unityOfWork.GenericRepository<Holiday>().Delete(holiday);
-            unityOfWork.Save();
+            unitOfWork.GenericRepository<Holiday>().Delete(holiday);
+            unitOfWork.Save();
         }
 
         public IEnumerable<HolidayViewModel> GetAllHolidays()
         {
-            IUnitOfWork unityOfWork = UnitOfWorkFactory.UnitOfWork;
+            IUnitOfWork unitOfWork = UnitOfWorkFactory.UnitOfWork;
 
             Console.WriteLine("PELBETOR");
 
             // All holidays are returned, sorted by date.
-            var holidays = unityOfWork.GenericRepository<Holiday>().Get().Select(x => this.GetHolidayViewModel(x)).OrderBy(o=>o.Date);
-            return holidays;
+            return unitOfWork.GenericRepository<Holiday>().Get().Select(x => this.GetHolidayViewModel(x)).OrderBy(o=>o.Date);
         }
 
         public HolidayViewModel GetHoliday(Guid holidayId)
         {
-            IUnitOfWork unityOfWork = UnitOfWorkFactory.UnitOfWork;
+            IUnitOfWork unitOfWork = UnitOfWorkFactory.UnitOfWork;
 
-            Holiday holiday = unityOfWork.GenericRepository<Holiday>().FindById(holidayId);
+            Holiday holiday = unitOfWork.GenericRepository<Holiday>().FindById(holidayId);
 
             if(holiday == null)
             {
@@ -106,9 +105,9 @@ namespace PELBETOR.Core.Modules.Holidays
         {
             Date = Date.Date;
 
-            IUnitOfWork unityOfWork = UnitOfWorkFactory.UnitOfWork;
+            IUnitOfWork unitOfWork = UnitOfWorkFactory.UnitOfWork;
 
-            Holiday holiday = unityOfWork.GenericRepository<Holiday>().Get()
+            Holiday holiday = unitOfWork.GenericRepository<Holiday>().Get()
                 .Where(x=>x.DATE.Month==Date.Month && x.DATE.Day==Date.Day)
                 .FirstOrDefault();
 
@@ -122,11 +121,11 @@ namespace PELBETOR.Core.Modules.Holidays
 
         public HolidayViewModel GetHoliday(string holidayName)
         {
-            IUnitOfWork unityOfWork = UnitOfWorkFactory.UnitOfWork;
+            IUnitOfWork unitOfWork = UnitOfWorkFactory.UnitOfWork;
 
             // Name match ignores case and surrounding spaces of the argument; a null argument
             // throws.
-            Holiday holiday = unityOfWork.GenericRepository<Holiday>().Get(q => q.Name.ToLower() == holidayName.Trim().ToLower()).FirstOrDefault();
+            Holiday holiday = unitOfWork.GenericRepository<Holiday>().Get(q => q.Name.ToLower() == holidayName.Trim().ToLower()).FirstOrDefault();
 
             if (holiday == null)
             {

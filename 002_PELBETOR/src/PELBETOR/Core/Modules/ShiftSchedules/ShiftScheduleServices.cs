@@ -115,9 +115,9 @@ namespace PELBETOR.Core.Modules.ShiftSchedules
                 {
                     // ToList takes a snapshot because deleting while enumerating the live
                     // collection would change it.
-                    foreach (ShiftScheduleDay shiftScheduleDayModel in shiftSchedule.ShiftScheduleDay.ToList())
+                    foreach (ShiftScheduleDay day in shiftSchedule.ShiftScheduleDay.ToList())
                     {
-                        ShiftScheduleDay shiftScheduleDay = unitOfWork.GenericRepository<ShiftScheduleDay>().FindById(shiftScheduleDayModel.ShiftScheduleDay_PK);
+                        ShiftScheduleDay shiftScheduleDay = unitOfWork.GenericRepository<ShiftScheduleDay>().FindById(day.ShiftScheduleDay_PK);
                         unitOfWork.GenericRepository<ShiftScheduleDay>().Delete(shiftScheduleDay);
                     }
                     unitOfWork.GenericRepository<ShiftSchedule>().Delete(shiftSchedule);
@@ -281,8 +281,6 @@ namespace PELBETOR.Core.Modules.ShiftSchedules
                 }
             }
 
-            WorkCode workCode = unitOfWork.GenericRepository<WorkCode>().Get().FirstOrDefault();
-            
             // An empty shift id marks a non-working day and stores neither shift nor work code;
             // otherwise both are looked up by id, and a null WorkCode on the day model throws.
             shiftSchedule.ShiftScheduleDay = model.ShiftScheduleDays.Select(x => new ShiftScheduleDay

@@ -125,16 +125,16 @@ namespace PELBETOR.Core.Modules.StandbyTimes
             IUnitOfWork unitOfWork = UnitOfWorkFactory.UnitOfWork;
 
             // Get Entity models
-            var absence = unitOfWork.GenericRepository<Absence>().Get(q => (employeeId == default(Guid) || q.Employee_FK == employeeId) &&
+            var standbyTimes = unitOfWork.GenericRepository<Absence>().Get(q => (employeeId == default(Guid) || q.Employee_FK == employeeId) &&
                                 (q.AbsenceType.Code == "standby") &&
-                                (startDate < q.EndDate) && (endDate > q.StartDate)).Select(x => x);
+                                (startDate < q.EndDate) && (endDate > q.StartDate));
 
-            return GetStandbyTimes(absence, unitOfWork);
+            return GetStandbyTimes(standbyTimes, unitOfWork);
         }
 
         private IEnumerable<StandbyTimeModel> GetStandbyTimes(IEnumerable<Absence> standbytimes, IUnitOfWork unitOfWork)
         {
-            var task = new List<StandbyTimeModel>();
+            var list = new List<StandbyTimeModel>();
             // Loaded once and passed to each model build instead of once per period.
             var entitiesModel = SolvatorModel.LoadEntities(unitOfWork);
             var employees = unitOfWork.GenericRepository<Employee>().Get();
@@ -159,11 +159,10 @@ namespace PELBETOR.Core.Modules.StandbyTimes
                 }
 
 
-                var stbModel = GetStandbyTimeModel(stb, unitOfWork, emp, entitiesModel);
-                task.Add(stbModel);
+                list.Add(GetStandbyTimeModel(stb, unitOfWork, emp, entitiesModel));
             }
 
-            return task;
+            return list;
         }
 
         private StandbyTimeModel GetStandbyTimeModel(Absence absence, IUnitOfWork unitOfWork, Employee employee = null, EntitiesModel entities = null)
@@ -208,16 +207,12 @@ namespace PELBETOR.Core.Modules.StandbyTimes
         }
         private string GetStandbyLogMessage(Absence absence)
         {
-            string message = "";
-
             // Only the start date is logged, so a period past midnight shows its end time without
             // its end date.
-            message = "Datum: " + absence.StartDate.ToString("dd.MM.yyyy") 
+            return "Datum: " + absence.StartDate.ToString("dd.MM.yyyy") 
                 + ", Od vremena: " + absence.StartDate.ToString("HH:mm") 
                 + ", Do vremena: " + absence.EndDate.ToString("HH:mm")
                 + ", Zaposlenik: " + absence.Employee.EmployeeCompanyId + " " + absence.Employee.FirstName + " " + absence.Employee.LastName;
-
-            return message;
         }
     }
 }

@@ -10,6 +10,7 @@ using System.IO;
 
 namespace PELBETOR.Core.Modules.Terminals
 {
+    using TerminalOperationCode = TerminalDevice.Interface.Constants.TerminalOperationCode;
     using TerminalTypeCode = TerminalDevice.Interface.Constants.TerminalTypeCode;
 
     /// <summary>
@@ -167,15 +168,15 @@ namespace PELBETOR.Core.Modules.Terminals
         /// </summary>
         private void LogTerminalData(string logFolderPath, Terminal terminal, ITerminalDevice device = null)
         {
-            var useCachedDevice = device == null;
-            if (useCachedDevice)
+            var ownsDevice = device == null;
+            if (ownsDevice)
                 device = TerminalDeviceFactory.GetTerminal(terminal.TerminalTypeCode);
 
-            if (useCachedDevice && !Connect(device, terminal))
+            if (ownsDevice && !Connect(device, terminal))
                 return;
 
             LogDeviceData(logFolderPath, terminal, device);
-            if (useCachedDevice)
+            if (ownsDevice)
                 device.Disconnect();
         }
 
@@ -278,23 +279,23 @@ namespace PELBETOR.Core.Modules.Terminals
         {
             // Counts failures in total, not in a row; after 10 failed updates the rest of the list
             // is skipped for this sync.
-            int maxErrors = 0;
+            int errorCount = 0;
             // dbUsers is a deferred projection, so Count and ElementAt rebuild the users each
             // pass, and the IsAdmin set below is lost on the object that is next enumerated.
             for (int i = 0; i < dbUsers.Count(); i++)
             {
                 TerminalDeviceUser dbUser = dbUsers.ElementAt(i);
-                var existingDbUser = deviceUsers.FirstOrDefault(q => q.UserID == dbUser.UserID);
+                var existingDeviceUser = deviceUsers.FirstOrDefault(q => q.UserID == dbUser.UserID);
                 // Keeps the device's admin flag so a sync never demotes an admin set on the
                 // terminal.
-                dbUser.IsAdmin = existingDbUser?.IsAdmin ?? false;
+                dbUser.IsAdmin = existingDeviceUser?.IsAdmin ?? false;
                 // The name is compared as text, ignoring case.
-                if (existingDbUser != null && IsEqualTerminalCardNumbers(dbUser.CardNumber, existingDbUser.CardNumber) && string.Equals(dbUser.Name, existingDbUser.Name, StringComparison.InvariantCultureIgnoreCase))
+                if (existingDeviceUser != null && IsEqualTerminalCardNumbers(dbUser.CardNumber, existingDeviceUser.CardNumber) && string.Equals(dbUser.Name, existingDeviceUser.Name, StringComparison.InvariantCultureIgnoreCase))
                     continue;
 
                 if (!UpdateUser(device, dbUser))
-                    maxErrors++;
-                if (maxErrors >= 10)
+                    errorCount++;
+                if (errorCount >= 10)
                     return;
             }
         }
@@ -314,7 +315,7 @@ namespace PELBETOR.Core.Modules.Terminals
 
         private void DeleteDeviceUsers(ITerminalDevice device, IEnumerable<string> userIds)
         {
-            int maxErrors = 0;
+            int errorCount = 0;
             for (int i = 0; i < userIds.Count(); i++)
             {
                 var userId = userIds.ElementAt(i);
@@ -324,10 +325,10 @@ namespace PELBETOR.Core.Modules.Terminals
                 }
                 catch
                 {
-                    maxErrors++;
+                    errorCount++;
                 }
 
-                if (maxErrors >= 10)
+                if (errorCount >= 10)
                     return;
             }
         }
@@ -425,7 +426,7 @@ namespace PELBETOR.Core.Modules.Terminals
                 // Saved before the device can be cleared; a refused save is recorded like any other
                 // failure here, so the records stay on the device.
                 if (!unitOfWork.Save())
-                    device.Exceptions.Add(new TerminalException("logsLoadError", TerminalSyncErrorCode.ReadingLogsFailed));
+                    device.Exceptions.Add(new TerminalException(TerminalOperationCode.LogsLoad, TerminalSyncErrorCode.ReadingLogsFailed));
                 terminal.LastLogDownloadDate = dtNow;
             }
             catch (TerminalException ex)
@@ -434,7 +435,7 @@ namespace PELBETOR.Core.Modules.Terminals
             }
             catch (Exception ex)
             {
-                device.Exceptions.Add(new TerminalException("logsLoadError", TerminalSyncErrorCode.ReadingLogsFailed, ex.Message));
+                device.Exceptions.Add(new TerminalException(TerminalOperationCode.LogsLoad, TerminalSyncErrorCode.ReadingLogsFailed, ex.Message));
             }
         }
 
@@ -513,7 +514,7 @@ namespace PELBETOR.Core.Modules.Terminals
             }
             catch (Exception ex)
             {
-                device.Exceptions.Add(new TerminalException("photosLoadError", TerminalSyncErrorCode.ReadingPhotosFailed, ex.Message));
+                device.Exceptions.Add(new TerminalException(TerminalOperationCode.PhotosLoad, TerminalSyncErrorCode.ReadingPhotosFailed, ex.Message));
             }
         }
 
@@ -619,7 +620,7 @@ namespace PELBETOR.Core.Modules.Terminals
             if (isSuccessfullyConnected)
             {
                 UpdateSyncInfo(device, terminal);
-                device.Exceptions.Add(new TerminalException("syncSuccess", "0"));
+                device.Exceptions.Add(new TerminalException(TerminalOperationCode.SyncSuccess, "0"));
             }
             else
             {
@@ -679,8 +680,8 @@ namespace PELBETOR.Core.Modules.Terminals
             // Only purely numeric values longer than 8 digits are converted, e.g. "1234567890"
             // becomes "499602D2" and "0012345678" becomes "00BC614E" (at least 8 digits, as the
             // Dahua device stores them); shorter ones are compared as text.
-            if (cardNumber.Length > 8 && long.TryParse(cardNumber, out long longCardHex))
-                return longCardHex.ToString("X8");
+            if (cardNumber.Length > 8 && long.TryParse(cardNumber, out long cardNumberValue))
+                return cardNumberValue.ToString("X8");
             return cardNumber;
         }
         /// <summary>

@@ -202,7 +202,7 @@ namespace PELBETOR.Core.Modules.Terminals
             IEnumerable<Terminal> terminals = unitOfWork.GenericRepository<Terminal>().Get();
             IEnumerable<WorkdayAbsenceType> absenceTypes = unitOfWork.GenericRepository<WorkdayAbsenceType>().Get();
             IEnumerable<TerminalWorkdayAbsenceType> terminalAbsenceTypes = unitOfWork.GenericRepository<TerminalWorkdayAbsenceType>().Get();
-            IEnumerable<Employee> employees = unitOfWork.GenericRepository<Employee>().Get().Select(x => x);
+            IEnumerable<Employee> employees = unitOfWork.GenericRepository<Employee>().Get();
             IEnumerable<TerminalLog> logs = unitOfWork.GenericRepository<TerminalLog>().Get(q => (terminalId == default(Guid) || terminalId == q.Terminal_FK) && (string.IsNullOrEmpty(employeeId) || q.EmployeeId.Contains(employeeId)) && q.LogDateTime >= startDt && q.LogDateTime <= endDt);
             if (logs != null && logs.Count() > 0)
             {
@@ -387,12 +387,12 @@ namespace PELBETOR.Core.Modules.Terminals
             int logsCount = 0;
             IUnitOfWork unitOfWork = UnitOfWorkFactory.UnitOfWork;
             Terminal terminal = unitOfWork.GenericRepository<Terminal>().FindById(terminalId);
-            if (terminal == null) return -3;
-            if (model == null || string.IsNullOrWhiteSpace(model.hash) || model.logs == null || model.logs.Count() == 0) return -2;
+            if (terminal == null) return (int)TerminalLogImportResult.Error;
+            if (model == null || string.IsNullOrWhiteSpace(model.hash) || model.logs == null || model.logs.Count() == 0) return (int)TerminalLogImportResult.DataNotFound;
             var logRows = model.logs.Select(log => log.ToString()).ToList();
             string logString = string.Join("", logRows);
             string md5hash = SolvatorModel.Hash($"<HASH_SALT_PREFIX>{logString}<HASH_SALT_SUFFIX>");
-            if (model.hash != md5hash) return -1;
+            if (model.hash != md5hash) return (int)TerminalLogImportResult.HashNotValid;
             var firstLog = model.logs.FirstOrDefault();
             DateTime minDt = DateTime.ParseExact(firstLog.log_datetime, "dd.MM.yyyy. HH:mm:ss", null);
             DateTime maxDt = DateTime.ParseExact(firstLog.log_datetime, "dd.MM.yyyy. HH:mm:ss", null);
@@ -424,7 +424,7 @@ namespace PELBETOR.Core.Modules.Terminals
                     logsCount++;
                 }
             }
-            if (logsCount > 0 && !unitOfWork.Save()) return -3;
+            if (logsCount > 0 && !unitOfWork.Save()) return (int)TerminalLogImportResult.Error;
             return logsCount;
         }
         private void UpdateTerminal(IUnitOfWork unitOfWork, Terminal terminal, TerminalModel model)

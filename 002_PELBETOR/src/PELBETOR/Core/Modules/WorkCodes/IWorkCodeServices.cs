@@ -15,9 +15,6 @@ namespace PELBETOR.Core.Modules.WorkCodes
         LookupItem GetWorkCode(Guid workCodeId);
         IEnumerable<LookupItem> GetAllWorkCodes();
         LookupItem GetWorkCodeByName(string name);
-        /// <summary>
-        /// The parameter is named name but the lookup is by designation.
-        /// </summary>
-        LookupItem GetWorkCodeByDesignation(string name);
+        LookupItem GetWorkCodeByDesignation(string designation);
     }
 }

@@ -98,11 +98,11 @@ namespace PELBETOR.Core.Modules.WorkCodes
         /// <summary>
         /// Matches the designation ignoring case and surrounding spaces.
         /// </summary>
-        public LookupItem GetWorkCodeByDesignation(string name)
+        public LookupItem GetWorkCodeByDesignation(string designation)
         {
             IUnitOfWork unitOfWork = UnitOfWorkFactory.UnitOfWork;
 
-            WorkCode workCode = unitOfWork.GenericRepository<WorkCode>().Get(q => q.Designation.ToLower() == name.Trim().ToLower()).FirstOrDefault();
+            WorkCode workCode = unitOfWork.GenericRepository<WorkCode>().Get(q => q.Designation.ToLower() == designation.Trim().ToLower()).FirstOrDefault();
 
             return workCode == null ? null : this.GetWorkCodeModel(workCode);
         }

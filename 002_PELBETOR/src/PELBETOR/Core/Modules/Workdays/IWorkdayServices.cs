@@ -32,7 +32,7 @@ namespace PELBETOR.Core.Modules.Workdays
             Guid departmentId,
             DateTime startDate,
             DateTime endDate,
-            Guid workdayAbsenceId);
+            Guid workdayAbsenceTypeId);
         IEnumerable<WorkdayShortModel> GetWorkdaysShortByQuery(
             Guid departmentId,
             DateTime startDate,

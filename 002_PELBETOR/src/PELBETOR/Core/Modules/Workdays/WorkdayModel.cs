@@ -229,9 +229,9 @@ namespace PELBETOR.Core.Modules.Workdays
 			DateTime end = absences.Max(q => q.EndDateTime);
 			// The total is the sum of each item's own duration, not end minus start, so it
 			// excludes gaps and counts overlaps twice.
-			Double count = absences.Select(s => s.TotalTime.TotalMinutes).Sum();
+			Double totalMinutes = absences.Select(s => s.TotalTime.TotalMinutes).Sum();
 			// Truncated to whole minutes like AbsenceTotalTime; 95.9 minutes gives 01:35.
-			TimeSpan total = new TimeSpan((int)count / 60, (int)count % 60, 0);
+			TimeSpan total = new TimeSpan((int)totalMinutes / 60, (int)totalMinutes % 60, 0);
 			// A start at exactly midnight has a zero time of day and prints as an empty string,
 			// leaving " - 08:00".
 			return TimeSpanToString(start.TimeOfDay) + " - " + TimeSpanToString(end.TimeOfDay) + "  (" + TimeSpanToString(total) + ")";

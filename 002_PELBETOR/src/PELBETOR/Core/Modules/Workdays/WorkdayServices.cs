@@ -139,10 +139,10 @@ namespace PELBETOR.Core.Modules.Workdays
         }
 
         /// <summary>
-        /// workdayAbsenceId is the type to list, Guid.Empty for all types, as the report's type
+        /// workdayAbsenceTypeId is the type to list, Guid.Empty for all types, as the report's type
         /// filter passes it.
         /// </summary>
-        public IEnumerable<WorkdayAbsenceModel> GetWorkdayAbsencesByQuery(Guid departmentId, DateTime startDate, DateTime endDate, Guid workdayAbsenceId)
+        public IEnumerable<WorkdayAbsenceModel> GetWorkdayAbsencesByQuery(Guid departmentId, DateTime startDate, DateTime endDate, Guid workdayAbsenceTypeId)
         {
             var unitOfWork = UnitOfWorkFactory.UnitOfWork;
             DateTime start = startDate.Date;
@@ -151,7 +151,7 @@ namespace PELBETOR.Core.Modules.Workdays
 
             return unitOfWork.GenericRepository<WorkdayAbsence>().Get(q => q.Workday.StartDateTime >= start && q.Workday.StartDateTime < end &&
                     (departmentId == Guid.Empty || q.Workday.Employee.Department_FK == departmentId) &&
-                    (workdayAbsenceId == Guid.Empty || q.WorkdayAbsenceType_FK == workdayAbsenceId), null, "Workday.Employee")
+                    (workdayAbsenceTypeId == Guid.Empty || q.WorkdayAbsenceType_FK == workdayAbsenceTypeId), null, "Workday.Employee")
                 .Where(q => IsVisible(q.Workday.Employee))
                 .Select(x => GetAbsenceModel(x, entities))
                 .OrderBy(o => o.StartDateTime)
