@@ -125,7 +125,7 @@ namespace PELBETOR.Data
                 StringValue = ""
             };
 
-            var paramShowWorkOnHolidayColumn2 = new AppParam
+            var paramShowWorkOnHolidayColumn = new AppParam
             {
                 AppParam_PK = System.Guid.NewGuid(),
                 Code = "work_on_holiday_column",
@@ -168,7 +168,7 @@ namespace PELBETOR.Data
             context.AppParam.Add(paramNightShiftStartTotalMinutes);
             context.AppParam.Add(paramNightShiftEndTotalMinutes);
             context.AppParam.Add(paramSystemPassword);
-            context.AppParam.Add(paramShowWorkOnHolidayColumn2);
+            context.AppParam.Add(paramShowWorkOnHolidayColumn);
             context.AppParam.Add(paramShowWorkOnSaturdayColumn);
             context.AppParam.Add(paramShowWorkOnSundayColumn);
             context.AppParam.Add(paramShowNightShiftColumn);
