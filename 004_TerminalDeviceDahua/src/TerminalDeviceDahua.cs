@@ -6,6 +6,7 @@ using System.Text;
 
 using NetSDKCS;
 using TerminalDevice.Interface;
+using TerminalDevice.Interface.Constants;
 using TerminalDevice.Interface.Exceptions;
 
 namespace TerminalDevice.Dahua
@@ -31,7 +32,7 @@ namespace TerminalDevice.Dahua
         private NET_DEVICEINFO_Ex device;
         private TerminalDeviceInfo info;
         /// <summary>
-        /// Stays null until Initialize runs, which is why ThrowException uses a null-conditional
+        /// Stays null until Initialize runs, which is why RecordException uses a null-conditional
         /// add.
         /// </summary>
         private List<TerminalException> terminalExceptions;
@@ -68,7 +69,7 @@ namespace TerminalDevice.Dahua
             }
             catch (Exception)
             {
-                var exception = new TerminalException("sdkError", "0");
+                var exception = new TerminalException(TerminalOperationCode.Sdk, "0");
                 terminalExceptions.Add(exception);
             }
 
@@ -91,7 +92,7 @@ namespace TerminalDevice.Dahua
 
             if (loginId == IntPtr.Zero)
             {
-                ThrowException("connectionError", $"Address: {connection.Address}, Port: {connection.Port}");
+                RecordException(TerminalOperationCode.Connection, $"Address: {connection.Address}, Port: {connection.Port}");
             }
 
             // Read only after a successful login, so a failed one caches no empty info.
@@ -112,7 +113,7 @@ namespace TerminalDevice.Dahua
             // cleared afterwards.
             NETClient.StopListen(loginId);
 
-            var t =  NETClient.Logout(loginId);
+            NETClient.Logout(loginId);
             loginId = IntPtr.Zero;
         }
 
@@ -198,7 +199,7 @@ namespace TerminalDevice.Dahua
 
             // The first interface reporting "Connected" supplies the MAC. If none does, the
             // default struct has a null MAC, which becomes an empty string.
-            var netInterfaceState1 = nNetInterfaceState.FirstOrDefault(q => q.szConnStatus == "Connected");
+            var connectedInterface = nNetInterfaceState.FirstOrDefault(q => q.szConnStatus == "Connected");
             
             return new TerminalDeviceInfo
             {
@@ -206,7 +207,7 @@ namespace TerminalDevice.Dahua
                 SerialNumber = device.sSerialNumber,
                 Model = version.szDevType,
                 FirmwareVersion = version.szSoftWareVersion,
-                Mac = netInterfaceState1.szMAC ?? string.Empty
+                Mac = connectedInterface.szMAC ?? string.Empty
             };
         }
 
@@ -229,7 +230,7 @@ namespace TerminalDevice.Dahua
                     Convert.ToInt32(dahuaTime.dwSecond));
             }
 
-            ThrowException("timeSyncError");
+            RecordException(TerminalOperationCode.TimeSync);
             return new DateTime();
         }
 
@@ -251,7 +252,7 @@ namespace TerminalDevice.Dahua
 
             if (!result)
             {
-                ThrowException("timeSyncError");
+                RecordException(TerminalOperationCode.TimeSync);
             }
         }
 
@@ -375,8 +376,6 @@ namespace TerminalDevice.Dahua
 
             if (result)
             {
-                var fingerData = new string[outParam.nRetFingerPrintCount];
-
                 var dataLength = outParam.nRetFingerDataLength;
                 // Caps each copy at the single packet length.
                 var copyLength = Math.Min(outParam.nSinglePacketLength, dataLength);
@@ -427,7 +426,7 @@ namespace TerminalDevice.Dahua
 
             if (!result)
             {
-                ThrowException("updateUserError", $"UserId: {user.UserID}, Name: {user.Name}, Error: {NETClient.GetLastError()}");
+                RecordException(TerminalOperationCode.UpdateUser, $"UserId: {user.UserID}, Name: {user.Name}, Error: {NETClient.GetLastError()}");
             }
 
             return result;
@@ -456,7 +455,7 @@ namespace TerminalDevice.Dahua
 
             if (!result)
             {
-                ThrowException("updateUserError", $"UserId: {user.UserID}, Card: {user.CardNumber}, Name: {user.Name}");
+                RecordException(TerminalOperationCode.UpdateUser, $"UserId: {user.UserID}, Card: {user.CardNumber}, Name: {user.Name}");
             }
 
             return result;
@@ -497,7 +496,7 @@ namespace TerminalDevice.Dahua
 
             if (!result)
             {
-                ThrowException("deleteUserError", $"UserId: {userId}");
+                RecordException(TerminalOperationCode.DeleteUser, $"UserId: {userId}");
             }
         }
 
@@ -567,7 +566,7 @@ namespace TerminalDevice.Dahua
 
             if (!result)
             {
-                ThrowException("logsLoadError");
+                RecordException(TerminalOperationCode.LogsLoad);
             }
 
             return result ? findId : IntPtr.Zero;
@@ -595,21 +594,21 @@ namespace TerminalDevice.Dahua
             return outList;
         }
 
-        private TerminalDeviceLog GetLog(NET_RECORDSET_ACCESS_CTL_CARDREC info)
+        private TerminalDeviceLog GetLog(NET_RECORDSET_ACCESS_CTL_CARDREC record)
         {
             return new TerminalDeviceLog
             {
-                CardNumber = info.szCardNo,
-                UserId = info.szUserID,
-                InputCode = (info.emAttendanceState == 0 ? 0 : info.emAttendanceState + 1).ToString(),
-                VerifyMode = info.emMethod.ToString(),
+                CardNumber = record.szCardNo,
+                UserId = record.szUserID,
+                InputCode = (record.emAttendanceState == 0 ? 0 : record.emAttendanceState + 1).ToString(),
+                VerifyMode = record.emMethod.ToString(),
                 LogDateTime = new DateTime(
-                    Convert.ToInt32(info.stuTime.dwYear),
-                    Convert.ToInt32(info.stuTime.dwMonth),
-                    Convert.ToInt32(info.stuTime.dwDay),
-                    Convert.ToInt32(info.stuTime.dwHour),
-                    Convert.ToInt32(info.stuTime.dwMinute),
-                    Convert.ToInt32(info.stuTime.dwSecond))
+                    Convert.ToInt32(record.stuTime.dwYear),
+                    Convert.ToInt32(record.stuTime.dwMonth),
+                    Convert.ToInt32(record.stuTime.dwDay),
+                    Convert.ToInt32(record.stuTime.dwHour),
+                    Convert.ToInt32(record.stuTime.dwMinute),
+                    Convert.ToInt32(record.stuTime.dwSecond))
             };
         }
 
@@ -637,7 +636,7 @@ namespace TerminalDevice.Dahua
 
                 if (!result)
                 {
-                    ThrowException("logsClearError");
+                    RecordException(TerminalOperationCode.LogsClear);
                 }
             }
             finally
@@ -693,7 +692,7 @@ namespace TerminalDevice.Dahua
 
             if (!result)
             {
-                ThrowException("inputCodeConfigError");
+                RecordException(TerminalOperationCode.InputCodeConfig);
             }
         }
 
@@ -733,9 +732,9 @@ namespace TerminalDevice.Dahua
         }
 
         /// <summary>
-        /// Despite its name this only records the SDK's last error and never throws.
+        /// Records the SDK's last error; it never throws.
         /// </summary>
-        private void ThrowException(string operationCode, string description = null)
+        private void RecordException(string operationCode, string description = null)
         {
             var errorCode = NETClient.GetLastError();
 

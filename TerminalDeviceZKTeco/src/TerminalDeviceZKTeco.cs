@@ -54,7 +54,7 @@ namespace TerminalDevice.ZKTeco
         private bool isTft;
         private TerminalDeviceInfo info;
         /// <summary>
-        /// Stays null until Initialize runs, which is why ThrowException uses a null-conditional
+        /// Stays null until Initialize runs, which is why RecordException uses a null-conditional
         /// add.
         /// </summary>
         private List<TerminalException> terminalExceptions;
@@ -105,7 +105,7 @@ namespace TerminalDevice.ZKTeco
 
             if (!isConnected)
             {
-                ThrowException(TerminalOperationCode.Connection, $"Address: {connection.Address}, Port: {connection.Port}");
+                RecordException(TerminalOperationCode.Connection, $"Address: {connection.Address}, Port: {connection.Port}");
                 return false;
             }
 
@@ -171,7 +171,7 @@ namespace TerminalDevice.ZKTeco
                 return new DateTime(year, month, day, hour, minute, second);
             }
 
-            ThrowException(TerminalOperationCode.TimeSync);
+            RecordException(TerminalOperationCode.TimeSync);
             return new DateTime();
         }
 
@@ -185,7 +185,7 @@ namespace TerminalDevice.ZKTeco
 
             if (!result)
             {
-                ThrowException(TerminalOperationCode.TimeSync);
+                RecordException(TerminalOperationCode.TimeSync);
             }
         }
 
@@ -233,7 +233,7 @@ namespace TerminalDevice.ZKTeco
             var cardNumber = user.CardNumber?.Trim();
             if (!zkem.SetStrCardNumber(string.IsNullOrEmpty(cardNumber) ? NoCardNumber : cardNumber))
             {
-                ThrowException(TerminalOperationCode.UpdateUserCard, $"UserId: {user.UserID}, Card: {user.CardNumber}");
+                RecordException(TerminalOperationCode.UpdateUserCard, $"UserId: {user.UserID}, Card: {user.CardNumber}");
                 return;
             }
 
@@ -242,7 +242,7 @@ namespace TerminalDevice.ZKTeco
 
             if (!result)
             {
-                ThrowException(TerminalOperationCode.UpdateUser, $"UserId: {user.UserID}, Card: {user.CardNumber}, Name: {user.Name}");
+                RecordException(TerminalOperationCode.UpdateUser, $"UserId: {user.UserID}, Card: {user.CardNumber}, Name: {user.Name}");
                 return;
             }
 
@@ -257,7 +257,7 @@ namespace TerminalDevice.ZKTeco
         {
             if (!zkem.SSR_DeleteEnrollData(MachineNumber, userId, DeleteUserAndEnrollData))
             {
-                ThrowException(TerminalOperationCode.DeleteUser, $"UserId: {userId}");
+                RecordException(TerminalOperationCode.DeleteUser, $"UserId: {userId}");
                 return;
             }
 
@@ -293,7 +293,7 @@ namespace TerminalDevice.ZKTeco
                 // an error, and recording it would stop the logs from ever being cleared.
                 if (LastError() != 0)
                 {
-                    ThrowException(TerminalOperationCode.LogsLoad);
+                    RecordException(TerminalOperationCode.LogsLoad);
                 }
 
                 return result;
@@ -319,7 +319,7 @@ namespace TerminalDevice.ZKTeco
         {
             if (!zkem.ClearGLog(MachineNumber))
             {
-                ThrowException(TerminalOperationCode.LogsClear);
+                RecordException(TerminalOperationCode.LogsClear);
                 return;
             }
 
@@ -360,7 +360,7 @@ namespace TerminalDevice.ZKTeco
 
                 if (!zkem.SetShortkey(MachineNumber, i, keyFunction, i, keyText, 0, string.Empty))
                 {
-                    ThrowException(TerminalOperationCode.InputCodeConfig, $"Key: {i}, Text: {keyText}");
+                    RecordException(TerminalOperationCode.InputCodeConfig, $"Key: {i}, Text: {keyText}");
                     return;
                 }
             }
@@ -376,9 +376,9 @@ namespace TerminalDevice.ZKTeco
         }
 
         /// <summary>
-        /// Despite its name this only records the SDK's last error and never throws.
+        /// Records the SDK's last error; it never throws.
         /// </summary>
-        private void ThrowException(string operationCode, string description = null)
+        private void RecordException(string operationCode, string description = null)
         {
             var exception = new TerminalException(operationCode, LastError().ToString(), description);
             terminalExceptions?.Add(exception);
